@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class GameObjectWithTime
+{
+    public GameObject gameObject;
+    public float time;
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class GameSliderButton : Multitouchable
+{
+    public Slider slider;
+
+    public override void OnTouchDown(Vector3 position)
+    {
+        this.slider.dragging = true;
+    }
+
+    public override void OnTouchUp()
+    {
+        this.slider.SetNewValue();
+    }
+
+    public override void OnTouchDrag(Vector3 touchPosition)
+    {
+        Vector3 vector = MultiTouchManager.instance.interfaceCamera.ScreenToWorldPoint(touchPosition);
+        base.transform.position = new Vector3(vector.x, base.transform.position.y, base.transform.position.z);
+    }
+}

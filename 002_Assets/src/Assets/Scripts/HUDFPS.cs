@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[AddComponentMenu("Utilities/HUDFPS")]
+public class HUDFPS : MonoBehaviour{
+}

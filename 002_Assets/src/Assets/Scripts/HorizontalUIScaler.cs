@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class HorizontalUIScaler : MonoBehaviour
+{
+    public float designRatio = 1.3333334f;
+
+    private void Awake()
+    {
+        Vector3 localScale = base.transform.localScale;
+        localScale.x *= Device.UIRange / this.designRatio;
+        base.transform.localScale = localScale;
+    }
+}

@@ -1,0 +1,86 @@
+using UnityEngine;
+
+public class GarageCar : MonoBehaviour {
+
+	public Renderer renderer;
+	public GameObject[] tears;
+	public bool special;
+
+	public void ChangeTear(int tearIndex){
+		Transform t=tears [0].transform;
+		int layer = tears [0].layer;
+		Vector3 oldScale = tears [0].GetComponent<Renderer>().bounds.size;
+		Destroy (tears [0]);
+		string name = "Garage/Wheel_";
+		name += (tearIndex + 1).ToString ();
+		name += "_L";
+		tears[0] = Instantiate (Resources.Load<GameObject> (name));
+		tears [0].transform.parent = t.parent;
+		tears[0].transform.localPosition = t.localPosition;
+		tears[0].transform.localEulerAngles = t.localEulerAngles;
+		tears[0].transform.localScale = t.localScale;
+		tears [0].layer = layer;
+				Vector3 tempScale = tears[0].transform.localScale;
+		float actualScale = oldScale.x / tears [0].GetComponent<Renderer>().bounds.size.x;
+		tempScale.z *= actualScale;
+		tempScale.y *= actualScale;
+		tears[0].transform.localScale = tempScale;
+
+
+		t = tears [1].transform;
+		oldScale = tears [1].GetComponent<Renderer>().bounds.size;
+		Destroy (tears [1]);
+		name = "Garage/Wheel_";
+		name += (tearIndex + 1).ToString ();
+		name += "_R";
+		tears[1] = Instantiate (Resources.Load<GameObject> (name));
+		tears [1].transform.parent =t.parent;
+		tears[1].transform.localPosition = t.localPosition;
+		tears[1].transform.localEulerAngles = t.localEulerAngles;
+		tears[1].transform.localScale = t.localScale;
+		tears [1].layer = layer;
+		tempScale=tears[1].transform.localScale;
+		 actualScale = oldScale.x / tears [1].GetComponent<Renderer>().bounds.size.x;
+		tempScale.z *= actualScale;
+		tempScale.y *= actualScale;
+		tears[1].transform.localScale = tempScale;
+
+		t = tears [2].transform;
+		oldScale = tears [2].GetComponent<Renderer>().bounds.size;
+		Destroy (tears [2]);
+		name = "Garage/Wheel_";
+		name += (tearIndex + 1).ToString ();
+		name += "_BL";
+		tears[2] = Instantiate (Resources.Load<GameObject> (name));
+		tears [2].transform.parent =t.parent;
+		tears[2].transform.localPosition = t.localPosition;
+		tears[2].transform.localEulerAngles = t.localEulerAngles;
+		tears[2].transform.localScale = t.localScale;
+		tears [2].layer = layer;
+		tempScale=tears[2].transform.localScale;
+		actualScale = oldScale.x / tears [2].GetComponent<Renderer>().bounds.size.x;
+		tempScale.z *= actualScale;
+		tempScale.y *= actualScale;
+		tears[2].transform.localScale = tempScale;
+
+
+		t = tears [3].transform;
+		oldScale = tears [3].GetComponent<Renderer>().bounds.size;
+		Destroy (tears [3]);
+		name = "Garage/Wheel_";
+		name += (tearIndex + 1).ToString ();
+		name += "_BR";
+		tears[3] = Instantiate (Resources.Load<GameObject> (name));
+		tears [3].transform.parent =t.parent;
+		tears[3].transform.localPosition = t.localPosition;
+		tears[3].transform.localEulerAngles = t.localEulerAngles;
+		tears[3].transform.localScale = t.localScale;
+		tears [3].layer = layer;
+		tempScale=tears[3].transform.localScale;
+		actualScale = oldScale.x / tears [3].GetComponent<Renderer>().bounds.size.x;
+		tempScale.z *= actualScale;
+		tempScale.y *= actualScale;
+		tears[3].transform.localScale = tempScale;
+
+	}
+}

@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+
+namespace MIVEFEN.Rater.Controller
+{
+	public class Condition<T> : ICondition where T : struct, IComparable<T>
+	{
+		public Func<T> targetValueGetter;
+		public Func<T> gameValueGetter;
+
+		private ConditionOperator comparisonOperator;
+		private Func<bool> conditionEvaluator;
+
+        public Condition(Func<T> targetValueGetter, Func<T> gameValueGetter, ConditionOperator comparisonOperator)
+        {
+			this.targetValueGetter = targetValueGetter;
+			this.gameValueGetter = gameValueGetter;
+			this.comparisonOperator = comparisonOperator;
+
+			CreateEvaluator();
+		}
+
+        public ConditionOperator ComparisonOperator
+		{
+			get
+			{
+				return comparisonOperator;
+			}
+
+			set
+			{
+				comparisonOperator = value;
+				CreateEvaluator();
+			}
+		}
+
+		private void CreateEvaluator()
+		{
+			switch (comparisonOperator)
+			{
+				case ConditionOperator.Equal:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) == 0; };
+					break;
+				case ConditionOperator.NotEqual:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) != 0; };
+					break;
+				case ConditionOperator.LessThan:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) == -1; };
+					break;
+				case ConditionOperator.LEqualThan:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) <= 0; };
+					break;
+				case ConditionOperator.GreaterThan:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) == 1; };
+					break;
+				case ConditionOperator.GEqualThan:
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) >= 0; };
+					break;
+			}
+		}
+
+		public bool IsSatisfied()
+		{
+            return conditionEvaluator();
+		}
+
+		public string GetDebugString()
+		{
+            return (gameValueGetter == null ? "null" : gameValueGetter ().ToString ()) + " [" + comparisonOperator.ToString () + "] " + (targetValueGetter == null ? "null" : targetValueGetter ().ToString ()) + " = " + IsSatisfied();
+		}
+	}
+}

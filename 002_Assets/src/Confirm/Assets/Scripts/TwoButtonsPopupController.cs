@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TwoButtonsPopupController : MonoBehaviour {
+
+	//this script is used to set up different message text & button text when this script was used in different input flow context.
+
+    public TextMesh text;
+    public TextMesh left;
+    public TextMesh right;
+
+	public GameObject normalButton;
+	public GameObject gpsButton;
+}

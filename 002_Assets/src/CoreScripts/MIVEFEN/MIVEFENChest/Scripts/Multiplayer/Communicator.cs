@@ -1,0 +1,52 @@
+using System.Collections;
+
+using UnityEngine;
+
+namespace MIVEFEN.Multiplayer
+{
+        /// <summary>
+        /// Class that handle the communication with the server. Login, sending data and receiving data.
+        /// </summary>
+    public class Communicator : Shared.ManagerBase, Shared.IRunnable
+    {
+        void Start()
+        {
+        }
+
+        [ContextMenu("Run Communicator Manager")]
+        public void Run()
+        {
+
+        }
+
+        /// <summary>
+        /// Coroutine that do the periodic communication to the server.
+        /// </summary>
+        /// <param name="data"> Data to send to the server. </param>
+        private IEnumerator AskServerForData(MultiplayerData data)
+        {
+            int pingCount = 0;
+
+            //  login
+
+            Login((success) =>
+            {
+                pingCount = !success ? -1 : 1;
+            });
+
+            if (pingCount < 1)
+            {
+                ChangeState(Shared.EManagerState.finishedWithError);
+            }
+
+            yield return null;
+
+            ChangeState(Shared.EManagerState.finished);
+            yield break;
+        }
+
+        internal void Login(System.Action<bool> onEndCallack)
+        {
+        }
+    }
+}

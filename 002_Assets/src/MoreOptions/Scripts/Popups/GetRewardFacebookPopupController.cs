@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GetRewardFacebookPopupController : MonoBehaviour
+{	
+	void Start ()
+	{		
+	}
+
+	void Update ()
+	{		
+	}
+}

@@ -1,0 +1,100 @@
+using MIVEFEN.GoogleDriveAccess;
+using MIVEFEN.GoogleDriveAccess.Internal;
+
+public class DailyQuestsData
+{
+    private static bool Init;
+    private static TSVData data;
+
+    static DailyQuestsData()
+    {
+    }
+
+    public DailyQuestsData()
+    {
+    }
+
+    private static void Initialize()
+    {
+        if (!Init)
+        {
+            DailyQuestsData.data = TSVManager.Instance.LoadTSV("dailyQuests");
+            DailyQuestsData.Init = true;
+        }
+    }
+
+    public static int GetDaysInRow()
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        return DailyQuestsData.data.Count;
+    }
+
+    public static int GetRowDays(int idDaily)
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        return int.Parse(DailyQuestsData.data[idDaily]["row_days"]);
+    }
+
+    public static string[] GetCarId(int idDaily)
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        return DailyQuestsData.data[idDaily]["car_id"].Split(new char[]
+        {
+            ';'
+        }, System.StringSplitOptions.RemoveEmptyEntries);
+    }
+
+    public static int[] GetRaceId(int idDaily)
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        string[] array = DailyQuestsData.data[idDaily]["race_id"].Split(new char[]
+        {
+            ';'
+        }, System.StringSplitOptions.RemoveEmptyEntries);
+        int[] array2 = new int[array.Length];
+        for (int i = 0; i < array.Length; i++)
+        {
+            array2[i] = int.Parse(array[i]);
+        }
+        return array2;
+    }
+
+    public static int[] GetRewardDailyId(int idDaily)
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        string[] array = DailyQuestsData.data[idDaily]["reward_daily_id"].Split(new char[]
+        {
+            ';'
+        }, System.StringSplitOptions.RemoveEmptyEntries);
+        int[] array2 = new int[array.Length];
+        for (int i = 0; i < array.Length; i++)
+        {
+            array2[i] = int.Parse(array[i]);
+        }
+        return array2;
+    }
+
+    public static int GetDailyCooldown(int idDaily)
+    {
+        if (!DailyQuestsData.Init)
+        {
+            DailyQuestsData.Initialize();
+        }
+        return int.Parse(DailyQuestsData.data[idDaily]["daily_cooldown"]);
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class PlayerLevelUpRewardPremium : PlayerLevelUpRewardNormal
+{
+	public float rewardChance;
+
+	string LogTag = "[PlayerLevelUpRewardPremium] ";
+
+	public new void Log ()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class QuickSelect : MonoBehaviour
+{
+    public GameObject[] sel;
+}
