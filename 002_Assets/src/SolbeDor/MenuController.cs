@@ -833,7 +833,7 @@ public class MenuController : MonoBehaviour
             bool[] sceneAvailable = { true, true, false, false };
             sceneAvailable[2] = PlayerPrefs.GetInt(Global.SceneType.snow.ToString(), 0) == 1;
             sceneAvailable[3] = PlayerPrefs.GetInt(Global.SceneType.night_city.ToString(), 0) == 1;
-            int rand = UnityEngine.Random.Range(0, 4);
+            int rand = (int)Global.sceneType;
             while (!sceneAvailable[rand])
                 rand = UnityEngine.Random.Range(0, 4);
 
@@ -889,7 +889,7 @@ public class MenuController : MonoBehaviour
     public void BuyMoneyPopupBack()
     {
         Adunion4Unity.Instance.HiddenVideoIcon();
-        if (GarageController.currentPurchaseType == GarageController.PurchaseType.global)
+        if (GarageController.currentPurchaseType == GarageController.PurchaseType.upgrade)
         {
             Adunion4Unity.Instance.showLevelUpIcon();
         }

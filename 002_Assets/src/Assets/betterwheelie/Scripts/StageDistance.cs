@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Realtime.Messaging.Internal;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

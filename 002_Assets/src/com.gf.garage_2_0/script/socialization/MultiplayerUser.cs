@@ -1,5 +1,4 @@
 using UnityEngine;
-using GooglePlayGames;
 using UnityEngine.SocialPlatforms;
 
 	public class MultiplayerUser {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;

@@ -8,7 +8,7 @@ namespace MIVEFEN.Notifications.Internal
     {
         private static string logTag = "[NotificationsBase] ";
 
-        private INotificationSetter notifSetter = new NotificationSetterAndroid();
+        private INotificationSetter notifSetter = Application.platform == RuntimePlatform.Android ? new NotificationSetterAndroid() : Application.platform == RuntimePlatform.IPhonePlayer ? (INotificationSetter)new NotificationSetterIos() : new NotificationSetterNull();
 
         protected List<NotificationChannel> channels = new List<NotificationChannel>();
 

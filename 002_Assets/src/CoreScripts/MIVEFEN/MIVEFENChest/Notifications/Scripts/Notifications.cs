@@ -20,8 +20,6 @@ public class Notifications : NotificationsBase< Notifications >
     public void Init()
     {
         InitInternal( true );
-
-        NotificationsAndroid.Init( true );
     }
 
     public DateTime CreateNotificationNextWeekday
@@ -59,7 +57,7 @@ public class Notifications : NotificationsBase< Notifications >
         toSend.Content          = message;
         toSend.TimeToFire       = date;
 
-        NotificationsAndroid.SetNotification( toSend );
+        SetNotification( toSend );
     }
 
     public void CreateNotification( DateTime date, string message, int id = 0 )
@@ -69,7 +67,7 @@ public class Notifications : NotificationsBase< Notifications >
 
     public void RemoveNotification( int id = 0 )
     {
-        MIVEFEN.Notifications.Internal.NotificationsAndroid.Remove( id );
+        Remove( new[] { id } );
     }
 
     static DateTime NearestDay( DayOfWeek dayOfWeek, int hour, TimeSpan offset )

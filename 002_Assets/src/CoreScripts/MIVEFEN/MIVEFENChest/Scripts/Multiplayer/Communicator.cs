@@ -16,7 +16,8 @@ namespace MIVEFEN.Multiplayer
         [ContextMenu("Run Communicator Manager")]
         public void Run()
         {
-
+            ChangeState(Shared.EManagerState.running);
+            StartCoroutine(AskServerForData(new MultiplayerData()));
         }
 
         /// <summary>
@@ -47,6 +48,7 @@ namespace MIVEFEN.Multiplayer
 
         internal void Login(System.Action<bool> onEndCallack)
         {
+            Social.localUser.Authenticate(onEndCallack);
         }
     }
 }

@@ -1,0 +1,12 @@
+public static class AdsDataDownloader
+{
+    public static bool dataLoaded
+    {
+        get { return InGameTSVManager.instance != null && InGameTSVManager.instance.IsAdManagementReady; }
+    }
+
+    public static bool entryFirst
+    {
+        get { return InGameTSVManager.instance.EntrySessionCounter <= 1; }
+    }
+}

@@ -1,0 +1,7 @@
+public enum DailyMaxRewardEnum
+{
+	Soft,
+	Hard,
+	SoftAndHard,
+	Bike
+}

@@ -1,0 +1,8 @@
+public enum MissionType
+{
+	OVERTAKE,
+	ONE_WHEEL,
+	WRONG_WAY,
+	NM,
+	AI
+}

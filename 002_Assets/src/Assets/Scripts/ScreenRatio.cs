@@ -1,0 +1,11 @@
+namespace Common.Utility
+{
+	public enum ScreenRatio
+	{
+		RatioUnset,
+		Ratio43,
+		Ratio32,
+		Ratio1610,
+		Ratio169
+	}
+}

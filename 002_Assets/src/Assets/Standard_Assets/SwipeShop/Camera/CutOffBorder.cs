@@ -1,0 +1,5 @@
+public enum CutOffBorder
+{
+    Min,
+    Max
+}

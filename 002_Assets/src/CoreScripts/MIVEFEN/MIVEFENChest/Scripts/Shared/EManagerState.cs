@@ -1,0 +1,10 @@
+namespace MIVEFEN.Shared
+{
+    public enum EManagerState
+    {
+        idle,
+        running,
+        finished,
+        finishedWithError
+    }
+}

@@ -1,0 +1,7 @@
+namespace MIVEFEN.Shared
+{
+    public interface IRunnable
+    {
+        void Run();
+    }
+}

@@ -1,0 +1,101 @@
+// Stand-in for Unity's asset types (engine not available here): Material, Texture, Texture2D, Sprite,
+// Font, AudioClip, AnimationClip. Nothing is drawn or heard; each keeps what is set on it.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
+
+        public Material() { }
+        public Material(Material source)
+        {
+            name = source.name;
+            colors = new Dictionary<string, Color>(source.colors);
+            floats = new Dictionary<string, float>(source.floats);
+            textures = new Dictionary<string, Texture>(source.textures);
+            offsets = new Dictionary<string, Vector2>(source.offsets);
+        }
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+        public void SetColor(string name, Color value) { colors[name] = value; }
+        public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float f; floats.TryGetValue(name, out f); return f; }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Texture GetTexture(string name) { Texture t; textures.TryGetValue(name, out t); return t; }
+        public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
+        public Vector2 GetTextureOffset(string name) { Vector2 v; offsets.TryGetValue(name, out v); return v; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+
+        public Texture2D() : this(1, 1) { }
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new Color[width * height];
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height)
+                pixels[y * width + x] = color;
+        }
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var block = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++)
+                    block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
+            return block;
+        }
+        public void Apply() { }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
+
+    public class AudioClip : Object
+    {
+        // The sound's length in seconds; the placeholder clip lasts one second.
+        public float length = 1f;
+    }
+
+    public class AnimationClip : Object
+    {
+        // The animation's length in seconds; the placeholder clip lasts one second.
+        public float length = 1f;
+
+        // Poses the object at the given time; nothing is posed here.
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+}

@@ -1,0 +1,84 @@
+// Stand-in for Unity's UnityEngine.SceneManagement (engine not available here): a scene is built by a builder
+// the Host registers with AddSceneBuilder (not Unity API); loads happen at the start of the next frame, destroy
+// what isn't kept with DontDestroyOnLoad, then fill unset scene references and send the deferred Awake/OnEnable.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public bool IsValid() { return name != null; }
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<KeyValuePair<string, Action>> s_Builders = new List<KeyValuePair<string, Action>>();
+        static readonly List<KeyValuePair<string, AsyncOperation>> s_Loads = new List<KeyValuePair<string, AsyncOperation>>();
+        static Scene s_Active = new Scene { buildIndex = -1 };
+        internal static int s_Handle;
+
+        public static void AddSceneBuilder(string sceneName, Action build)
+        {
+            int i = s_Builders.FindIndex(b => b.Key == sceneName);
+            if (i < 0) s_Builders.Add(new KeyValuePair<string, Action>(sceneName, build));
+            else s_Builders[i] = new KeyValuePair<string, Action>(sceneName, build);
+        }
+
+        public static Scene GetActiveScene() { return s_Active; }
+        public static void LoadScene(string sceneName) { s_Loads.Add(new KeyValuePair<string, AsyncOperation>(sceneName, null)); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            var op = new AsyncOperation();
+            s_Loads.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
+            return op;
+        }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
+        static string NameOf(int index) { return index >= 0 && index < s_Builders.Count ? s_Builders[index].Key : "#" + index; }
+
+        // At the start of a frame, the first queued load: a LoadScene, or a LoadSceneAsync once it has waited
+        // a frame at 0.9 and its allowSceneActivation is true.
+        internal static void Update()
+        {
+            if (s_Loads.Count == 0) return;
+            var load = s_Loads[0];
+            if (load.Value != null)
+            {
+                if (load.Value.m_Progress < 0.9f) { load.Value.m_Progress = 0.9f; return; }
+                if (!load.Value.allowSceneActivation) return;
+            }
+            s_Loads.RemoveAt(0);
+            Load(load.Key);
+            if (load.Value != null) { load.Value.m_Progress = 1f; load.Value.m_IsDone = true; }
+        }
+
+        static void Load(string sceneName)
+        {
+            int index = s_Builders.FindIndex(b => b.Key == sceneName);
+            if (index < 0) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings."); return; }
+            foreach (var go in PlayerLoop.s_GameObjects.Where(g => g.transform.m_Parent == null && !g.m_DontDestroy).ToArray())
+                Object.DestroyNow(go, true);
+            s_Handle++;
+            s_Active = new Scene { name = sceneName, buildIndex = index };
+            Time.LevelLoaded();
+            PlayerLoop.BeginDefer();
+            try
+            {
+                s_Builders[index].Value();
+                Serializer.FillReferences(PlayerLoop.s_GameObjects.Where(g => g.m_Scene == s_Handle).ToList(), null);
+            }
+            finally { PlayerLoop.EndDefer(); }
+        }
+
+        internal static void Reset()
+        {
+            s_Loads.Clear();
+            s_Active = new Scene { buildIndex = -1 };
+            s_Handle++;
+        }
+    }
+}

@@ -1,0 +1,142 @@
+// Stand-in for Unity's Social and the Google Play Games service behind it (not available here): signed out until
+// a test calls SocialStandIn.SignIn; scores and achievements reported while signed in are kept for tests to read.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        public static ISocialPlatform Active { get; set; } = new SocialStandIn();
+
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) { Active.LoadScores(leaderboardID, callback); }
+        public static ILeaderboard CreateLeaderboard() { return Active.CreateLeaderboard(); }
+        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public class SocialStandIn : ISocialPlatform
+    {
+        // Test-facing state of the service.
+        public static readonly Dictionary<string, List<Score>> Scores = new Dictionary<string, List<Score>>();
+        public static readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
+        // Boards where the lower score ranks first (race times).
+        public static readonly HashSet<string> Ascending = new HashSet<string>();
+        public static int LeaderboardUIShown, AchievementsUIShown;
+        static readonly LocalUser user = new LocalUser();
+
+        public static void SignIn(string userName, string id = null)
+        {
+            user.userName = userName;
+            user.id = id ?? userName;
+            user.image = new Texture2D();
+            user.authenticated = true;
+        }
+
+        public static void SignOut()
+        {
+            user.userName = user.id = "";
+            user.image = null;
+            user.authenticated = false;
+        }
+
+        // Another player's score on a board, as the service would hold it.
+        public static void AddScore(string board, string userID, long value)
+        {
+            if (!Scores.ContainsKey(board)) Scores[board] = new List<Score>();
+            Scores[board].Add(new Score { leaderboardID = board, userID = userID, value = value, date = DateTime.Now });
+        }
+
+        // Each player's best score on the board, ranked from 1.
+        internal static Score[] Ranked(string board)
+        {
+            List<Score> all;
+            if (!Scores.TryGetValue(board, out all)) return new Score[0];
+            bool ascending = Ascending.Contains(board);
+            var best = all.GroupBy(s => s.userID).Select(g => ascending ? g.OrderBy(s => s.value).First() : g.OrderByDescending(s => s.value).First());
+            var ranked = (ascending ? best.OrderBy(s => s.value) : best.OrderByDescending(s => s.value)).ToArray();
+            return ranked.Select((s, i) => new Score { leaderboardID = board, userID = s.userID, value = s.value, date = s.date, rank = i + 1 }).ToArray();
+        }
+
+        public ILocalUser localUser { get { return user; } }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            if (user.authenticated) AddScore(board, user.id, score);
+            callback(user.authenticated);
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (user.authenticated)
+            {
+                double old;
+                Achievements.TryGetValue(achievementID, out old);
+                Achievements[achievementID] = Math.Max(old, progress);
+            }
+            callback(user.authenticated);
+        }
+
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback)
+        {
+            callback(user.authenticated ? Ranked(leaderboardID) : new IScore[0]);
+        }
+
+        public ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
+        public void ShowAchievementsUI() { AchievementsUIShown++; }
+        public void ShowLeaderboardUI() { LeaderboardUIShown++; }
+
+        class LocalUser : ILocalUser
+        {
+            public string userName { get; set; } = "";
+            public string id { get; set; } = "";
+            public Texture2D image { get; set; }
+            public bool authenticated { get; set; }
+
+            public void Authenticate(Action<bool> callback) { callback(authenticated); }
+            public void Authenticate(Action<bool, string> callback) { callback(authenticated, authenticated ? null : "Not signed in"); }
+        }
+    }
+
+    public class Score : IScore
+    {
+        public string leaderboardID { get; set; }
+        public long value { get; set; }
+        public string formattedValue { get { return value.ToString(); } }
+        public string userID { get; set; }
+        public int rank { get; set; }
+        public DateTime date { get; set; }
+    }
+
+    public class Leaderboard : ILeaderboard
+    {
+        public string id { get; set; }
+        public UserScope userScope { get; set; }
+        public Range range { get; set; } = new Range(1, 10);
+        public TimeScope timeScope { get; set; } = TimeScope.AllTime;
+        public IScore localUserScore { get; private set; }
+        public IScore[] scores { get; private set; } = new IScore[0];
+        public string title { get { return id; } }
+
+        public void LoadScores(Action<bool> callback)
+        {
+            if (!Social.localUser.authenticated)
+            {
+                callback(false);
+                return;
+            }
+            Score[] ranked = SocialStandIn.Ranked(id);
+            localUserScore = ranked.FirstOrDefault(s => s.userID == Social.localUser.id);
+            scores = ranked.Skip(range.from - 1).Take(range.count).ToArray();
+            callback(true);
+        }
+    }
+}
