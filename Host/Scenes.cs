@@ -43,6 +43,7 @@ public static partial class Scenes
         Add<GPSManager>("GPSManager");
         Add<Notifications>("Notifications");
         Add<Multiplayer>("Multiplayer");
+        Add<Connectivity>("Connectivity");
     }
 
     static AudioClip[] Clips(int n)

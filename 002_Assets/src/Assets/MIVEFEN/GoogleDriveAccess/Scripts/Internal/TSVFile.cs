@@ -19,7 +19,9 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
         public string category;
         public int descriptorRow = -1;
         public DateTime modifiedDate;
+        [NonSerialized]
         public FileUpdateStatus status;
+        [NonSerialized]
         public float progress;
     }
 }
