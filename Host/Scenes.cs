@@ -26,7 +26,9 @@ public static partial class Scenes
 
     static void BuildFirst()
     {
-        Add<Loader>("Loader");
+        var loader = Add<Loader>("Loader");
+        loader.pp = Inactive(new GameObject("PrivacyPolicy"), loader.transform);
+        Wire(Add<GameButton>("Play", loader.pp.transform), loader, "PPPlay");
         Add<InGameTSVManager>("InGameTSVManager");
         Add<CarsData>("CarsData").cars = Cars();
         var sound = Add<SoundManager>("SoundManager");
@@ -35,7 +37,11 @@ public static partial class Scenes
         sound.sharpTurnSounds = Clips(2);
         Add<PlayerLevelManager>("PlayerLevelManager");
         Add<ShopManager>("ShopManager");
-        Add<RaterManager>("RaterManager");
+        var rater = Add<RaterManager>("RaterManager");
+        var window = Add<RaterWindow>("RaterWindow", rater.transform);
+        foreach (var method in new[] { "RateHigh", "RateLow", "RateLater" })
+            Wire(Add<GameButton>(method, window.transform), window, method);
+        rater.raterWindow = Inactive(window.gameObject, rater.transform);
         Add<StandardRater>("StandardRater");
         Add<CurveWorldManager>("CurveWorldManager").gameObject.AddComponent<VacuumShaders.CurvedWorld.CurvedWorld_Controller>();
         Add<Logger>("Logger");
@@ -44,6 +50,20 @@ public static partial class Scenes
         Add<Notifications>("Notifications");
         Add<Multiplayer>("Multiplayer");
         Add<Connectivity>("Connectivity");
+    }
+
+    // An object the scene holds switched off until the game shows it.
+    static GameObject Inactive(GameObject go, Transform parent)
+    {
+        go.transform.SetParent(parent, false);
+        go.SetActive(false);
+        return go;
+    }
+
+    static void Wire(GameButton button, MonoBehaviour control, string method)
+    {
+        button.control = control;
+        button.methodName = method;
     }
 
     static AudioClip[] Clips(int n)
@@ -81,18 +101,4 @@ public static partial class Scenes
         return cars;
     }
 
-    static void BuildMainMenu()
-    {
-        Add<MenuController>("MenuController");
-    }
-
-    static void BuildLoaderScene()
-    {
-        Add<LoaderScene>("LoaderScene");
-    }
-
-    static void BuildRace()
-    {
-        Add<GameController>("GameController");
-    }
 }

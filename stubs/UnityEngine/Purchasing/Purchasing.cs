@@ -161,4 +161,27 @@ namespace UnityEngine.Purchasing.Security
 {
     // Thrown by receipt validation on a receipt that doesn't check out.
     public class IAPSecurityException : Exception { }
+
+    public interface IPurchaseReceipt { string transactionID { get; } }
+
+    // Validates receipts: only the stand-in store's own receipts check out.
+    public class CrossPlatformValidator
+    {
+        class Receipt : IPurchaseReceipt { public string transactionID { get; set; } }
+
+        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
+
+        public IPurchaseReceipt[] Validate(string unityIAPReceipt)
+        {
+            const string mark = "\"TransactionID\":\"";
+            int at = unityIAPReceipt == null ? -1 : unityIAPReceipt.IndexOf(mark);
+            if (at < 0 || !unityIAPReceipt.Contains("\"Store\":\"StandIn\"")) throw new IAPSecurityException();
+            at += mark.Length;
+            return new IPurchaseReceipt[] { new Receipt { transactionID = unityIAPReceipt.Substring(at, unityIAPReceipt.IndexOf('"', at) - at) } };
+        }
+    }
+
+    // The store keys Unity IAP's obfuscation window generates into a project; the stand-in store needs none.
+    public static class GooglePlayTangle { public static byte[] Data() { return new byte[0]; } }
+    public static class AppleTangle { public static byte[] Data() { return new byte[0]; } }
 }

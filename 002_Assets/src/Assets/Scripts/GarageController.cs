@@ -263,6 +263,7 @@ public class GarageController : MonoBehaviour
 			int index = System.Array.IndexOf(colorButtons, colorToBuy);
 
 			CarsData.carsInfo[selectedCarIndex].colors[index] = true;
+			currentColor = index;
 
 			CarsData.carsInfo[selectedCarIndex].Save();
 

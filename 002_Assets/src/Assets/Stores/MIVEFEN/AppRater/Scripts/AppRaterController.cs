@@ -140,10 +140,12 @@ namespace MIVEFEN.Rater.Controller
 
 		private static void DownloadConfig()
 		{
+			DownloadManager.GetText(new WWW(string.IsNullOrEmpty(jsonUrlOverride) ? jsonUrl : jsonUrlOverride), SetConfig, ConfigDownloadFailure);
 		}
 
 		private static void LoadInitialValues()
 		{
+			LoadValues(ParameterManager.Instance.GetAll(IsRaterKey));
 		}
 
 		private static void LoadValues(Dictionary<string, string> vals)
@@ -219,7 +221,12 @@ namespace MIVEFEN.Rater.Controller
 
 		public static RaterShowResult CanShowRaterForTrigger(string trigger)
 		{
-			return RaterShowResult.ConditionsNotSatisfied;
+			bool satisfied = raterEnabled && !ShownInSession && trigger == raterTrigger && isRaterWindowReady() && !alreadyRated() && !skippedTooMuchTimes();
+			foreach (var condition in conditions.Values)
+			{
+				satisfied = satisfied && condition.IsSatisfied();
+			}
+			return satisfied ? RaterShowResult.Ok : RaterShowResult.ConditionsNotSatisfied;
 		}
 
 		private static void SetConfig(string json)

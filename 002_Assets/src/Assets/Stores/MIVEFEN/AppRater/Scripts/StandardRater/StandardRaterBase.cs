@@ -74,7 +74,7 @@ namespace MIVEFEN.Rater.Standard
 
 		public bool CanShow(string trigger)
 		{
-            return false;
+            return AppRaterController.CanShowRaterForTrigger(trigger) == RaterShowResult.Ok;
 		}
 
 		public bool Show(string trigger)

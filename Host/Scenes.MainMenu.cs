@@ -1,0 +1,344 @@
+// The MainMenu scene as its scene file holds it: cameras with the touch managers, the leaderboard, and the
+// MenuController with its panes (main menu, garage, stage map and side menu, mode/scene select, options, shop,
+// daily bonus), popups and buttons wired to their targets. What starts hidden is created inactive; the arrays
+// the code indexes are set; any other reference is left to the scene placeholders.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    const int MenuLayer = 5;
+
+    static void BuildMainMenu()
+    {
+        Add<Camera>("Main Camera").tag = "MainCamera";
+        var ui = Add<Camera>("InterfaceCamera");
+        ui.orthographic = true;
+        ui.orthographicSize = 360f;
+        ui.gameObject.layer = MenuLayer;
+        ui.gameObject.AddComponent<TouchManager>();
+        ui.gameObject.AddComponent<MultiTouchManager>();
+        Add<LUTSystem.SceneLUT>("SceneLUT");
+        var board = Add<LeaderboardUI>("LeaderboardUI");
+        SetField(board, "_Fields", Many<FieldUI>("Field", board.transform, 3));
+        SetField(board, "_Pages", Many<SpriteRenderer>("Page", board.transform, 3));
+        SetField(board, "_Tabs", Objs("Tab", board.transform, 3));
+        SetField(board, "_TabsNames", Many<TextMesh>("TabName", board.transform, 3));
+
+        var mc = Add<MenuController>("MenuController");
+        mc.gameObject.layer = MenuLayer;
+        var m = mc.transform;
+        mc.paneMainMenu = Obj("paneMainMenu", m);
+        foreach (var open in new[] { "OpenGarage", "OpenOptions", "OpenShop" }) Touch(open, mc.paneMainMenu.transform, mc, open);
+        foreach (var pane in new[] { "paneModeSelect", "paneFreeModeSelect", "paneStageSelect", "paneSceneSelect", "paneOptions",
+                     "paneExtraMoney", "paneShop", "paneFreeRide", "buttonBack", "paneLoader", "blend", "paneDaily", "paneControllsSelect",
+                     "popupLangTut", "optionsLanguage", "specialOffer", "_spawnedCar", "paneGarage" })
+            SetField(mc, pane, Obj(pane, m, false));
+        Touch("Back", mc.buttonBack.transform, mc, "Back");
+        Touch("OpenShop", (mc.buttonShop = Obj("buttonShop", m)).transform, mc, "OpenShop");
+        mc.resetTime = Add<TextMesh>("resetTime", Obj("resetTimePanel", m).transform);
+        Own<TextMesh>(mc, "dailyQuestTime", "starterPackTime");
+
+        BuildPopups(mc);
+        BuildGarage(mc);
+        BuildStages(mc);
+        BuildModeAndScene(mc);
+        BuildDaily(mc);
+
+        var options = mc.paneOptions.AddComponent<OptionsController>();
+        Touch("ToggleSteering", mc.paneOptions.transform, options, "ToggleSteering");
+        Touch("ToggleAcceleration", mc.paneOptions.transform, options, "ToggleAcceleration");
+        Touch("ToggleLanguage", mc.paneOptions.transform, options, "ToggleLanguage");
+        foreach (Slider.SliderMode mode in new[] { Slider.SliderMode.music, Slider.SliderMode.sound, Slider.SliderMode.graphics })
+        {
+            var slider = Add<Slider>(mode + "Slider", mc.paneOptions.transform);
+            slider.sliderMode = mode;
+            slider.sliderBar = Obj("sliderBar", slider.transform);
+            slider.sliderBar.AddComponent<SpriteRenderer>();
+            slider.sliderBar.transform.localScale = new Vector3(200f, 20f, 1f);
+            slider.sliderButton = Obj("sliderButton", slider.transform);
+            slider.sliderButton.layer = MenuLayer;
+            slider.sliderButton.AddComponent<BoxCollider>();
+            slider.sliderButton.AddComponent<SliderButton>().slider = slider;
+        }
+
+        mc.paneShop.AddComponent<ShopController>();
+        foreach (ShopManager.PurchaseType type in Enum.GetValues(typeof(ShopManager.PurchaseType)))
+        {
+            var b = Touchable<ShopButton>(type.ToString(), mc.paneShop.transform);
+            b.purchaseType = type;
+            if (type >= ShopManager.PurchaseType.NoAds) b.purchaseText = None<TextMesh>();
+        }
+    }
+
+    static void BuildPopups(MenuController mc)
+    {
+        var m = mc.transform;
+        mc.popupBuy = HiddenAdd<BuyPopupController>("popupBuy", m);
+        Touch("BuyPopupConfirm", mc.popupBuy.transform, mc, "BuyPopupConfirm");
+        Touch("BuyPopupBack", mc.popupBuy.transform, mc, "BuyPopupBack");
+        SetField(mc.popupBuy, "_Currencies", Objs("Currency", mc.popupBuy.transform, 2));
+        mc.popupTwoButtons = HiddenAdd<TwoButtonsPopupController>("popupTwoButtons", m);
+        Touch("TwoButtonPopupLeft", mc.popupTwoButtons.transform, mc, "TwoButtonPopupLeft");
+        Touch("TwoButtonPopupRight", mc.popupTwoButtons.transform, mc, "TwoButtonPopupRight");
+        mc.popupOneButton = HiddenAdd<OneButtonPopupController>("popupOneButton", m);
+        Touch("OneButtonPopup", mc.popupOneButton.transform, mc, "OneButtonPopup");
+
+        var money = mc.buyMoneyPopupController = HiddenAdd<BuyMoneyPopupController>("buyMoneyPopup", m);
+        Own<TextMesh>(money, "money", "price1", "price2", "reward1", "reward2");
+        money.money.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material(), new Material() };
+        SetField(money, "_Currencies", Objs("Currency", money.transform, 2));
+        SetField(money, "currencySpriteRenderers", Many<SpriteRenderer>("CurrencySprite", money.transform, 2));
+        SetField(money, "spritesSoft", Sprites(2));
+        SetField(money, "spritesHard", Sprites(2));
+        foreach (var flag in new[] { "_Flag1", "_Flag2" })
+        {
+            var toggle = Add<FlagToggle>(flag, money.transform);
+            SetField(toggle, "_Flags", Objs("Flag", toggle.transform, 3));
+            SetField(money, flag, toggle);
+        }
+        Touch("Buy1st", money.transform, money, "Buy1st");
+        Touch("Buy2nd", money.transform, money, "Buy2nd");
+        Touch("Close", money.transform, mc, "BuyMoneyPopupBack");
+
+        mc.starterGiftPopup = HiddenAdd<StarterGiftController>("starterGiftPopup", m);
+        mc.videoClaimPopup = HiddenAdd<VideoClaimPopup>("videoClaimPopup", m);
+        mc.starterGiftPopup.videoClaimPopup = mc.videoClaimPopup.gameObject;
+        Touch("WatchAd", mc.starterGiftPopup.transform, mc.starterGiftPopup, "WatchAd");
+        Touch("GetWithoutAd", mc.starterGiftPopup.transform, mc.starterGiftPopup, "GetWithoutAd");
+        Touch("Claim", mc.videoClaimPopup.transform, mc.videoClaimPopup, "Claim");
+        var pack = Add<StarterPack>("StarterPack", mc.specialOffer.transform);
+        var packPopup = HiddenAdd<PackPopupController>("PackPopup", m);
+        SetField(packPopup, "_StarterPack", pack);
+        Touch("ShowPack", pack.transform, packPopup, "Show");
+        Touch("Buy", packPopup.transform, packPopup, "Buy");
+        Touch("Close", packPopup.transform, packPopup, "Hide");
+        mc.freeBikePopup = HiddenAdd<FreeBikePopup>("freeBikePopup", m);
+        Touch("Claim", mc.freeBikePopup.transform, mc.freeBikePopup, "Claim");
+        mc.avatarPopup = HiddenAdd<AvatarPopup>("avatarPopup", m);
+        mc.playerLevelWindow = Add<PlayerLevelWindow>("PlayerLevelWindow", m);
+        mc.playerLevelWindow.playerLevelWindow = Obj("playerLevelWindow", mc.playerLevelWindow.transform, false);
+        mc.playerLevelWindow.watchVideoButton = Obj("watchVideoButton", mc.playerLevelWindow.transform);
+        mc.playerLevelWindow.watchVideoButton.AddComponent<BoxCollider>();
+        var spinBox = Resources.Load<GameObject>("Prefabs/PlayerLevel/spin_box_player_level_current");
+        if (spinBox.GetComponent<PlayerLevelSpinBox>() == null) spinBox.AddComponent<PlayerLevelSpinBox>();
+        mc.playerLevelUpBarItem = Add<PlayerLevelUpBarItem>("PlayerLevelUpBarItem", m);
+        mc.menuTutorialController = Add<MenuTutorialControler>("MenuTutorialController", m);
+        SetField(mc.menuTutorialController, "buyPopup", mc.popupBuy.gameObject);
+    }
+
+    static void BuildGarage(MenuController mc)
+    {
+        var garage = mc.garageController = mc.paneGarage.AddComponent<GarageController>();
+        var g = garage.transform;
+        SetField(garage, "_spawnedCar", mc._spawnedCar);
+        garage.carsObject = Obj("carsObject", mc._spawnedCar.transform);
+        garage.colorButtons = Many<ColorButton>("ColorButton", g, 6, (b, i) =>
+        {
+            b.id = i;
+            b.garage = garage;
+            b.lockedObject = Objs("locked", b.transform, 1);
+            b.gameObject.layer = MenuLayer;
+            b.gameObject.AddComponent<BoxCollider>();
+        });
+        SetField(garage, "_Pages", Many<SpriteRenderer>("Page", g, CarsData.instance.cars.Length));
+        Own<SpriteRenderer>(garage, "SR_Decal", "SR_DecalColor");
+        foreach (var up in new[] { "buttonSpeedUpgrade:TryUpgradeSpeed", "buttonLifeUpgrade:TryUpgradeLives", "buttonBrakeUpgrade:TryUpgradeExtraTime" })
+        {
+            var b = Touchable<UpgradeButton>(up.Split(':')[0], g);
+            b.control = garage;
+            b.methodName = up.Split(':')[1];
+            b.lockObjects = Objs("lock", b.transform, 1);
+            b.unlockObjects = Objs("unlock", b.transform, 1);
+            SetField(garage, b.name, b);
+        }
+        foreach (var bar in new[] { "barSpeed", "barSteering", "barBrake" })
+            SetField(garage, bar, Add<StatisticBar>(bar, g));
+        foreach (var method in new[] { "NextCar", "PreviousCar", "TryBuyCar", "TryBuyCarPremium", "ShowColors", "ShowDecals", "ShowUpgrade",
+                     "TryBuyingDecal", "TryBuyingDecalAndColor", "NextDecal", "PreviousDecal", "NextDecalColor", "PreviousDecalColor" })
+        {
+            var b = Touchable<Button>(method, g);
+            b.control = garage;
+            b.methodName = method;
+        }
+        garage.buttonPlay = Obj("buttonPlay", g);
+        Touch("OpenStageSelect", garage.buttonPlay.transform, mc, "OpenStageSelect");
+        foreach (var car in CarsData.instance.cars)
+        {
+            var prefab = Resources.Load<GameObject>("Garage/" + car.name);
+            if (prefab.GetComponent<GarageCar>() == null)
+                prefab.AddComponent<GarageCar>().renderer = prefab.AddComponent<MeshRenderer>();
+        }
+    }
+
+    static void BuildStages(MenuController mc)
+    {
+        var map = mc.panStageCamera = Add<PanStageCamera>("PanStageCamera", mc.paneStageSelect.transform);
+        map.mapStageControllers = Many<StageController>("Stage", map.transform, 12, (stage, i) =>
+        {
+            stage.SetStageID(i);
+            var stars = Add<StarsController>("Stars", stage.transform);
+            SetField(stars, "_Stars", Many<SpriteRenderer>("Star", stars.transform, 3));
+            SetField(stars, "_Lock", Obj("Lock", stars.transform));
+            SetField(stage, "_StarsController", stars);
+            Own<TextMesh>(stage, "_StageText", "_StageTextShadow");
+            Own<SpriteRenderer>(stars, "_BG");
+            stage.freeBike = Obj("freeBike", stage.transform, false);
+            Touch("Pin", stage.transform, stage, "SelectStage");
+        });
+
+        var side = mc.paneStageMenu = Obj("paneStageMenu", mc.transform);
+        side.AddComponent<MultiplayerStage>();
+        var menu = side.AddComponent<StageMenu>();
+        SetField(menu, "_ModesIcons", Sprites(Enum.GetValues(typeof(Global.PlayModeType)).Length));
+        SetField(menu, "_MapImages", Sprites(Enum.GetValues(typeof(Global.SceneType)).Length));
+        SetField(menu, "_spawnedCar", mc._spawnedCar);
+        SetField(menu, "_GarageCamera", Add<Camera>("GarageCamera", side.transform));
+        var bottom = Add<StageMenuBottom>("StageMenuBottom", side.transform);
+        var slide = new GameObject("SlidePanel", typeof(RectTransform));
+        slide.transform.SetParent(bottom.transform, false);
+        SetField(bottom, "_slidePanel", slide.AddComponent<SlidingPanelByPivot>());
+        SetField(menu, "_stageBottom", bottom);
+        var store = Touchable<MultiplayerStoreModeUI>("StoreModeUI", side.transform);
+        SetField(store, "HideObjectMultiplayer", Objs("multiplayerOnly", store.transform, 1));
+        SetField(menu, "StoreModeUI", store);
+        menu.playButton = Obj("playButton", side.transform);
+        Touch("PlayStage", menu.playButton.transform, menu, "PlayStage");
+        Touch("SelectCashMode", side.transform, menu, "SelectCashMode");
+        Touch("SelectStoryMode", side.transform, menu, "SelectStoryMode");
+        Touch("BackToUpgrade", side.transform, menu, "BackToUpgrade");
+        Touchable<ButtonMultiplayer>("ButtonMultiplayer", side.transform);
+    }
+
+    static void BuildModeAndScene(MenuController mc)
+    {
+        var modes = mc.paneModeSelect.AddComponent<ModeController>();
+        var buttons = new Collider[4];
+        var types = new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode };
+        for (int i = 0; i < types.Length; i++)
+        {
+            var b = Touchable<ModeButton>(types[i].ToString(), Obj("Mode" + i, modes.transform).transform);
+            b.menuController = mc;
+            b.playModeType = types[i];
+            buttons[i] = b.GetComponent<Collider>();
+        }
+        SetField(modes, "_Buttons", buttons);
+        var free = mc.paneFreeModeSelect.AddComponent<FreeModeController>();
+        SetField(free, "_Buttons", new[] { Touch("OpenSceneSelect", Obj("Scenes", free.transform).transform, mc, "OpenSceneSelect").GetComponent<Collider>() });
+        Touch("OpenSceneSelectAfterFreeRide", mc.paneFreeRide.transform, mc, "OpenSceneSelectAfterFreeRide");
+
+        var scenes = mc.paneSceneSelect.AddComponent<SceneSelectController>();
+        scenes.sceneButtons = Many<SceneButton>("SceneButton", scenes.transform, 4, (b, i) =>
+        {
+            b.sceneType = (Global.SceneType)i;
+            b.sceneController = scenes;
+            b.lockedObject = Objs("locked", b.transform, 1);
+            b.gameObject.layer = MenuLayer;
+            b.gameObject.AddComponent<BoxCollider>();
+        });
+    }
+
+    static void BuildDaily(MenuController mc)
+    {
+        var daily = mc.paneDaily.AddComponent<DailyBonusController>();
+        daily.menuController = mc;
+        daily.buttons = Many<DailyBonusButton>("Day", daily.transform, 7, (b, i) =>
+        {
+            b.dailyBonusController = daily;
+            b.usedObjects = Objs("used", b.transform, 1);
+            b.activeObjects = Objs("active", b.transform, 1);
+            b.gameObject.layer = MenuLayer;
+            b.gameObject.AddComponent<BoxCollider>();
+        });
+        SetField(daily, "rewardSprites", Sprites(3));
+        var quest = Touchable<DailyQuest>("DailyQuest", mc.paneMainMenu.transform);
+        quest.DailyCountdowns = Many<TextMesh>("DailyCountdown", quest.transform, 2);
+    }
+
+    // Scene-building helpers: a plain object, an inactive component, a touchable on the UI layer with its box,
+    // a GameButton naming its target's method, arrays of children, and a serialized field set by name.
+    static GameObject Obj(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    static GameObject[] Objs(string name, Transform parent, int n)
+    {
+        var all = new GameObject[n];
+        for (int i = 0; i < n; i++) all[i] = Obj(name + i, parent);
+        return all;
+    }
+
+    static T HiddenAdd<T>(string name, Transform parent) where T : Component
+    {
+        var c = Add<T>(name, parent);
+        c.gameObject.SetActive(false);
+        return c;
+    }
+
+    static T Touchable<T>(string name, Transform parent) where T : Component
+    {
+        var c = Add<T>(name, parent);
+        c.gameObject.layer = MenuLayer;
+        c.gameObject.AddComponent<BoxCollider>();
+        return c;
+    }
+
+    static GameButton Touch(string name, Transform parent, MonoBehaviour control, string method)
+    {
+        var b = Touchable<GameButton>(name, parent);
+        b.control = control;
+        b.methodName = method;
+        return b;
+    }
+
+    // Components of one type that a component holds in separate fields: placeholders would hand each field
+    // the first such component already in its tree.
+    static void Own<T>(Component target, params string[] fields) where T : Component
+    {
+        foreach (var field in fields) SetField(target, field, Add<T>(field, target.transform));
+    }
+
+    // A reference the scene leaves empty (None): placeholders fill only unset fields, so it holds an object
+    // already destroyed, which the game's null checks see as null.
+    static T None<T>() where T : Component
+    {
+        var c = new GameObject("None").AddComponent<T>();
+        UnityEngine.Object.DestroyImmediate(c.gameObject);
+        return c;
+    }
+
+    static T[] Many<T>(string name, Transform parent, int n, Action<T, int> setup = null) where T : Component
+    {
+        var all = new T[n];
+        for (int i = 0; i < n; i++)
+        {
+            all[i] = Add<T>(name + i, parent);
+            setup?.Invoke(all[i], i);
+        }
+        return all;
+    }
+
+    static Sprite[] Sprites(int n)
+    {
+        var sprites = new Sprite[n];
+        for (int i = 0; i < n; i++) sprites[i] = new Sprite();
+        return sprites;
+    }
+
+    const BindingFlags AnyField = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    static void SetField(object target, string field, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, AnyField | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+}

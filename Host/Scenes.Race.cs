@@ -1,0 +1,246 @@
+// The loader scene and the four race scenes (one builder; the location comes from Global.sceneType): the road's
+// lanes, the GameController with its traffic prefabs, the bike prefabs it loads from Resources, the race camera,
+// and the HUD (GameInterface) with its controls and the windows that start hidden.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    const int CarLayer = 8;
+
+    static void BuildLoaderScene()
+    {
+        Add<LoaderScene>("LoaderScene");
+    }
+
+    static void BuildRace()
+    {
+        var bikePrefab = PlayerPrefabs();
+        var road = new GameObject("Road").transform;
+        var lines = new Transform[5];
+        for (int i = 0; i < lines.Length; i++) lines[i] = Obj("Line" + i, road).transform;
+        SetField(Add<LinesController>("LinesController"), "_Lines", lines);
+
+        var game = Add<GameController>("GameController");
+        game.tracks = new GameController.Track[4];
+        for (int i = 0; i < game.tracks.Length; i++)
+            game.tracks[i] = new GameController.Track { leftLine = lines[4 - i], rightLine = lines[3 - i] };
+        game.trafficCarLimit = 10;
+        game.trafficCars = new GameObject[6];
+        for (int i = 0; i < game.trafficCars.Length; i++) game.trafficCars[i] = TrafficPrefab(i);
+        game.startCar = new GameObject("StartCar");
+        game.startCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        // the scene references a bike prefab; GameController.Start swaps in the instance of the chosen bike
+        game.playerObj = bikePrefab;
+        game.TimeGate = Prefab("Race/TimeGate");
+        if (game.TimeGate.transform.Find("Plane") == null) Obj("Plane", game.TimeGate.transform, false);
+        game.missionController = game.gameObject.AddComponent<MissionController>();
+        game.timeGateController = game.gameObject.AddComponent<TimeGateController>();
+
+        var cam = Add<Camera>("Main Camera");
+        cam.tag = "MainCamera";
+        Obj("PoliceLightFlares", cam.transform);
+        var carCamera = cam.gameObject.AddComponent<CarCamera>();
+        carCamera.curve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+        SetField(carCamera, "_TurnRotation", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+        game.carCamera = carCamera;
+        Add<EngineSoundController>("EngineSound").engineSource = Add<AudioSource>("EngineSource");
+
+        BuildInterface();
+    }
+
+    static void BuildInterface()
+    {
+        var ui = Add<GameInterface>("GameInterface");
+        var root = ui.transform;
+        root.position = new Vector3(0f, 1000f, 0f);
+        var uiCamera = Add<Camera>("InterfaceCamera", root);
+        uiCamera.gameObject.layer = MenuLayer;
+        uiCamera.gameObject.AddComponent<MultiTouchManager>();
+        ui.interfaceCamera = uiCamera;
+
+        ui.throttleButton = Control<GameBoolButton>("ThrottleButton", root);
+        ui.brakeButton = Control<GameBoolButton>("BrakeButton", root);
+        ui.bigBrakeButton = Control<GameBoolButton>("BigBrakeButton", root);
+        ui.hornButton = Control<OneWheelDrivingButton>("OneWheelButton", root);
+        ui.leftArrow = Control<TurnButton>("LeftArrow", root).gameObject;
+        var right = Control<TurnButton>("RightArrow", root);
+        right.turnSide = TurnButton.TurnSide.right;
+        ui.rightArrow = right.gameObject;
+        ui.swipe = Control<SwipeController>("Swipe", root).gameObject;
+        Touch("PauseButton", root, ui, "Pause");
+
+        ui.timeText = Add<TextMesh>("TimeText", root);
+        ui.comboText = Add<TextMesh>("ComboText", root);
+        ui.counterText = Add<TextMesh>("CounterText", root);
+        ui.counterText.gameObject.SetActive(false);
+        ui.heartBits = Obj("HeartBits", Obj("Lives", root).transform);
+        for (int i = 0; i < 6; i++) Obj("Heart" + i, ui.heartBits.transform);
+        var floating = Add<FloatingText>("FloatingText", root);
+        floating.textMesh = floating.gameObject.AddComponent<TextMesh>();
+        floating.timeLife = 1f;
+        floating.speed = 20f;
+        floating.gameObject.SetActive(false);
+        ui.floatingText = floating;
+        ui.whiteScreen = Add<MeshRenderer>("WhiteScreen", root).gameObject.AddComponent<WhiteScreen>();
+        ui.brokenGlass = Obj("BrokenGlass", root, false);
+        ui.blend = Obj("Blend", root, false);
+        Add<DisplayIndicators>("DisplayIndicators", root);
+
+        var stats = Add<StageDistanceMultiplayer>("StatisticsMultiplayer", root);
+        stats.local = Add<StageDistance>("StageDistance", stats.transform);
+        ui.statisticsMultiplayer = stats;
+        SetField(Add<StageMissions>("StageMissions", root), "missionSprites", Sprites(Enum.GetValues(typeof(MissionType)).Length));
+        ui.missionControllerGUI = Add<MissionControllerGUI>("MissionControllerGUI", root);
+        ui.missionControllerGUI.missionSprites = Sprites(Enum.GetValues(typeof(MissionType)).Length);
+
+        ui.pauseWindow = Obj("PauseWindow", root, false);
+        Touch("ResumeButton", ui.pauseWindow.transform, ui, "Resume");
+        Touch("RestartButton", ui.pauseWindow.transform, ui, "Restart");
+        Touch("GarageButton", ui.pauseWindow.transform, ui, "OpenGarage");
+        ui.languagePopup = Obj("LanguagePopup", root, false);
+        ui.loadingWindow = Obj("LoadingWindow", root, false);
+        var steering = Add<SteeringSelect>("PaneControllsSelect", root);
+        foreach (var select in new[] { "SelectTilt", "SelectButtons", "SelectSwipe" }) Touch(select, steering.transform, steering, select);
+        steering.gameObject.SetActive(false);
+        ui.paneControllsSelect = steering.gameObject;
+
+        var revive = Add<ReviveWindow>("ReviveWindow", root);
+        SetField(revive, "_VideoRevive", Touch("VideoRevive", revive.transform, revive, "VideoRevive"));
+        SetField(revive, "_HardRevive", Touch("HardRevive", revive.transform, revive, "HardRevive"));
+        Touch("SkipRevive", revive.transform, revive, "SkipRevive");
+        SetField(revive, "_Popup", Add<Popup>("Popup", revive.transform));
+        revive.transform.Find("Popup").gameObject.SetActive(false);
+        revive.gameObject.SetActive(false);
+        ui.reviveWindow = revive;
+
+        // Cash modes show a ResultWindow; story stages show the StageSummary, whose own ResultWindow holds its buttons.
+        var results = Add<ShowResultsOrVideo>("ResultWindowRoot", root);
+        SetField(results, "_ResultWindow", Results("ResultWindow", results.transform));
+        var summary = Add<StageSummary>("StageSummary", results.transform);
+        Texts(summary);
+        summary.buttons = Results("StageResultWindow", summary.transform).GetComponentsInChildren<GameButton>().Select(b => b.gameObject).ToArray();
+        foreach (var button in summary.buttons) button.SetActive(false);
+        SetField(results, "_StageSummary", summary);
+        SetField(results, "_ResultBonusWindow", Add<ResultBonusWindow>("ResultBonusWindow", results.transform));
+        foreach (Transform window in results.transform) window.gameObject.SetActive(false);
+        results.gameObject.SetActive(false);
+        ui.resultWindow = results;
+
+        var tutorial = Add<TutorialController>("TutorialController", root);
+        tutorial.throttleButton = ui.throttleButton.gameObject;
+        tutorial.brakeButton = ui.brakeButton.gameObject;
+        tutorial.leftArrowButton = ui.leftArrow;
+        tutorial.rightArrowButton = ui.rightArrow;
+        tutorial.bigButtonBrakeLeft = Obj("BigButtonBrakeLeft", tutorial.transform, false);
+        tutorial.bigButtonBrakeRight = Obj("BigButtonBrakeRight", tutorial.transform, false);
+        foreach (var brake in new[] { tutorial.bigButtonBrakeLeft, tutorial.bigButtonBrakeRight }) brake.AddComponent<SpriteRenderer>();
+        tutorial.gameObject.SetActive(false);
+        ui.tutorialController = tutorial;
+
+        var daily = Add<DailyQuestSummaryController>("DailyQuestSummary", root);
+        daily.dailyRewardsController = Add<DailyRewardsController>("DailyRewards", daily.transform);
+        daily.dailyRewardsController.gameObject.AddComponent<BoxCollider>();
+        daily.dailyRewardsController.dailyRewardPrefab = Prefab("Race/DailyReward");
+        if (daily.dailyRewardsController.dailyRewardPrefab.GetComponent<DailyRewardController>() == null)
+        {
+            daily.dailyRewardsController.dailyRewardPrefab.AddComponent<DailyRewardController>();
+            daily.dailyRewardsController.dailyRewardPrefab.AddComponent<BoxCollider>();
+        }
+        daily.dailyMaxRewardsController = Add<DailyMaxRewardsController>("DailyMaxRewards", daily.transform);
+        daily.dailyMaxRewardsController.maxRewarsdPrefab = Prefab("Race/DailyMaxReward");
+        if (daily.dailyMaxRewardsController.maxRewarsdPrefab.GetComponent<DailyMaxRewardController>() == null)
+            daily.dailyMaxRewardsController.maxRewarsdPrefab.AddComponent<DailyMaxRewardController>();
+        daily.superSaleBike = Add<SuperSaleBike>("SuperSaleBike", daily.transform);
+        daily.superSaleBike.dailyQuestSummaryController = daily;
+        daily.gameObject.SetActive(false);
+        ui.dailyQuestSummaryController = daily;
+    }
+
+    // A result window: each statistic on its own row (story stages hide rows and line missions up under them) and
+    // the buttons wired to its actions.
+    static ResultWindow Results(string name, Transform parent)
+    {
+        var result = Add<ResultWindow>(name, parent);
+        foreach (var stat in new[] { "overallDistance", "overtakes", "over100", "wrongWay", "oneWheel" })
+            SetField(result, stat, Add<TextMesh>(stat, Obj(stat + "Row", result.transform).transform));
+        Texts(result);
+        foreach (var action in new[] { "Restart", "OpenNextStage", "Garage", "StageSelect", "OpenShop", "WatchDoubleMoney", "BuyDoubleMoney" })
+            Touch(action, result.transform, result, action);
+        SetField(result, "restartButton", result.transform.Find("Restart").gameObject);
+        SetField(result, "nextStageButton", result.transform.Find("OpenNextStage").gameObject);
+        SetField(result, "shopButton", result.transform.Find("OpenShop").gameObject);
+        result.videoButton = result.transform.Find("WatchDoubleMoney").gameObject;
+        result.purchaseButton = result.transform.Find("BuyDoubleMoney").gameObject;
+        return result;
+    }
+
+    // The bikes the race loads from Resources ("Player/" + car name), the bike's front light and the ghost line.
+    static PlayerCarControl PlayerPrefabs()
+    {
+        var cars = Cars();
+        for (int i = 0; i < cars.Length; i++)
+        {
+            var bike = Prefab("Player/" + cars[i].name);
+            if (bike.GetComponent<PlayerCarControl>() != null) continue;
+            bike.layer = CarLayer;
+            var control = bike.AddComponent<PlayerCarControl>();
+            control.gears = cars[i].gears;
+            control.brakeController = cars[i].brakeController;
+            control.changeGearTime = 0.3f;
+            var box = bike.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.5f, 0f);
+            box.size = new Vector3(0.5f, 1f, 2f);
+            control.carCollider = box;
+            bike.AddComponent<Rigidbody>();
+            control.carBody = Obj("Body", bike.transform);
+            control.bodyRenderers = new Renderer[] { Obj("Mesh", control.carBody.transform).AddComponent<MeshRenderer>() };
+            control.cameraHolder = Obj("CameraHolder", bike.transform).transform;
+            control.cameraHolder.gameObject.AddComponent<ShakeCam>();
+        }
+        var flare = Prefab("flareNew");
+        if (flare.GetComponent<XPosChanger>() == null) flare.AddComponent<XPosChanger>();
+        var line = Prefab("MultiplayerLine");
+        if (line.GetComponent<StageDistanceMultiplayerLine>() == null) line.AddComponent<StageDistanceMultiplayerLine>();
+        return Prefab("Player/" + cars[0].name).GetComponent<PlayerCarControl>();
+    }
+
+    static readonly float[] TrafficSpeeds = { 70f, 75f, 65f, 60f, 55f, 50f };
+
+    static GameObject TrafficPrefab(int index)
+    {
+        var car = Prefab("Traffic/Car" + index);
+        if (car.GetComponent<TrafficCar>() != null) return car;
+        car.tag = "TrafficCar";
+        car.layer = CarLayer;
+        car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        var traffic = car.AddComponent<TrafficCar>();
+        var box = car.AddComponent<BoxCollider>();
+        bool truck = index >= 4;
+        box.center = new Vector3(0f, 0.75f, 0f);
+        box.size = new Vector3(2f, 1.5f, truck ? 8f : 4.5f);
+        traffic.carCollider = box;
+        traffic.maxSpeed = TrafficSpeeds[index];
+        traffic.turnSpeed = 20f;
+        return car;
+    }
+
+    // A prefab asset: a template outside the scene, loaded once and shared by every load of the race.
+    static GameObject Prefab(string path) { return Resources.Load<GameObject>(path); }
+
+    // A touch control of the HUD (on the interface camera's layer, with its box) with a sprite the tutorial fades.
+    static T Control<T>(string name, Transform parent) where T : Component
+    {
+        var control = Touchable<T>(name, parent);
+        control.gameObject.AddComponent<SpriteRenderer>();
+        return control;
+    }
+
+    // A text of its own for each TextMesh field still unset (a placeholder would share one text already in the tree).
+    static void Texts(MonoBehaviour owner)
+    {
+        foreach (var field in owner.GetType().GetFields(AnyField).Where(f => f.FieldType == typeof(TextMesh) && f.GetValue(owner) == null))
+            field.SetValue(owner, Add<TextMesh>(field.Name, owner.transform));
+    }
+}

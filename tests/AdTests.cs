@@ -1,0 +1,66 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Job 19: interstitials and rewarded videos are asked of the Android ad SDK by the ads sheet's rules
+// (entry_session_counter 2, ingame_session_counter 1, ingame_rotation_start 2, ingame_rotation_counter 3).
+public class AdTests : FreshStartTest
+{
+    static int Money { get { return VirtualCurrencyManager.GetCurrencyBalance("Money"); } }
+
+    [Fact]
+    public void AVideoIsAskedOfTheSdkAndItsCallbackPaysTheReward()
+    {
+        Boot();
+        Assert.True(Called("setHandleName", "AdVedioCallBack"));
+        int money = Money;
+        Adunion4Unity.Instance.showMainIcon();
+        Adunion4Unity.Instance.ShowVideoAd("14");
+        Assert.True(Called("showVideo", "14"));
+        AdVedioCallBack.Instance.handleResult("0");
+        Assert.Equal(money, Money);
+        AdVedioCallBack.Instance.handleResult("1");
+        Assert.Equal(money + 2000, Money);
+    }
+
+    [Fact]
+    public void InterstitialsFollowTheSheetsSessionAndRaceCounters()
+    {
+        Boot();
+        var ads = AdManager.Instance;
+        Assert.False(ads.CanShowEntry());
+        ads.MarkLoaderFinished();
+        Global.showInGameAd = true;
+        ads.gameCounter = 1;
+        Assert.False(ads.TryShowIngame());
+        ads.gameCounter = 2;
+        Assert.True(ads.TryShowIngame());
+        Assert.True(Called("showFullAd", "12"));
+        Assert.Equal(5, ads.gameCounterToShowAd);
+        ads.gameCounter = 4;
+        Assert.False(ads.TryShowIngame());
+        ads.gameCounter = 5;
+        PlayerPrefs.SetInt("noAds", 1);
+        Assert.False(ads.TryShowIngame());
+        PlayerPrefs.SetInt("noAds", 0);
+        Assert.True(ads.TryShowIngame());
+        Assert.Equal(2, AndroidJavaObject.calls.Count(c => c.methodName == "showFullAd"));
+    }
+
+    [Fact]
+    public void FromTheSecondSessionTheLoaderShowsTheEntryAdOnceThePrivacyPolicyIsAccepted()
+    {
+        Boot();
+        Assert.Null(Object.FindObjectOfType<Loader>());
+        CloseGame();
+        Boot();
+        var loader = Object.FindObjectOfType<Loader>();
+        Assert.True(loader.pp.activeSelf);
+        Assert.False(Called("showFullAd", "10"));
+        Touch(loader.pp.transform.Find("Play"));
+        Assert.True(Called("showFullAd", "10"));
+        Step(3);
+        Assert.True(loader == null);
+        Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
+    }
+}

@@ -1,0 +1,287 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Main menu (job 4), choosing a stage/mode/location and starting a race (job 5), options (job 15).
+public class MenuTests : MenuTest
+{
+    [Fact]
+    public void PanesOpenAndCloseBackWorksAndMoneyShows()
+    {
+        var mc = OpenMenu(soft: 12345, hard: 67);
+        Assert.Same(mc.paneMainMenu, mc.PaneCurrent);
+        Assert.Equal("12,345", Currency().softText.text);
+        Assert.Equal("67", Currency().hardText.text);
+
+        Tap(mc.paneMainMenu, "OpenOptions");
+        Assert.True(mc.paneOptions.activeSelf);
+        Assert.False(mc.paneMainMenu.activeSelf);
+        PressBack();
+        Assert.False(mc.paneOptions.activeSelf);
+        Assert.True(mc.paneMainMenu.activeSelf);
+
+        Tap(mc.paneMainMenu, "OpenShop");
+        Assert.True(mc.paneShop.activeSelf);
+        PressBack();
+        Assert.False(mc.paneShop.activeSelf);
+        Assert.True(mc.paneMainMenu.activeSelf);
+
+        Tap(mc.paneMainMenu, "OpenGarage");
+        StepUntil(() => mc.paneGarage.activeSelf);
+        Assert.Same(mc.paneGarage, mc.PaneCurrent);
+        PressBack();
+        Assert.False(mc.paneGarage.activeSelf);
+        Assert.Same(mc.paneMainMenu, mc.PaneCurrent);
+
+        PressBack();
+        Assert.True(mc.popupTwoButtons.gameObject.activeSelf);
+        Tap(mc.popupTwoButtons.gameObject, "TwoButtonPopupRight");
+        Assert.False(mc.popupTwoButtons.gameObject.activeSelf);
+        Assert.True(mc.paneMainMenu.activeSelf);
+    }
+
+    [Fact]
+    public void FirstVisitAsksLanguageThenOffersTheDailyBonusWhichPaysOnce()
+    {
+        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
+        BootInRealTime();
+        var mc = MenuController.instance;
+        StepUntil(() => mc.popupLangTut.activeSelf);
+        PressBack();
+        Assert.Equal("en", PlayerPrefs.GetString("lang"));
+        Assert.True(mc.paneDaily.activeSelf);
+        Step(2);
+        var day1 = mc.paneDaily.GetComponent<DailyBonusController>().buttons[0];
+        Assert.Equal("500", day1.rewardText.text);
+        day1.OnTouchUp();
+        Assert.Equal(500m, ShopManager.instance.GetMoney());
+        Assert.Same(mc.paneMainMenu, mc.PaneCurrent);
+        Assert.Equal("500", Currency().softText.text);
+        Assert.False(mc.paneDaily.GetComponent<DailyBonusController>().ShowDaily());
+    }
+
+    [Fact]
+    public void StoryStageFromGarageSetsModeAndLocationAndLoadsTheRaceThroughTheLoader()
+    {
+        var mc = OpenMenu();
+        Tap(mc.paneMainMenu, "OpenGarage");
+        StepUntil(() => mc.paneGarage.activeSelf);
+        Tap(mc.garageController.buttonPlay, "OpenStageSelect");
+        Assert.True(mc.paneStageSelect.activeSelf);
+        Step(20);
+        var stage1 = mc.panStageCamera.mapStageControllers[1];
+        PlayerPrefs.SetInt("stage1", 0);
+        Tap(stage1.gameObject, "Pin");
+        Assert.Equal(1, StageController.s_currentStageID);
+        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
+        Assert.Equal(Global.SceneType.suburbs, Global.sceneType);
+        var menu = mc.paneStageMenu.GetComponent<StageMenu>();
+        Assert.True(menu.playButton.activeSelf);
+        Tap(menu.playButton, "PlayStage");
+        Assert.Equal("Hawaii_Final", Global.sceneToLoad);
+        Assert.NotNull(Global.loadingOperation);
+        Assert.Equal(1, Global.RacesPlayed);
+        StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+    }
+
+    [Fact]
+    public void ModeAndLocationChoiceStartsTheRaceAfterTheFirstAndLockedLocationsMustBeBought()
+    {
+        PlayerPrefs.SetInt("racesPlayed", 3);
+        var mc = OpenMenu(soft: 20000);
+        mc.Invoke("OpenModeSelect", 0f);
+        Step();
+        var two = mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.two_line);
+        two.OnTouchUp();
+        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
+        Assert.True(mc.paneSceneSelect.activeSelf);
+        Step(2);
+        var snow = mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[(int)Global.SceneType.snow];
+        snow.OnTouchUp();
+        Assert.True(mc.popupBuy.gameObject.activeSelf);
+        Tap(mc.popupBuy.gameObject, "BuyPopupConfirm");
+        Assert.Equal(5000m, ShopManager.instance.GetMoney());
+        Assert.Equal(1, PlayerPrefs.GetInt("snow"));
+        Assert.Equal(Global.SceneType.snow, Global.sceneType);
+        Assert.Equal("Snow_bis", Global.sceneToLoad);
+        StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+    }
+
+    [Fact]
+    public void FirstEverRaceAsksForSteeringBeforeStarting()
+    {
+        var mc = OpenMenu();
+        mc.Invoke("OpenModeSelect", 0f);
+        Step();
+        mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.one_line).OnTouchUp();
+        Step(2);
+        mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[1].OnTouchUp();
+        Assert.True(mc.paneControllsSelect.activeSelf);
+        Assert.Null(Global.loadingOperation);
+        Assert.Equal(Global.SceneType.desert, Global.sceneType);
+    }
+
+    [Fact]
+    public void OptionsChangeSteeringAndVolumesAndGraphicsAndKeepThem()
+    {
+        var mc = OpenMenu();
+        Tap(mc.paneMainMenu, "OpenOptions");
+        Step(2);
+        var options = mc.paneOptions.GetComponent<OptionsController>();
+        Tap(mc.paneOptions, "ToggleSteering");
+        Tap(mc.paneOptions, "ToggleSteering");
+        Assert.Equal(Translations.Get("button_settings_Steer_swipe"), options.textSteering.text);
+        foreach (var slider in mc.paneOptions.GetComponentsInChildren<Slider>())
+        {
+            var knob = slider.sliderButton.GetComponent<SliderButton>();
+            knob.OnTouchDown(Vector2.zero);
+            var bar = slider.sliderBar.transform.position;
+            knob.transform.position = new Vector3(bar.x + 95f, bar.y, bar.z);
+            Step();
+            knob.OnTouchUp();
+        }
+        Assert.Equal(0.975f, PlayerPrefs.GetFloat("musicValue"), 3);
+        Assert.Equal(0.975f, PlayerPrefs.GetFloat("soundValue"), 3);
+        Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
+        Assert.Equal(4, QualitySettings.GetQualityLevel());
+        PressBack();
+        Assert.Equal(2, PlayerPrefs.GetInt("steering"));
+    }
+
+    [Fact]
+    public void BlinkAndHeartbeatEffectsAnimateTheirObjectsOverFrames()
+    {
+        OpenMenu();
+        var blink = Scenes.Add<BlinkController>("Blink");
+        blink.totalTime = 0.5f;
+        var lamp = new GameObject("Lamp");
+        blink.gameObjects = new[] { lamp };
+        Step(10);
+        Assert.True(lamp.activeSelf);
+        Step(6);
+        Assert.False(lamp.activeSelf);
+        Step(15);
+        Assert.True(lamp.activeSelf);
+
+        var heart = Scenes.Add<HeartBit>("Heart");
+        Step(33);
+        Assert.NotEqual(Vector3.one, heart.transform.localScale);
+        Step(45);
+        Assert.Equal(1f, heart.transform.localScale.x, 2);
+    }
+
+    [Fact]
+    public void DebugToolsLogTheRaceToTheDayFileAndStayOutOfReleaseBuilds()
+    {
+        OpenMenu();
+        Global.playModeType = Global.PlayModeType.time_challenge;
+        Logger.Instance.StartRace();
+        Logger.Instance.Log("Cash = 1200\n");
+        Logger.Instance.Log("Cash = 300\n");
+        var file = System.IO.Path.Combine(Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd") + ".txt");
+        var lines = System.IO.File.ReadAllLines(file);
+        Assert.StartsWith("Race ID 1 [time_challenge]", lines[0]);
+        Assert.Equal("Cash = 1200", lines[1]);
+        Assert.StartsWith("Race ID 2 [time_challenge]", lines[2]);
+
+        var debug = Scenes.Add<DebugController>("DebugController");
+        Step();
+        Assert.True(debug == null);
+
+        GUI.pressed.Add("Unlock");
+        Assert.True(GUIGrid.Button(2, 3, "Unlock"));
+        Assert.False(GUIGrid.Button(2, 4, "Weather"));
+        GUI.pressed.Clear();
+    }
+}
+
+// Shared steps of the menu tests: a returning player's main menu, taps and the device's back key.
+public abstract class MenuTest : GameTest
+{
+    // A new process, as far as GameTest leaves it undone: the menu's flags in plain statics back to their
+    // initial values, and no static event handlers left on the last test's objects (PlayerLoop.Reset sends no OnDisable).
+    static readonly Type[] FlagHolders = { typeof(Global), typeof(MenuController), typeof(Multiplayer), typeof(MultiplayerStage),
+        typeof(StageController), typeof(StarterPack), typeof(TutorialController), typeof(GarageController) };
+
+    protected MenuTest()
+    {
+        foreach (var type in FlagHolders)
+        {
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            type.TypeInitializer?.Invoke(null, null);
+        }
+        foreach (var type in typeof(MenuController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral)
+                    f.SetValue(null, null);
+    }
+
+    // A player who has chosen a language, taken today's bonus and done the menu tutorial, on the main menu.
+    protected static MenuController OpenMenu(int soft = 0, int hard = 0)
+    {
+        PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
+        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
+        PlayerPrefs.SetInt("Money", soft);
+        PlayerPrefs.SetInt("Premium", hard);
+        bool firstVisit = PlayerPrefs.GetString("lang", "") == "";
+        BootInRealTime();
+        var mc = MenuController.instance;
+        if (firstVisit)
+        {
+            StepUntil(() => mc.popupLangTut.activeSelf);
+            PressBack();
+        }
+        Assert.True(mc.paneMainMenu.activeSelf);
+        return mc;
+    }
+
+    // The app closed and started again on the same save.
+    protected static void Restart()
+    {
+        PlayerPrefs.Save();
+        PlayerLoop.Reset();
+        Scenes.Register();
+    }
+
+    // Boot() with a wait bounded in real time: the kill-switch config is fetched from localhost, which
+    // answers (or fails) on the clock, not in frames.
+    protected static void BootInRealTime()
+    {
+        SceneManager.LoadScene(Scenes.First);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (MenuController.instance == null && clock.ElapsedMilliseconds < 5000)
+        {
+            Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        Assert.NotNull(MenuController.instance);
+        Step(5);
+    }
+
+    protected static CurrencyPanel Currency()
+    {
+        return UnityEngine.Object.FindObjectsOfType<CurrencyPanel>().Single();
+    }
+
+    // The device's back key, as MenuController reads it.
+    protected static void PressBack()
+    {
+        Input.keysDown.Add(KeyCode.Escape);
+        Step();
+        Input.keysDown.Remove(KeyCode.Escape);
+        Step();
+    }
+
+    // A finger down and up on the named button under root, then the frame its Invoke runs in.
+    protected static void Tap(GameObject root, string name)
+    {
+        var target = root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+        var multi = target.GetComponent<Multitouchable>();
+        if (multi != null) { multi.OnTouchDown(Vector3.zero); multi.OnTouchUp(); }
+        else { var touch = target.GetComponent<Touchable>(); touch.OnTouchDown(Vector2.zero); touch.OnTouchUp(); }
+        Step();
+    }
+}

@@ -1,0 +1,184 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+// Jobs 17 (multiplayer ghost race) and 18 (leaderboards and achievements) through the sign-in stand-in.
+public class MultiplayerTests : GameTest
+{
+    const string Board = "leaderboard_multiplayer_1";
+
+    public MultiplayerTests()
+    {
+        ProgressTests.FreshStatics();
+        ProgressTests.RegisterProgressParts();
+        PlayerPrefs.SetString("lang", "en");
+        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
+        PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+        SocialStandIn.Ascending.Add(Board);
+    }
+
+    // The stage map opened and stage 1's pin touched, as the player does; the opponent search starts.
+    static MultiplayerStage OpenStageOne()
+    {
+        Boot();
+        var mc = MenuController.instance;
+        mc.OpenStageSelect();
+        Step(20);
+        var pin = mc.panStageCamera.mapStageControllers[0].GetComponentsInChildren<GameButton>().First(b => b.methodName == "SelectStage");
+        pin.OnTouchDown(Vector3.zero);
+        pin.OnTouchUp();
+        Step(2);
+        return mc.paneStageMenu.GetComponent<MultiplayerStage>();
+    }
+
+    static long Packed(float seconds, int power, int car) { return (long)(seconds * 1000) * 10000000L + power * 100 + car; }
+
+    [Fact]
+    public void SignedInSearchFindsBotRacedAsGhostAndTheResultIsReported()
+    {
+        SocialStandIn.SignIn("Rider");
+        var stage = OpenStageOne();
+        StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
+        var bot = Multiplayer.online;
+        Assert.True(bot.bot && bot.isMultiplayerReady());
+        Assert.Contains(bot.power.Value, new[] { 100, 105 });
+        Assert.Equal(bot.getName(), stage.NameOnlinePlayer.text);
+        Assert.False(stage.NoLogin.activeSelf);
+
+        var play = stage.GetComponentsInChildren<ButtonMultiplayer>().First();
+        play.OnTouchUp();
+        StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
+        Assert.NotNull(StageDistanceMultiplayerLine.Instance);
+        Step(60);
+        Assert.True(GameInterface.instance.statisticsMultiplayer.percentage > 0f);
+
+        var game = GameController.instance;
+        game.raceTime = 40f; // a full stage's ride; a result under 25 s is not reported
+        var pos = game.playerObj.transform.position;
+        game.playerObj.transform.position = new Vector3(game.StartPlayerCarPosition + 5000f * 1.33f, pos.y, pos.z);
+        StepUntil(() => GameInterface.instance.resultWindow.gameObject.activeSelf, 60);
+        var score = SocialStandIn.Scores[Board].Single();
+        Assert.Equal("Rider", score.userID);
+        Assert.Equal(Packed(game.raceTime, Multiplayer.local.power.Value, 0) / 10000000L, score.value / 10000000L);
+    }
+
+    [Fact]
+    public void OpponentIsTheClosestPlayerRankedAboveYou()
+    {
+        SocialStandIn.SignIn("Rider");
+        SocialStandIn.AddScore(Board, "Ace", Packed(40f, 150, 2));
+        SocialStandIn.AddScore(Board, "Bob", Packed(45f, 120, 1));
+        SocialStandIn.AddScore(Board, "Rider", Packed(50f, 100, 0));
+        SocialStandIn.AddScore(Board, "Cid", Packed(60f, 90, 0));
+        var stage = OpenStageOne();
+        StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
+        var online = Multiplayer.online;
+        Assert.False(online.bot);
+        Assert.Equal("Bob", online.getName());
+        Assert.Equal(45f, online.raceTime.Value, 2);
+        Assert.Equal(120, online.power.Value);
+        Assert.Equal(1, online.carID.Value);
+        Assert.Equal(3, Multiplayer.local.position);
+        Assert.True(stage.ComparisonUp.activeSelf);
+        Assert.Equal("1", stage.ComparisonText.text);
+    }
+
+    [Fact]
+    public void SignedOutSearchOffersLoginAndSearchesAgainOnceSignedIn()
+    {
+        var stage = OpenStageOne();
+        Assert.True(stage.NoLogin.activeSelf);
+        Assert.False(stage.OnlinePlayer.activeSelf);
+        Assert.Null(Multiplayer.online);
+
+        stage.GetComponent<StageMenu>().LoginButton(); // the service's sign-in opens; the player signs in
+        Step();
+        Assert.Null(Multiplayer.online);
+        SocialStandIn.SignIn("Rider");
+        stage.SignedInEvent(); // the service's signed-in event
+        StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
+        Assert.False(stage.NoLogin.activeSelf);
+        Assert.True(Multiplayer.online.isMultiplayerReady());
+    }
+
+    [Fact]
+    public void OfflineSearchSaysSoAndFindsNoOpponent()
+    {
+        SocialStandIn.SignIn("Rider");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        var stage = OpenStageOne();
+        Step(30);
+        Assert.True(stage.Offline.activeSelf);
+        Assert.False(stage.OnlinePlayer.activeSelf);
+        Assert.Null(Multiplayer.online);
+    }
+
+    // An endless one-line race ended with a score: results save the record and report it when signed in.
+    static void OneLineRaceWithScore(float score)
+    {
+        Boot();
+        Global.playModeType = Global.PlayModeType.one_line;
+        Global.isStoryMode = false;
+        MenuController.instance.StartGame();
+        StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
+        GameController.instance.score = score;
+        GameInterface.instance.OpenResultWindow();
+        Step(2);
+    }
+
+    [Fact]
+    public void NewRecordIsReportedToTheLeaderboardWhenSignedIn()
+    {
+        SocialStandIn.SignIn("Rider");
+        PlayerPrefs.SetInt("scoreOneWay", 20000);
+        OneLineRaceWithScore(30000f);
+        Assert.Equal(30000, PlayerPrefs.GetInt("scoreOneWay"));
+        Assert.Equal(30000, SocialStandIn.Scores["leaderboard_OneWay"].Single(s => s.userID == "Rider").value);
+        Assert.Contains("achievement_Points25", SocialStandIn.Achievements.Keys);
+        Assert.Contains("achievement_Points10", SocialStandIn.Achievements.Keys);
+        Assert.DoesNotContain("achievement_Points55", SocialStandIn.Achievements.Keys);
+    }
+
+    [Fact]
+    public void SignedOutRecordStaysLocal()
+    {
+        OneLineRaceWithScore(30000f);
+        Assert.Equal(30000, PlayerPrefs.GetInt("scoreOneWay"));
+        Assert.False(SocialStandIn.Scores.ContainsKey("leaderboard_OneWay"));
+        Assert.Empty(SocialStandIn.Achievements);
+    }
+
+    [Fact]
+    public void ProfileShowsTheSignedInPlayerAndSavedRecords()
+    {
+        SocialStandIn.SignIn("Rider");
+        PlayerPrefs.SetInt("scoreOneWay", 30000);
+        PlayerPrefs.SetFloat("maxSpeed", 187.5f);
+        Boot();
+        var profile = Object.FindObjectOfType<PlayerProfile>();
+        profile.ShowProfile();
+        Step(2);
+        var texts = profile.GetComponentsInChildren<TextMesh>(true).ToDictionary(t => t.name, t => t.text);
+        Assert.Equal("Rider", texts["_Nickname"]);
+        Assert.Equal("30000", texts["_OneWayScore"]);
+        Assert.Equal(187.5f.ToString("0.0 km/h"), texts["_HighestSpeed"]);
+        MenuController.instance.Back();
+        Assert.False(profile.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ChosenAvatarIsSavedAndMarked()
+    {
+        Boot();
+        var popup = MenuController.instance.avatarPopup;
+        popup.Show();
+        Step(2);
+        Assert.True(popup.avatarButtons[0].selection.activeSelf);
+        popup.avatarButtons[2].Choose();
+        Assert.Equal(2, PlayerPrefs.GetInt("playerAvatarID"));
+        Assert.True(popup.avatarButtons[2].selection.activeSelf);
+        Assert.False(popup.avatarButtons[0].selection.activeSelf);
+        Assert.Same(popup.avatarSprites[2], popup.avatarButtons[2].avatar.sprite);
+    }
+}
