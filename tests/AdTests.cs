@@ -4,7 +4,7 @@ using Xunit;
 
 // Job 19: interstitials and rewarded videos are asked of the Android ad SDK by the ads sheet's rules
 // (entry_session_counter 2, ingame_session_counter 1, ingame_rotation_start 2, ingame_rotation_counter 3).
-public class AdTests : FreshStartTest
+public class AdTests : GameTest
 {
     static int Money { get { return VirtualCurrencyManager.GetCurrencyBalance("Money"); } }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 3: choosing a language switches every label's text to that language's strings.
-public class LocalizationTests : FreshStartTest
+public class LocalizationTests : GameTest
 {
     // A label as the menus hold them: a LocalizedLabel drawing into its TextMesh.
     static LocalizedLabel Label(string id, params string[] args)

@@ -46,7 +46,7 @@ public class MenuTests : MenuTest
     public void FirstVisitAsksLanguageThenOffersTheDailyBonusWhichPaysOnce()
     {
         PlayerPrefs.SetInt("MenuTutorialProgress", 2);
-        BootInRealTime();
+        Boot();
         var mc = MenuController.instance;
         StepUntil(() => mc.popupLangTut.activeSelf);
         PressBack();
@@ -200,25 +200,6 @@ public class MenuTests : MenuTest
 // Shared steps of the menu tests: a returning player's main menu, taps and the device's back key.
 public abstract class MenuTest : GameTest
 {
-    // A new process, as far as GameTest leaves it undone: the menu's flags in plain statics back to their
-    // initial values, and no static event handlers left on the last test's objects (PlayerLoop.Reset sends no OnDisable).
-    static readonly Type[] FlagHolders = { typeof(Global), typeof(MenuController), typeof(Multiplayer), typeof(MultiplayerStage),
-        typeof(StageController), typeof(StarterPack), typeof(TutorialController), typeof(GarageController) };
-
-    protected MenuTest()
-    {
-        foreach (var type in FlagHolders)
-        {
-            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
-        }
-        foreach (var type in typeof(MenuController).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
-            foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-                if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly && !f.IsLiteral)
-                    f.SetValue(null, null);
-    }
-
     // A player who has chosen a language, taken today's bonus and done the menu tutorial, on the main menu.
     protected static MenuController OpenMenu(int soft = 0, int hard = 0)
     {
@@ -227,7 +208,7 @@ public abstract class MenuTest : GameTest
         PlayerPrefs.SetInt("Money", soft);
         PlayerPrefs.SetInt("Premium", hard);
         bool firstVisit = PlayerPrefs.GetString("lang", "") == "";
-        BootInRealTime();
+        Boot();
         var mc = MenuController.instance;
         if (firstVisit)
         {
@@ -236,29 +217,6 @@ public abstract class MenuTest : GameTest
         }
         Assert.True(mc.paneMainMenu.activeSelf);
         return mc;
-    }
-
-    // The app closed and started again on the same save.
-    protected static void Restart()
-    {
-        PlayerPrefs.Save();
-        PlayerLoop.Reset();
-        Scenes.Register();
-    }
-
-    // Boot() with a wait bounded in real time: the kill-switch config is fetched from localhost, which
-    // answers (or fails) on the clock, not in frames.
-    protected static void BootInRealTime()
-    {
-        SceneManager.LoadScene(Scenes.First);
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (MenuController.instance == null && clock.ElapsedMilliseconds < 5000)
-        {
-            Step();
-            System.Threading.Thread.Sleep(1);
-        }
-        Assert.NotNull(MenuController.instance);
-        Step(5);
     }
 
     protected static CurrencyPanel Currency()

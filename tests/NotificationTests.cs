@@ -5,7 +5,7 @@ using Xunit;
 
 // Job 20: the game schedules and removes its local notifications through the platform's setter, which on
 // Android hands them to the notification plugin (the Android stand-in records the calls).
-public class NotificationTests : FreshStartTest
+public class NotificationTests : GameTest
 {
     const string Plugin = "com.syrivex.notifications.NotificationUnityPlugin";
 

@@ -12,16 +12,6 @@ public abstract class RaceTest : GameTest, IDisposable
 
     protected RaceTest()
     {
-        // Value statics live on between tests in one process; Unity starts each run with their initial values.
-        ReviveWindow.CanRevive = true;
-        TutorialController.tutorialOn = false;
-        TutorialController.steeringChosen = false;
-        MIVEFEN.Ads.AdManagerBase<AdManager>.blockUI = false;
-        OneWheelDrivingButton.ResetTimer();
-        GarageController.selectedCarIndex = 0;
-        Global.KIllSwitchFirstSesion = true;
-        // the kill-switch config "downloads" from the shipped file, so no test waits on a refused connection
-        KIllSwitch.configUrl = new Uri(System.IO.Path.Combine(Application.dataPath, "Resources", "killswitch.json")).AbsoluteUri;
         Application.logMessageReceived += OnLog;
     }
 

@@ -4,7 +4,7 @@ using Xunit;
 
 // Job 21: the rate window shows after a race when its conditions hold (apprater_cond_gamesession 3,
 // apprater_cond_game_counter 5, trigger race_finished) and remembers the answer.
-public class RaterTests : FreshStartTest
+public class RaterTests : GameTest
 {
     static GameObject Window { get { return RaterManager.instance.raterWindow; } }
 

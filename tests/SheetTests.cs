@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 2: game parameters from the sheets, shipped in Resources or downloaded from a URL that points at this machine.
-public class SheetTests : FreshStartTest
+public class SheetTests : GameTest
 {
     string Folder(string name)
     {

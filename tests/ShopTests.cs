@@ -71,7 +71,7 @@ public class ShopTests : MenuTest
         Assert.Equal(1000m, ShopManager.instance.GetMoney());
         Assert.True(CarInfo.Load(CarsData.instance.cars[1]).available);
 
-        Restart();
+        CloseGame();
         OpenMenu(soft: 1000);
         Assert.Equal(1000m, ShopManager.instance.GetMoney());
     }
@@ -98,7 +98,7 @@ public class ShopTests : MenuTest
         CarsData.carsInfo[1].Save();
         PlayerPrefs.SetInt("stage4", 1);
         PlayerPrefs.SetInt("version1.10helper4", 1);
-        Restart();
+        CloseGame();
         var mc = OpenMenu();
         Assert.Equal(CarsData.instance.cars[2].displayName, mc.freeBikePopup.bikeName.text);
         Assert.True(CarInfo.Load(CarsData.instance.cars[2]).available);
