@@ -20,6 +20,7 @@ public static partial class Scenes
         ui.gameObject.AddComponent<TouchManager>();
         ui.gameObject.AddComponent<MultiTouchManager>();
         Add<LUTSystem.SceneLUT>("SceneLUT");
+        Add<Multiplayer>("Multiplayer");
         var board = Add<LeaderboardUI>("LeaderboardUI");
         SetField(board, "_Fields", Many<FieldUI>("Field", board.transform, 3));
         SetField(board, "_Pages", Many<SpriteRenderer>("Page", board.transform, 3));
@@ -116,16 +117,24 @@ public static partial class Scenes
         Touch("Close", packPopup.transform, packPopup, "Hide");
         mc.freeBikePopup = HiddenAdd<FreeBikePopup>("freeBikePopup", m);
         Touch("Claim", mc.freeBikePopup.transform, mc.freeBikePopup, "Claim");
-        mc.avatarPopup = HiddenAdd<AvatarPopup>("avatarPopup", m);
-        mc.playerLevelWindow = Add<PlayerLevelWindow>("PlayerLevelWindow", m);
-        mc.playerLevelWindow.playerLevelWindow = Obj("playerLevelWindow", mc.playerLevelWindow.transform, false);
-        mc.playerLevelWindow.watchVideoButton = Obj("watchVideoButton", mc.playerLevelWindow.transform);
-        mc.playerLevelWindow.watchVideoButton.AddComponent<BoxCollider>();
+        var avatars = mc.avatarPopup = HiddenAdd<AvatarPopup>("avatarPopup", m);
+        avatars.avatarButtons = Many<AvatarButton>("AvatarButton", avatars.transform, 3);
+        avatars.avatarSprites = Sprites(3);
+        var level = mc.playerLevelWindow = Add<PlayerLevelWindow>("PlayerLevelWindow", m);
+        level.playerLevelWindow = Obj("playerLevelWindow", level.transform, false);
+        level.watchVideoButton = Touch("watchVideoButton", level.transform, level, "WatchVideo").gameObject;
+        // the level-up window's prefabs: a spin box, and the reward pictures named after the sheets' picture ids
         var spinBox = Resources.Load<GameObject>("Prefabs/PlayerLevel/spin_box_player_level_current");
         if (spinBox.GetComponent<PlayerLevelSpinBox>() == null) spinBox.AddComponent<PlayerLevelSpinBox>();
+        var grafs = Resources.Load<GameObject>("Prefabs/PlayerLevel/PlayerLevelRewardGrafMap");
+        if (grafs.GetComponent<PlayerLevelRewardGrafMap>() == null)
+            grafs.AddComponent<PlayerLevelRewardGrafMap>().rewardGraf = Array.ConvertAll(
+                new[] { "cash_small", "cash_medium", "cash_big", "gold_small", "gold_medium", "bike" }, id => Obj(id, grafs.transform));
         mc.playerLevelUpBarItem = Add<PlayerLevelUpBarItem>("PlayerLevelUpBarItem", m);
-        mc.menuTutorialController = Add<MenuTutorialControler>("MenuTutorialController", m);
-        SetField(mc.menuTutorialController, "buyPopup", mc.popupBuy.gameObject);
+        var tutorial = mc.menuTutorialController = Add<MenuTutorialControler>("MenuTutorialController", m);
+        SetField(tutorial, "buyPopup", mc.popupBuy.gameObject);
+        foreach (var hidden in new[] { "handPlayMenu", "handGarage", "handStageMode", "handPlay", "handGarageSpeed", "handGarageSpeedBuy", "blendSelectStageUI", "privacyPolicy" })
+            SetField(tutorial, hidden, Obj(hidden, tutorial.transform, false));
     }
 
     static void BuildGarage(MenuController mc)
@@ -188,9 +197,16 @@ public static partial class Scenes
             Touch("Pin", stage.transform, stage, "SelectStage");
         });
 
+        // the tutorial waits for the map's content to show and plays its slide-in
+        var content = Obj("stageMenuContent", mc.paneStageSelect.transform).AddComponent<Animation>();
+        content.clip = new AnimationClip { name = "StageMenuIn" };
+        SetField(mc.menuTutorialController, "stageMenuContent", content.gameObject);
+
         var side = mc.paneStageMenu = Obj("paneStageMenu", mc.transform);
-        side.AddComponent<MultiplayerStage>();
+        var multiplayer = side.AddComponent<MultiplayerStage>();
         var menu = side.AddComponent<StageMenu>();
+        multiplayer.NoLogin = Obj("NoLogin", side.transform, false);
+        Touch("LoginButton", multiplayer.NoLogin.transform, menu, "LoginButton");
         SetField(menu, "_ModesIcons", Sprites(Enum.GetValues(typeof(Global.PlayModeType)).Length));
         SetField(menu, "_MapImages", Sprites(Enum.GetValues(typeof(Global.SceneType)).Length));
         SetField(menu, "_spawnedCar", mc._spawnedCar);
@@ -254,6 +270,8 @@ public static partial class Scenes
         SetField(daily, "rewardSprites", Sprites(3));
         var quest = Touchable<DailyQuest>("DailyQuest", mc.paneMainMenu.transform);
         quest.DailyCountdowns = Many<TextMesh>("DailyCountdown", quest.transform, 2);
+        Wire(quest.gameObject.AddComponent<GameButton>(), quest, "PlayDailyQuest");
+        quest.watchVideoButton = Touch("watchVideoButton", quest.transform, quest, "WatchVideo").gameObject;
     }
 
     // Scene-building helpers: a plain object, an inactive component, a touchable on the UI layer with its box,

@@ -46,6 +46,7 @@ public static partial class Scenes
         SetField(carCamera, "_TurnRotation", AnimationCurve.Linear(0f, 0f, 1f, 1f));
         game.carCamera = carCamera;
         Add<EngineSoundController>("EngineSound").engineSource = Add<AudioSource>("EngineSource");
+        Add<Multiplayer>("Multiplayer");
 
         BuildInterface();
     }
@@ -123,6 +124,13 @@ public static partial class Scenes
         summary.buttons = Results("StageResultWindow", summary.transform).GetComponentsInChildren<GameButton>().Select(b => b.gameObject).ToArray();
         foreach (var button in summary.buttons) button.SetActive(false);
         SetField(results, "_StageSummary", summary);
+        SetField(summary, "singleplayer", Obj("singleplayer", summary.transform, false));
+        var versus = Add<MultiplayerStageSummary>("multiplayer", summary.transform);
+        Texts(versus);
+        foreach (var logo in new[] { "Logo1", "Logo2" }) SetField(versus, logo, Add<SpriteRenderer>(logo, versus.transform).gameObject);
+        foreach (var blend in new[] { "Blenda1", "Blenda2" }) SetField(versus, blend, Add<MeshRenderer>(blend, versus.transform).gameObject);
+        versus.gameObject.SetActive(false);
+        SetField(summary, "multiplayer", versus.gameObject);
         SetField(results, "_ResultBonusWindow", Add<ResultBonusWindow>("ResultBonusWindow", results.transform));
         foreach (Transform window in results.transform) window.gameObject.SetActive(false);
         results.gameObject.SetActive(false);
@@ -154,6 +162,7 @@ public static partial class Scenes
             daily.dailyMaxRewardsController.maxRewarsdPrefab.AddComponent<DailyMaxRewardController>();
         daily.superSaleBike = Add<SuperSaleBike>("SuperSaleBike", daily.transform);
         daily.superSaleBike.dailyQuestSummaryController = daily;
+        Touch("BackToMenu", daily.transform, daily, "BackToMenu");
         daily.gameObject.SetActive(false);
         ui.dailyQuestSummaryController = daily;
     }

@@ -35,7 +35,6 @@ public static partial class Scenes
         sound.gamePlayMusicAudioClips = Clips(4);
         sound.overtakeSounds = Clips(3);
         sound.sharpTurnSounds = Clips(2);
-        Add<PlayerLevelManager>("PlayerLevelManager");
         Add<ShopManager>("ShopManager");
         var rater = Add<RaterManager>("RaterManager");
         var window = Add<RaterWindow>("RaterWindow", rater.transform);
@@ -48,7 +47,6 @@ public static partial class Scenes
         Add<MIVEFEN.Rater.Controller.DownloadManager>("DownloadManager");
         Add<GPSManager>("GPSManager");
         Add<Notifications>("Notifications");
-        Add<Multiplayer>("Multiplayer");
         Add<Connectivity>("Connectivity");
     }
 

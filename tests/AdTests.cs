@@ -21,6 +21,7 @@ public class AdTests : GameTest
         Assert.Equal(money, Money);
         AdVedioCallBack.Instance.handleResult("1");
         Assert.Equal(money + 2000, Money);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -45,6 +46,7 @@ public class AdTests : GameTest
         PlayerPrefs.SetInt("noAds", 0);
         Assert.True(ads.TryShowIngame());
         Assert.Equal(2, AndroidJavaObject.calls.Count(c => c.methodName == "showFullAd"));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -62,5 +64,6 @@ public class AdTests : GameTest
         Step(3);
         Assert.True(loader == null);
         Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
+        Assert.Empty(Exceptions);
     }
 }

@@ -18,15 +18,15 @@ public class BootTests : GameTest
         PlayerPrefs.SetInt("graphics", 2);
         PlayerPrefs.SetString("lang", "de");
         Boot();
-        Assert.DoesNotContain(Exceptions, e => e.StartsWith(Scenes.First + ":"));
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         Assert.Equal("ZURÜCK", Translations.Get("button_back"));
         Assert.True(CarsData.IsInitialized);
         Assert.True(KIllSwitch.dailyUpdate);
-        Assert.Equal(5, DailyQuestsManager.GetMaxDeilyRewards().Length);
+        Assert.Equal(14, DailyQuestsManager.GetMaxDeilyRewards().Length);
         Assert.NotEqual("", PlayerPrefs.GetString("rowStartDateInString", ""));
         Assert.Equal(1, Global.SessionsCount);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -43,5 +43,6 @@ public class BootTests : GameTest
         Boot();
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(2, Global.SessionsCount);
+        Assert.Empty(Exceptions);
     }
 }

@@ -57,6 +57,7 @@ public class GarageTests : MenuTest
         Assert.False(mc.popupBuy.gameObject.activeSelf);
         Assert.Equal(1, Saved(1).speed);
         Assert.Equal(800m, ShopManager.instance.GetMoney());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -79,6 +80,7 @@ public class GarageTests : MenuTest
         Assert.Equal(50000m, ShopManager.instance.GetMoney());
         Assert.False(Saved(1).available);
         Assert.Equal(1, PlayerPrefs.GetInt("car"));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -94,6 +96,7 @@ public class GarageTests : MenuTest
         Assert.True(bike.available);
         Assert.Equal(2, bike.totalLives);
         Assert.Equal(1, bike.extraTime);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -110,5 +113,6 @@ public class GarageTests : MenuTest
         Assert.Equal(0, Saved(0).color);
         var bike = garage.carsObject.GetComponentInChildren<GarageCar>();
         Assert.Equal(CarsData.instance.cars[0].paintColors[0], bike.renderer.material.GetColor("_Color"));
+        Assert.Empty(Exceptions);
     }
 }

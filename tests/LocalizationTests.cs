@@ -59,6 +59,7 @@ public class LocalizationTests : GameTest
         CloseGame();
         Boot();
         Assert.Equal("ZURÜCK", Label("button_back").text);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -73,5 +74,6 @@ public class LocalizationTests : GameTest
         Assert.Equal("BACK", back.text);
         Assert.Equal("#ARGH", Label("no_such_string").text);
         Assert.Equal("#FOARGH", Label("info_motocycle_power", "1").text);
+        Assert.Empty(Exceptions);
     }
 }

@@ -40,6 +40,7 @@ public class MenuTests : MenuTest
         Tap(mc.popupTwoButtons.gameObject, "TwoButtonPopupRight");
         Assert.False(mc.popupTwoButtons.gameObject.activeSelf);
         Assert.True(mc.paneMainMenu.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -60,6 +61,7 @@ public class MenuTests : MenuTest
         Assert.Same(mc.paneMainMenu, mc.PaneCurrent);
         Assert.Equal("500", Currency().softText.text);
         Assert.False(mc.paneDaily.GetComponent<DailyBonusController>().ShowDaily());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -84,6 +86,7 @@ public class MenuTests : MenuTest
         Assert.NotNull(Global.loadingOperation);
         Assert.Equal(1, Global.RacesPlayed);
         StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -107,6 +110,7 @@ public class MenuTests : MenuTest
         Assert.Equal(Global.SceneType.snow, Global.sceneType);
         Assert.Equal("Snow_bis", Global.sceneToLoad);
         StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -121,6 +125,7 @@ public class MenuTests : MenuTest
         Assert.True(mc.paneControllsSelect.activeSelf);
         Assert.Null(Global.loadingOperation);
         Assert.Equal(Global.SceneType.desert, Global.sceneType);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -148,6 +153,7 @@ public class MenuTests : MenuTest
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         PressBack();
         Assert.Equal(2, PlayerPrefs.GetInt("steering"));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -170,6 +176,7 @@ public class MenuTests : MenuTest
         Assert.NotEqual(Vector3.one, heart.transform.localScale);
         Step(45);
         Assert.Equal(1f, heart.transform.localScale.x, 2);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -194,6 +201,7 @@ public class MenuTests : MenuTest
         Assert.True(GUIGrid.Button(2, 3, "Unlock"));
         Assert.False(GUIGrid.Button(2, 4, "Weather"));
         GUI.pressed.Clear();
+        Assert.Empty(Exceptions);
     }
 }
 

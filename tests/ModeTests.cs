@@ -17,6 +17,7 @@ public class ModeTests : RaceTest
         StepUntil(() => Game.gameOver, 10);
         StepUntil(() => UI.reviveWindow.gameObject.activeSelf, 10);
         Assert.Equal("0", UI.timeText.text);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -32,6 +33,7 @@ public class ModeTests : RaceTest
         Step(30);
         Assert.Equal(90f, Game.gameTime);
         Assert.Equal(0f, Game.oppositeDirectionTime);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -49,6 +51,7 @@ public class ModeTests : RaceTest
         Assert.Contains("+400", FloatingTexts());
         Step(20);
         Assert.True(Game.oppositeDirectionTime > 0.3f && Game.wrongWayDistance > 0f);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -68,6 +71,7 @@ public class ModeTests : RaceTest
         Step(10);
         wheelie.OnTouchDown(Vector3.zero);
         Assert.False(OneWheelDrivingButton.IsOnOneWheel);
+        Assert.Empty(Exceptions);
     }
 
     // Story stage 3 (index 2) is a time challenge with time gates and an overtake mission, picked on the menu's map.
@@ -94,6 +98,7 @@ public class ModeTests : RaceTest
         Assert.Equal(1, StageController.Current.Overtake.Progress);
         Assert.Equal("1/" + StageController.Current.Overtake.Condition, StageController.Current.Overtake.UI.GetComponentsInChildren<TextMesh>(true).Select(t => t.text).First(t => t.Contains("/")));
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 
     // The daily race, started from the menu's daily quest: its gates add time and reaching its distance ends it.
@@ -120,6 +125,7 @@ public class ModeTests : RaceTest
         Assert.True(Game.gameOver);
         Assert.True(UI.dailyQuestSummaryController.gameObject.activeSelf);
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -160,5 +166,6 @@ public class ModeTests : RaceTest
         Assert.True(Game.GameStarted);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorialAutoButtons"));
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 }

@@ -10,8 +10,6 @@ public class MultiplayerTests : GameTest
 
     public MultiplayerTests()
     {
-        ProgressTests.FreshStatics();
-        ProgressTests.RegisterProgressParts();
         PlayerPrefs.SetString("lang", "en");
         PlayerPrefs.SetInt("MenuTutorialProgress", 2);
         PlayerPrefs.SetInt("tutorialAutoTilt", 1);
@@ -61,6 +59,10 @@ public class MultiplayerTests : GameTest
         var score = SocialStandIn.Scores[Board].Single();
         Assert.Equal("Rider", score.userID);
         Assert.Equal(Packed(game.raceTime, Multiplayer.local.power.Value, 0) / 10000000L, score.value / 10000000L);
+        StepUntil(() => Object.FindObjectOfType<MultiplayerStageSummary>() != null, 300);
+        var versus = Object.FindObjectOfType<MultiplayerStageSummary>();
+        Assert.Equal(new[] { Multiplayer.local.getName(), bot.getName() }.OrderBy(n => n), new[] { versus.name1.text, versus.name2.text }.OrderBy(n => n));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -82,6 +84,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal(3, Multiplayer.local.position);
         Assert.True(stage.ComparisonUp.activeSelf);
         Assert.Equal("1", stage.ComparisonText.text);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -92,14 +95,14 @@ public class MultiplayerTests : GameTest
         Assert.False(stage.OnlinePlayer.activeSelf);
         Assert.Null(Multiplayer.online);
 
-        stage.GetComponent<StageMenu>().LoginButton(); // the service's sign-in opens; the player signs in
-        Step();
+        Touch(stage.NoLogin.transform.Find("LoginButton")); // the service's sign-in opens; the player signs in
         Assert.Null(Multiplayer.online);
         SocialStandIn.SignIn("Rider");
         stage.SignedInEvent(); // the service's signed-in event
         StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
         Assert.False(stage.NoLogin.activeSelf);
         Assert.True(Multiplayer.online.isMultiplayerReady());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -112,6 +115,7 @@ public class MultiplayerTests : GameTest
         Assert.True(stage.Offline.activeSelf);
         Assert.False(stage.OnlinePlayer.activeSelf);
         Assert.Null(Multiplayer.online);
+        Assert.Empty(Exceptions);
     }
 
     // An endless one-line race ended with a score: results save the record and report it when signed in.
@@ -138,6 +142,7 @@ public class MultiplayerTests : GameTest
         Assert.Contains("achievement_Points25", SocialStandIn.Achievements.Keys);
         Assert.Contains("achievement_Points10", SocialStandIn.Achievements.Keys);
         Assert.DoesNotContain("achievement_Points55", SocialStandIn.Achievements.Keys);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -147,6 +152,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal(30000, PlayerPrefs.GetInt("scoreOneWay"));
         Assert.False(SocialStandIn.Scores.ContainsKey("leaderboard_OneWay"));
         Assert.Empty(SocialStandIn.Achievements);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -165,6 +171,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal(187.5f.ToString("0.0 km/h"), texts["_HighestSpeed"]);
         MenuController.instance.Back();
         Assert.False(profile.gameObject.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -180,5 +187,6 @@ public class MultiplayerTests : GameTest
         Assert.True(popup.avatarButtons[2].selection.activeSelf);
         Assert.False(popup.avatarButtons[0].selection.activeSelf);
         Assert.Same(popup.avatarSprites[2], popup.avatarButtons[2].avatar.sprite);
+        Assert.Empty(Exceptions);
     }
 }

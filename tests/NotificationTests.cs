@@ -22,6 +22,7 @@ public class NotificationTests : GameTest
         Assert.Contains(AndroidJavaObject.calls, c => c.methodName == "<init>" && c.className.EndsWith("NotifData") && (string)c.args[0] == reminder.ToString());
         Notifications.instance.RemoveNotification(1);
         Assert.True(Called("removeNotificationByID", 1));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -36,5 +37,6 @@ public class NotificationTests : GameTest
         new InGameTSVManager.StarterPack { ID = 9, DisplayDuration = DateTime.Today.AddDays(1).AddHours(4) - DateTime.Now }.SetHideDate();
         Assert.Equal(1, Scheduled);
         Assert.Equal("1", PlayerPrefs.GetString("shouldIncreaseHideDate"));
+        Assert.Empty(Exceptions);
     }
 }

@@ -2,123 +2,24 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 12 (daily quests), 13 (daily bonus), 14 (player level) and 16's menu tutorial.
 public class ProgressTests : GameTest
 {
-    public ProgressTests()
-    {
-        FreshStatics();
-        RegisterProgressParts();
-    }
-
-    internal static void RegisterProgressParts()
-    {
-        KIllSwitch.configUrl = "file:///nonexistent/killswitch.json"; // no wait on a real request; the shipped config applies
-        SceneManager.AddSceneBuilder(Scenes.First, FirstWithProgressParts);
-        SceneManager.AddSceneBuilder("MainMenu", MainMenuWithProgressParts);
-    }
-
-    // Host/Scenes.cs leaves the first scene's Multiplayer to be destroyed with the scene; it must live on (to move there).
-    static void FirstWithProgressParts()
-    {
-        typeof(Scenes).GetMethod("BuildFirst", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-        UnityEngine.Object.DontDestroyOnLoad(UnityEngine.Object.FindObjectOfType<Multiplayer>().gameObject);
-    }
-
-    // Parts of the MainMenu scene that Host/Scenes.MainMenu.cs doesn't set yet (to move there): the level-up
-    // window's video button box and its spin-box and reward-picture prefabs, the menu tutorial's hands (hidden),
-    // stage-map content (an Animation with a clip) and buy popup, and the avatar popup's buttons.
-    internal static void MainMenuWithProgressParts()
-    {
-        typeof(Scenes).GetMethod("BuildMainMenu", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-        var mc = UnityEngine.Object.FindObjectOfType<MenuController>();
-        var window = mc.playerLevelWindow;
-        if (window.watchVideoButton == null)
-        {
-            window.watchVideoButton = new GameObject("watchVideoButton");
-            window.watchVideoButton.transform.SetParent(window.transform, false);
-            window.watchVideoButton.AddComponent<BoxCollider>();
-        }
-        var spin = (GameObject)Resources.Load("Prefabs/PlayerLevel/spin_box_player_level_current");
-        if (spin.GetComponent<PlayerLevelSpinBox>() == null) spin.AddComponent<PlayerLevelSpinBox>();
-        var grafs = (GameObject)Resources.Load("Prefabs/PlayerLevel/PlayerLevelRewardGrafMap");
-        if (grafs.GetComponent<PlayerLevelRewardGrafMap>() == null)
-            grafs.AddComponent<PlayerLevelRewardGrafMap>().rewardGraf = new[] { "cash_small", "cash_medium", "cash_big", "gold_small", "gold_medium", "bike" }
-                .Select(n => { var g = new GameObject(n); g.transform.SetParent(grafs.transform, false); return g; }).ToArray();
-        var tutorial = mc.menuTutorialController;
-        if (Field<GameObject>(tutorial, "stageMenuContent") == null)
-        {
-            var content = new GameObject("stageMenuContent");
-            content.transform.SetParent(mc.paneStageSelect.transform, false);
-            content.AddComponent<Animation>().clip = new AnimationClip { name = "StageMenuIn" };
-            SetField(tutorial, "stageMenuContent", content);
-        }
-        foreach (var hand in new[] { "handPlayMenu", "handGarage", "handStageMode", "handPlay", "handGarageSpeed", "handGarageSpeedBuy", "blendSelectStageUI", "privacyPolicy" })
-            if (Field<GameObject>(tutorial, hand) == null)
-            {
-                var go = new GameObject(hand);
-                go.transform.SetParent(tutorial.transform, false);
-                go.SetActive(false);
-                SetField(tutorial, hand, go);
-            }
-        if (mc.avatarPopup.avatarButtons == null || mc.avatarPopup.avatarButtons.Length == 0)
-        {
-            mc.avatarPopup.avatarSprites = Enumerable.Range(0, 3).Select(i => new Sprite()).ToArray();
-            mc.avatarPopup.avatarButtons = Enumerable.Range(0, 3).Select(i =>
-            {
-                var b = new GameObject("AvatarButton" + i).AddComponent<AvatarButton>();
-                b.transform.SetParent(mc.avatarPopup.transform, false);
-                return b;
-            }).ToArray();
-        }
-        if (Field<GameObject>(tutorial, "buyPopup") == null) SetField(tutorial, "buyPopup", mc.popupBuy.gameObject);
-    }
-
     static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    // A new process starts with the statics' initial values; the base class only drops object references.
-    internal static void FreshStatics()
-    {
-        typeof(MenuController).GetField("firstTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-        Global.loaderDone = Global.garageFirst = Global.shopFirst = Global.StageSelectFirst = false;
-        Global.menuTutorialRunning = Global.canShowRater = Global.isStoryMode = false;
-        Global.KIllSwitchFirstSesion = true;
-        Global.playModeType = Global.PlayModeType.one_line;
-        Multiplayer.isStoryMode = true;
-        Multiplayer.online = Multiplayer.local = null;
-        Multiplayer.PinSettings = null;
-        Multiplayer.pause = Multiplayer.endSearch = Multiplayer.tutorialOn = TutorialController.tutorialOn = false;
-        typeof(Multiplayer).GetField("lastTier", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        MultiplayerStage.EnableMultiplayer = false;
-        MultiplayerStage.SelectedTier = null;
-        foreach (var e in new[] { typeof(MultiplayerStage).GetField("EnableObjectMultiplayer", BindingFlags.Static | BindingFlags.NonPublic),
-            typeof(MultiplayerStage).GetField("DisableObjectMultiplayer", BindingFlags.Static | BindingFlags.NonPublic),
-            typeof(MultiplayerStoreModeUI).GetField("RefrashUI", BindingFlags.Static | BindingFlags.NonPublic) })
-            e.SetValue(null, null);
-        StageController.s_currentStageID = 0;
-        LocalizationManager.Init(); // its static constructor's work, undone by the base's clearing of object statics
-    }
-
     static long Soft => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
     static long Hard => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
 
-    // The daily race as the menu's DailyQuest starts it (the call its play button names): a quest drawn, the
+    // The daily race as the menu's DailyQuest starts it (a touch on it): a quest drawn, the
     // race scene loaded through the loader.
     static DailyQuestMissionInfo StartDailyRace()
     {
-        UnityEngine.Object.FindObjectOfType<DailyQuest>().Invoke("PlayDailyQuest", 0f);
-        Step();
+        Touch(UnityEngine.Object.FindObjectOfType<DailyQuest>().transform);
         Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
         StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
         return DailyQuestsManager.GetDailyQuestMissionInfo();
@@ -137,6 +38,7 @@ public class ProgressTests : GameTest
         var pos = game.playerObj.transform.position;
         game.playerObj.transform.position = new Vector3(game.StartPlayerCarPosition + (race.finishDistance + 10) * 1.33f, pos.y, pos.z);
         StepUntil(() => game.gameOver, 30);
+        Step(2); // the summary's first frames
     }
 
     [Fact]
@@ -154,6 +56,7 @@ public class ProgressTests : GameTest
         Assert.Equal(hard + info.dailyReward.hard, Hard);
         Assert.Equal(InGameTSVManager.instance.ExpForWinDaily(info.raceId), PlayerLevelManager.Instance.PlayerExpOverall);
         Assert.False(DailyQuestsManager.WaitForDaily());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -167,16 +70,17 @@ public class ProgressTests : GameTest
         Assert.Equal(soft, Soft);
         Assert.True(DailyQuestsManager.WaitForDaily());
 
-        var summary = GameInterface.instance.dailyQuestSummaryController;
-        summary.SendMessage("BackToMenu");
+        Touch(GameInterface.instance.dailyQuestSummaryController.transform.Find("BackToMenu"));
         StepUntil(() => MenuController.instance != null, 600);
         Step(3);
         var quest = UnityEngine.Object.FindObjectOfType<DailyQuest>();
         Assert.False(quest.play.activeSelf);
-        quest.WatchVideo();
+        Assert.True(quest.watchVideoButton.activeSelf);
+        Touch(quest.watchVideoButton.transform);
         AdVedioCallBack.Instance.handleResult("1");
         Assert.False(DailyQuestsManager.WaitForDaily());
         Assert.True(quest.play.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -194,6 +98,7 @@ public class ProgressTests : GameTest
         Assert.True(GameInterface.instance.dailyQuestSummaryController.dailyMaxRewardsController.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("WinDayInRowProgress"));
         Assert.True(DailyQuestsManager.WaitForDaily());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -203,6 +108,7 @@ public class ProgressTests : GameTest
         Boot();
         Assert.True(DailyQuestsManager.WaitForDaily());
         Assert.Equal(0, PlayerPrefs.GetInt("dailyStarted"));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -213,6 +119,7 @@ public class ProgressTests : GameTest
         Application.internetReachability = NetworkReachability.NotReachable;
         for (int i = 0; i < 20; i++)
             Assert.Equal(0, DailyQuestsManager.GetNewDailyQuestMissionInfo().dailyQuestRaceInfo.idAi);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -232,6 +139,7 @@ public class ProgressTests : GameTest
         MenuController.instance.ShowDaily();
         Step(2);
         Assert.False(bonus.gameObject.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -260,6 +168,7 @@ public class ProgressTests : GameTest
         Assert.Equal("500", bonus.buttons[0].rewardText.text);
         bonus.buttons[1].OnTouchUp();
         Assert.Equal(soft + 750, Soft);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -276,10 +185,11 @@ public class ProgressTests : GameTest
         Assert.True(PlayerLevelManager.Instance.ShouldShowLevelUpWindow);
 
         long soft = Soft;
-        GameInterface.instance.dailyQuestSummaryController.SendMessage("BackToMenu");
+        Touch(GameInterface.instance.dailyQuestSummaryController.transform.Find("BackToMenu"));
         StepUntil(() => MenuController.instance != null && MenuController.instance.playerLevelWindow.isShown, 600);
         Assert.Equal(soft + InGameTSVManager.instance.SoftAmmountNormal(InGameTSVManager.instance.LevelUpNormalRewardId(1)), Soft);
         Assert.Equal("LV. 2", MenuController.instance.playerLevelUpBarItem.lvlLabel.text);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -293,6 +203,7 @@ public class ProgressTests : GameTest
         Assert.Equal(471, PlayerLevelManager.Instance.PlayerExpOverall);
         Assert.Equal(soft + 500 + 1000, Soft);
         Assert.Equal(hard, Hard);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -305,13 +216,14 @@ public class ProgressTests : GameTest
         Assert.NotNull(premium);
         long soft = Soft, hard = Hard;
         var window = MenuController.instance.playerLevelWindow;
-        window.SendMessage("WatchVideo");
+        Touch(window.watchVideoButton.transform);
         Assert.Equal(soft, Soft);
         AdVedioCallBack.Instance.handleResult("1");
         Assert.Equal(soft + premium.softAmmount, Soft);
         Assert.Equal(hard + premium.hardAmmount, Hard);
         Assert.True(premium.carId == 0 || CarsData.carsInfo[premium.carId].available);
         Assert.Null(PlayerLevelManager.Instance.rewardPremiumGlobal);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -320,6 +232,7 @@ public class ProgressTests : GameTest
         for (int i = 0; i < 5; i++) PlayerPrefs.SetInt("stage" + i, 2);
         Boot();
         Assert.Equal(2, PlayerLevelManager.Instance.PlayerLevel);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -350,6 +263,7 @@ public class ProgressTests : GameTest
         Assert.False(Field<GameObject>(tutorial, "handStageMode").activeSelf);
         Assert.True(Field<GameObject>(tutorial, "handPlay").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("MenuTutorialProgress"));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -362,6 +276,7 @@ public class ProgressTests : GameTest
         Assert.False(Global.menuTutorialRunning);
         Assert.Equal(2, PlayerPrefs.GetInt("MenuTutorialProgress"));
         Assert.False(Field<GameObject>(MenuController.instance.menuTutorialController, "handPlayMenu").activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     // A touch on a GameButton (found by the method it names under parent) or on a Touchable.

@@ -144,6 +144,7 @@ public class RaceTests : RaceTest
         Assert.True(car.transform.position.x > x + 1f, "traffic car doesn't drive");
         Assert.True(Bike.currentSpeed > 60f && Game.score > 0f);
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -169,6 +170,7 @@ public class RaceTests : RaceTest
         Step(15);
         Assert.True(Bike.transform.position.z > z + 2f, "left arrow: z " + z + " -> " + Bike.transform.position.z);
         Assert.False(Game.gameOver);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -184,6 +186,7 @@ public class RaceTests : RaceTest
             Assert.True(Bike.turnValue < -0.5f);
         }
         finally { Input.acceleration = Vector3.zero; }
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -202,6 +205,7 @@ public class RaceTests : RaceTest
         Step(10);
         Assert.False(UI.pauseWindow.activeSelf || Game.isPaused);
         Assert.True(Bike.transform.position.x > x && Game.gameTime < time);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -223,6 +227,7 @@ public class RaceTests : RaceTest
         PlaceCar(1f, z + 6f);
         Step(30);
         Assert.Equal(2, Bike.overTaked);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -240,6 +245,7 @@ public class RaceTests : RaceTest
         StepUntil(() => Bike.isMoving, 120);
         Assert.False(Game.gameOver);
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -258,5 +264,6 @@ public class RaceTests : RaceTest
         StepUntil(() => Game.crashes == 1, 10);
         Assert.Equal(1, PlayerCarControl.LifeAmount);
         Assert.False(Game.gameOver);
+        Assert.Empty(Exceptions);
     }
 }

@@ -40,6 +40,8 @@ public class RaterTests : GameTest
         StartSession();
         Assert.False(RaterManager.instance.TryShowing());
         Assert.False(Window.activeSelf);
+
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -60,6 +62,8 @@ public class RaterTests : GameTest
         StartSession();
         Assert.False(RaterManager.instance.CanShow());
         Assert.Equal(0, PlayerPrefs.GetInt("Rater"));
+
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -81,6 +85,8 @@ public class RaterTests : GameTest
         StartSession(1);
         Assert.False(AppRaterController.debugConfigValid);
         Assert.False(RaterManager.instance.CanShow());
+
+        Assert.Empty(Exceptions);
     }
 
     [Fact]

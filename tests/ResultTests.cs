@@ -44,6 +44,7 @@ public class ResultTests : RaceTest
         Touch(ButtonOf(result, "Garage"));
         StepUntil(() => MenuController.instance != null, 300);
         Assert.Equal(money + cash, ShopManager.instance.GetMoney());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -62,6 +63,7 @@ public class ResultTests : RaceTest
         StepUntil(() => !Game.isPaused && !Game.carResetting, 150);
         Step(30);
         Assert.True(Bike.isMoving && Bike.currentSpeed > 20f);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -75,6 +77,7 @@ public class ResultTests : RaceTest
         Assert.Equal(0m, shop.GetMoney(ShopManager.CurrencyType.hard));
         Assert.True(UI.reviveWindow.GetComponentInChildren<Popup>(true).gameObject.activeSelf);
         Assert.True(Game.gameOver);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -94,6 +97,7 @@ public class ResultTests : RaceTest
         Assert.False(Game.gameOver);
         Assert.True(ResultWindow.s_IsAfterVideo);
         StepUntil(() => !Game.isPaused && Bike.isMoving && !Game.carResetting, 150);
+        Assert.Empty(Exceptions);
     }
 
     // A story stage ridden to its finish: the stage summary shows success, saves the stars the time left earns and
@@ -119,5 +123,6 @@ public class ResultTests : RaceTest
         Assert.True(ShopManager.instance.GetMoney() >= money + paid);
         StepUntil(() => summary.buttons.All(b => b.activeSelf), 120);
         AssertNoErrors();
+        Assert.Empty(Exceptions);
     }
 }

@@ -38,6 +38,7 @@ public class SheetTests : GameTest
         Assert.Equal(1000, tsv.SoftAmmountNormal(1));
         Assert.Equal(1600, DailyQuestRaceData.GetFinishDistance(1));
         Assert.Equal(3000, DailyMaxRewardData.GetMaxSoftReward(1));
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -60,6 +61,7 @@ public class SheetTests : GameTest
         StepUntil(() => failure != null, 30);
         Assert.Equal(FileUpdateStatus.Error, manager.Files["dailyQuestRace"].status);
         Assert.Equal("2222", manager.LoadTSV("dailyQuestRace")[1]["finish_distance"]);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -79,5 +81,6 @@ public class SheetTests : GameTest
         Assert.True(Global.KIllSwitchFirstSesion);
         Assert.False(KIllSwitch.multiplayer);
         Assert.Equal(2, KIllSwitch.starterGift);
+        Assert.Empty(Exceptions);
     }
 }

@@ -31,6 +31,7 @@ public class ShopTests : MenuTest
         SdkAnswers("1,15," + Sku + "iap_hard_1");
         Assert.Equal(300m, ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
         Assert.Equal("300", Currency().hardText.text);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -46,6 +47,7 @@ public class ShopTests : MenuTest
         var shop = mc.paneShop.GetComponent<ShopController>();
         Assert.False(shop.buttonNoAds.activeSelf);
         Assert.True(shop.buttonDoubleMoney.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -59,6 +61,7 @@ public class ShopTests : MenuTest
         var sku = AndroidJavaObject.calls.Last(c => c.methodName == "doCharge").args[1].ToString();
         SdkAnswers("1,0," + sku);
         Assert.True(ShopManager.instance.GetMoney() > 100m);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -74,6 +77,7 @@ public class ShopTests : MenuTest
         CloseGame();
         OpenMenu(soft: 1000);
         Assert.Equal(1000m, ShopManager.instance.GetMoney());
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -88,6 +92,7 @@ public class ShopTests : MenuTest
         PressBack();
         Assert.False(mc.freeBikePopup.gameObject.activeSelf);
         Assert.True(mc.paneMainMenu.activeSelf);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -102,6 +107,7 @@ public class ShopTests : MenuTest
         var mc = OpenMenu();
         Assert.Equal(CarsData.instance.cars[2].displayName, mc.freeBikePopup.bikeName.text);
         Assert.True(CarInfo.Load(CarsData.instance.cars[2]).available);
+        Assert.Empty(Exceptions);
     }
 
     [Fact]
@@ -130,5 +136,6 @@ public class ShopTests : MenuTest
         Assert.Equal(10000m, ShopManager.instance.GetMoney());
         Assert.Equal(50m, ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
         Assert.Equal(1, PlayerPrefs.GetInt("noAds"));
+        Assert.Empty(Exceptions);
     }
 }
