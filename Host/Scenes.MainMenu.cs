@@ -275,7 +275,8 @@ public static partial class Scenes
     }
 
     // Scene-building helpers: a plain object, an inactive component, a touchable on the UI layer with its box,
-    // a GameButton naming its target's method, arrays of children, and a serialized field set by name.
+    // a GameButton naming its target's method, arrays of children, and a serialized field set by name (tests set theirs
+    // with it too).
     static GameObject Obj(string name, Transform parent = null, bool active = true)
     {
         var go = new GameObject(name);
@@ -308,10 +309,7 @@ public static partial class Scenes
 
     static GameButton Touch(string name, Transform parent, MonoBehaviour control, string method)
     {
-        var b = Touchable<GameButton>(name, parent);
-        b.control = control;
-        b.methodName = method;
-        return b;
+        return Wire(Touchable<GameButton>(name, parent), control, method);
     }
 
     // Components of one type that a component holds in separate fields: placeholders would hand each field
@@ -350,7 +348,7 @@ public static partial class Scenes
 
     const BindingFlags AnyField = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    static void SetField(object target, string field, object value)
+    public static void SetField(object target, string field, object value)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)
         {

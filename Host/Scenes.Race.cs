@@ -74,15 +74,13 @@ public static partial class Scenes
 
         ui.timeText = Add<TextMesh>("TimeText", root);
         ui.comboText = Add<TextMesh>("ComboText", root);
-        ui.counterText = Add<TextMesh>("CounterText", root);
-        ui.counterText.gameObject.SetActive(false);
+        ui.counterText = HiddenAdd<TextMesh>("CounterText", root);
         ui.heartBits = Obj("HeartBits", Obj("Lives", root).transform);
         for (int i = 0; i < 6; i++) Obj("Heart" + i, ui.heartBits.transform);
-        var floating = Add<FloatingText>("FloatingText", root);
+        var floating = HiddenAdd<FloatingText>("FloatingText", root);
         floating.textMesh = floating.gameObject.AddComponent<TextMesh>();
         floating.timeLife = 1f;
         floating.speed = 20f;
-        floating.gameObject.SetActive(false);
         ui.floatingText = floating;
         ui.whiteScreen = Add<MeshRenderer>("WhiteScreen", root).gameObject.AddComponent<WhiteScreen>();
         ui.brokenGlass = Obj("BrokenGlass", root, false);
@@ -102,41 +100,36 @@ public static partial class Scenes
         Touch("GarageButton", ui.pauseWindow.transform, ui, "OpenGarage");
         ui.languagePopup = Obj("LanguagePopup", root, false);
         ui.loadingWindow = Obj("LoadingWindow", root, false);
-        var steering = Add<SteeringSelect>("PaneControllsSelect", root);
+        var steering = HiddenAdd<SteeringSelect>("PaneControllsSelect", root);
         foreach (var select in new[] { "SelectTilt", "SelectButtons", "SelectSwipe" }) Touch(select, steering.transform, steering, select);
-        steering.gameObject.SetActive(false);
         ui.paneControllsSelect = steering.gameObject;
 
-        var revive = Add<ReviveWindow>("ReviveWindow", root);
+        var revive = HiddenAdd<ReviveWindow>("ReviveWindow", root);
         SetField(revive, "_VideoRevive", Touch("VideoRevive", revive.transform, revive, "VideoRevive"));
         SetField(revive, "_HardRevive", Touch("HardRevive", revive.transform, revive, "HardRevive"));
         Touch("SkipRevive", revive.transform, revive, "SkipRevive");
-        SetField(revive, "_Popup", Add<Popup>("Popup", revive.transform));
-        revive.transform.Find("Popup").gameObject.SetActive(false);
-        revive.gameObject.SetActive(false);
+        SetField(revive, "_Popup", HiddenAdd<Popup>("Popup", revive.transform));
         ui.reviveWindow = revive;
 
         // Cash modes show a ResultWindow; story stages show the StageSummary, whose own ResultWindow holds its buttons.
-        var results = Add<ShowResultsOrVideo>("ResultWindowRoot", root);
+        var results = HiddenAdd<ShowResultsOrVideo>("ResultWindowRoot", root);
         SetField(results, "_ResultWindow", Results("ResultWindow", results.transform));
         var summary = Add<StageSummary>("StageSummary", results.transform);
         Texts(summary);
-        summary.buttons = Results("StageResultWindow", summary.transform).GetComponentsInChildren<GameButton>().Select(b => b.gameObject).ToArray();
+        summary.buttons = Results("StageResultWindow", summary.transform).GetComponentsInChildren<GameButton>(true).Select(b => b.gameObject).ToArray();
         foreach (var button in summary.buttons) button.SetActive(false);
         SetField(results, "_StageSummary", summary);
         SetField(summary, "singleplayer", Obj("singleplayer", summary.transform, false));
-        var versus = Add<MultiplayerStageSummary>("multiplayer", summary.transform);
+        var versus = HiddenAdd<MultiplayerStageSummary>("multiplayer", summary.transform);
         Texts(versus);
         foreach (var logo in new[] { "Logo1", "Logo2" }) SetField(versus, logo, Add<SpriteRenderer>(logo, versus.transform).gameObject);
         foreach (var blend in new[] { "Blenda1", "Blenda2" }) SetField(versus, blend, Add<MeshRenderer>(blend, versus.transform).gameObject);
-        versus.gameObject.SetActive(false);
         SetField(summary, "multiplayer", versus.gameObject);
         SetField(results, "_ResultBonusWindow", Add<ResultBonusWindow>("ResultBonusWindow", results.transform));
         foreach (Transform window in results.transform) window.gameObject.SetActive(false);
-        results.gameObject.SetActive(false);
         ui.resultWindow = results;
 
-        var tutorial = Add<TutorialController>("TutorialController", root);
+        var tutorial = HiddenAdd<TutorialController>("TutorialController", root);
         tutorial.throttleButton = ui.throttleButton.gameObject;
         tutorial.brakeButton = ui.brakeButton.gameObject;
         tutorial.leftArrowButton = ui.leftArrow;
@@ -144,10 +137,9 @@ public static partial class Scenes
         tutorial.bigButtonBrakeLeft = Obj("BigButtonBrakeLeft", tutorial.transform, false);
         tutorial.bigButtonBrakeRight = Obj("BigButtonBrakeRight", tutorial.transform, false);
         foreach (var brake in new[] { tutorial.bigButtonBrakeLeft, tutorial.bigButtonBrakeRight }) brake.AddComponent<SpriteRenderer>();
-        tutorial.gameObject.SetActive(false);
         ui.tutorialController = tutorial;
 
-        var daily = Add<DailyQuestSummaryController>("DailyQuestSummary", root);
+        var daily = HiddenAdd<DailyQuestSummaryController>("DailyQuestSummary", root);
         daily.dailyRewardsController = Add<DailyRewardsController>("DailyRewards", daily.transform);
         daily.dailyRewardsController.gameObject.AddComponent<BoxCollider>();
         daily.dailyRewardsController.dailyRewardPrefab = Prefab("Race/DailyReward");
@@ -163,7 +155,6 @@ public static partial class Scenes
         daily.superSaleBike = Add<SuperSaleBike>("SuperSaleBike", daily.transform);
         daily.superSaleBike.dailyQuestSummaryController = daily;
         Touch("BackToMenu", daily.transform, daily, "BackToMenu");
-        daily.gameObject.SetActive(false);
         ui.dailyQuestSummaryController = daily;
     }
 

@@ -1,6 +1,5 @@
 // The scenes Unity would load from its scene files: each builder creates the scene's own components and sets
 // what a scene would have set and a placeholder can't guess (the arrays the code indexes).
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -19,15 +18,13 @@ public static partial class Scenes
 
     public static T Add<T>(string name, Transform parent = null) where T : Component
     {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        return Obj(name, parent).AddComponent<T>();
     }
 
     static void BuildFirst()
     {
         var loader = Add<Loader>("Loader");
-        loader.pp = Inactive(new GameObject("PrivacyPolicy"), loader.transform);
+        loader.pp = Obj("PrivacyPolicy", loader.transform, false);
         Wire(Add<GameButton>("Play", loader.pp.transform), loader, "PPPlay");
         Add<InGameTSVManager>("InGameTSVManager");
         Add<CarsData>("CarsData").cars = Cars();
@@ -37,10 +34,10 @@ public static partial class Scenes
         sound.sharpTurnSounds = Clips(2);
         Add<ShopManager>("ShopManager");
         var rater = Add<RaterManager>("RaterManager");
-        var window = Add<RaterWindow>("RaterWindow", rater.transform);
+        var window = HiddenAdd<RaterWindow>("RaterWindow", rater.transform);
         foreach (var method in new[] { "RateHigh", "RateLow", "RateLater" })
             Wire(Add<GameButton>(method, window.transform), window, method);
-        rater.raterWindow = Inactive(window.gameObject, rater.transform);
+        rater.raterWindow = window.gameObject;
         Add<StandardRater>("StandardRater");
         Add<CurveWorldManager>("CurveWorldManager").gameObject.AddComponent<VacuumShaders.CurvedWorld.CurvedWorld_Controller>();
         Add<Logger>("Logger");
@@ -50,18 +47,11 @@ public static partial class Scenes
         Add<Connectivity>("Connectivity");
     }
 
-    // An object the scene holds switched off until the game shows it.
-    static GameObject Inactive(GameObject go, Transform parent)
-    {
-        go.transform.SetParent(parent, false);
-        go.SetActive(false);
-        return go;
-    }
-
-    static void Wire(GameButton button, MonoBehaviour control, string method)
+    static GameButton Wire(GameButton button, MonoBehaviour control, string method)
     {
         button.control = control;
         button.methodName = method;
+        return button;
     }
 
     static AudioClip[] Clips(int n)
@@ -98,5 +88,4 @@ public static partial class Scenes
         }
         return cars;
     }
-
 }

@@ -6,21 +6,19 @@ using Xunit;
 // (entry_session_counter 2, ingame_session_counter 1, ingame_rotation_start 2, ingame_rotation_counter 3).
 public class AdTests : GameTest
 {
-    static int Money { get { return VirtualCurrencyManager.GetCurrencyBalance("Money"); } }
-
     [Fact]
     public void AVideoIsAskedOfTheSdkAndItsCallbackPaysTheReward()
     {
         Boot();
         Assert.True(Called("setHandleName", "AdVedioCallBack"));
-        int money = Money;
+        long money = Soft;
         Adunion4Unity.Instance.showMainIcon();
         Adunion4Unity.Instance.ShowVideoAd("14");
         Assert.True(Called("showVideo", "14"));
         AdVedioCallBack.Instance.handleResult("0");
-        Assert.Equal(money, Money);
+        Assert.Equal(money, Soft);
         AdVedioCallBack.Instance.handleResult("1");
-        Assert.Equal(money + 2000, Money);
+        Assert.Equal(money + 2000, Soft);
         Assert.Empty(Exceptions);
     }
 
@@ -59,9 +57,9 @@ public class AdTests : GameTest
         var loader = Object.FindObjectOfType<Loader>();
         Assert.True(loader.pp.activeSelf);
         Assert.False(Called("showFullAd", "10"));
-        Touch(loader.pp.transform.Find("Play"));
-        Assert.True(Called("showFullAd", "10"));
+        Tap(loader.pp, "Play");
         Step(3);
+        Assert.True(Called("showFullAd", "10"));
         Assert.True(loader == null);
         Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
         Assert.Empty(Exceptions);

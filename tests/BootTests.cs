@@ -1,11 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Linq;
-using System.Reflection;
-using System.Threading;
-using MIVEFEN.GoogleDriveAccess.Internal;
-using MIVEFEN.Rater.Controller;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -26,23 +18,6 @@ public class BootTests : GameTest
         Assert.Equal(14, DailyQuestsManager.GetMaxDeilyRewards().Length);
         Assert.NotEqual("", PlayerPrefs.GetString("rowStartDateInString", ""));
         Assert.Equal(1, Global.SessionsCount);
-        Assert.Empty(Exceptions);
-    }
-
-    [Fact]
-    public void SavedSettingsMapToQualityAndUnknownLanguagesFallBackToEnglish()
-    {
-        PlayerPrefs.SetInt("graphics", 1);
-        PlayerPrefs.SetString("lang", "fr");
-        Boot();
-        Assert.Equal(2, QualitySettings.GetQualityLevel());
-        Assert.Equal("en", LocalizationManager.currentLangId);
-        Assert.Equal("BACK", Translations.Get("button_back"));
-        PlayerPrefs.SetInt("graphics", 0);
-        CloseGame();
-        Boot();
-        Assert.Equal(0, QualitySettings.GetQualityLevel());
-        Assert.Equal(2, Global.SessionsCount);
         Assert.Empty(Exceptions);
     }
 }

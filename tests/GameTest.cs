@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Threading;
 using MIVEFEN.GoogleDriveAccess.Internal;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -22,6 +21,8 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
     protected readonly List<string> Exceptions = new List<string>();
+    // The exceptions and errors the game logs since the race started (WaitForRace).
+    protected readonly List<string> Errors = new List<string>();
 
     protected GameTest()
     {
@@ -36,9 +37,6 @@ public abstract class GameTest : IDisposable
         SocialStandIn.Scores.Clear();
         SocialStandIn.Achievements.Clear();
         SocialStandIn.Ascending.Clear();
-        StoreStandIn.Owned.Clear();
-        StoreStandIn.Requests.Clear();
-        StoreStandIn.payNext = false;
         AndroidJavaObject.calls.Clear();
         Application.logMessageReceived += Collect;
         Scenes.Register();
@@ -88,6 +86,7 @@ public abstract class GameTest : IDisposable
     void Collect(string message, string stackTrace, LogType type)
     {
         if (type == LogType.Exception) Exceptions.Add(SceneManager.GetActiveScene().name + ": " + message + "\n" + stackTrace);
+        if (type == LogType.Exception || type == LogType.Error) Errors.Add(message + "\n" + stackTrace);
     }
 
     protected static void Step(int frames = 1) => PlayerLoop.Step(frames);
@@ -121,18 +120,173 @@ public abstract class GameTest : IDisposable
         Scenes.Register();
     }
 
-    // A touch on a scene's GameButton: down, up, and the frame its Invoke runs in.
-    protected static void Touch(Transform button)
+    // A player who has chosen a language, taken today's bonus and done the menu tutorial, on the main menu.
+    protected static MenuController OpenMenu(int soft = 0, int hard = 0)
     {
-        var touched = button.GetComponent<GameButton>();
-        touched.OnTouchDown(Vector3.zero);
-        touched.OnTouchUp();
-        Step(2);
+        PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
+        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
+        PlayerPrefs.SetInt("Money", soft);
+        PlayerPrefs.SetInt("Premium", hard);
+        bool firstVisit = PlayerPrefs.GetString("lang", "") == "";
+        Boot();
+        var mc = MenuController.instance;
+        if (firstVisit)
+        {
+            StepUntil(() => mc.popupLangTut.activeSelf);
+            PressBack();
+        }
+        Assert.True(mc.paneMainMenu.activeSelf);
+        return mc;
+    }
+
+    // The main menu's garage button touched, until the garage shows.
+    protected static GarageController OpenGarage(MenuController mc)
+    {
+        Tap(mc.paneMainMenu, "OpenGarage");
+        StepUntil(() => mc.paneGarage.activeSelf);
+        Step(3);
+        return mc.garageController;
+    }
+
+    protected static long Soft => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
+    protected static long Hard => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
+
+    // A bike's state as saved.
+    protected static CarInfo Saved(int car) { return CarInfo.Load(CarsData.instance.cars[car]); }
+
+    protected static CurrencyPanel Currency()
+    {
+        return UnityEngine.Object.FindObjectsOfType<CurrencyPanel>().Single();
+    }
+
+    // The device's back key, as MenuController reads it.
+    protected static void PressBack()
+    {
+        Input.keysDown.Add(KeyCode.Escape);
+        Step();
+        Input.keysDown.Remove(KeyCode.Escape);
+        Step();
+    }
+
+    // A finger down and up on a touch control (a Touchable, or a Multitouchable such as a GameButton), then the
+    // frame its Invoke runs in.
+    protected static void Touch(Component control)
+    {
+        var multi = control.GetComponent<Multitouchable>();
+        if (multi != null) { multi.OnTouchDown(Vector3.zero); multi.OnTouchUp(); }
+        else { var touch = control.GetComponent<Touchable>(); touch.OnTouchDown(Vector2.zero); touch.OnTouchUp(); }
+        Step();
+    }
+
+    // A touch on the control named name under root.
+    protected static void Tap(GameObject root, string name)
+    {
+        Touch(root.GetComponentsInChildren<Transform>(true).First(t => t.name == name));
     }
 
     protected static bool Called(string method, params object[] args)
     {
         return AndroidJavaObject.calls.Any(c => c.methodName == method && args.All(a => c.args.Contains(a)));
+    }
+
+    protected static GameController Game { get { return GameController.instance; } }
+    protected static PlayerCarControl Bike { get { return GameController.instance.playerObj; } }
+    protected static GameInterface UI { get { return GameInterface.instance; } }
+
+    // Boot, then the menu's StartGame (tutorials done): loader_scene, then the race scene, until the race has started.
+    protected void StartRace(Global.PlayModeType mode, int acceleration = 0, int steering = 0, int lives = 1, float nearMissBonus = 1f)
+    {
+        Boot();
+        PlayerPrefs.SetInt("acceleration", acceleration);
+        PlayerPrefs.SetInt("steering", steering);
+        foreach (var key in new[] { "tutorialAutoTilt", "tutorialAutoButtons", "tutorialAutoSwipe", "tutorialNormalTilt", "tutorialNormalButtons", "tutorialNormalSwipe" })
+            PlayerPrefs.SetInt(key, 1);
+        PlayerPrefs.SetInt("racesPlayed", 5);
+        var bike = GarageController.CurrentCarInfo;
+        bike.totalLives = lives;
+        bike.nearMissBonus = nearMissBonus;
+        bike.Save();
+        Global.playModeType = mode;
+        Global.sceneType = Global.SceneType.suburbs;
+        Global.isStoryMode = false;
+        MenuController.instance.StartGame();
+        WaitForRace();
+    }
+
+    protected void WaitForRace(bool started = true)
+    {
+        StepUntil(() => GameController.instance != null);
+        Errors.Clear();
+        if (started) StepUntil(() => Game.GameStarted);
+    }
+
+    // A story stage's pin touched on the menu's map: the stage menu opens and its opponent search starts.
+    protected static void PickStage(int stage)
+    {
+        var mc = OpenMenu();
+        PlayerPrefs.SetInt("tutorialAutoTilt", 1);
+        PlayerPrefs.SetInt("racesPlayed", 5);
+        mc.OpenStageSelect();
+        Step(20);
+        Tap(mc.panStageCamera.mapStageControllers[stage].gameObject, "Pin");
+    }
+
+    // A story stage picked on the menu's map and played.
+    protected void StartStory(int stage)
+    {
+        PickStage(stage);
+        StageController.s_StageMenu.PlayStage();
+        WaitForRace();
+    }
+
+    // The daily race as the menu's DailyQuest starts it (a touch on it): a quest drawn, the race loaded through the loader.
+    protected DailyQuestMissionInfo StartDailyRace()
+    {
+        Touch(UnityEngine.Object.FindObjectOfType<DailyQuest>());
+        WaitForRace();
+        return DailyQuestsManager.GetDailyQuestMissionInfo();
+    }
+
+    // The bike speeds up on a road kept clear of traffic, so no random crash comes first.
+    protected static void StepUntilSpeed(float speed)
+    {
+        StepUntil(() =>
+        {
+            ClearTraffic();
+            return Bike.currentSpeed >= speed;
+        }, 600);
+    }
+
+    // The bike covers the metres to the given race distance within one frame (on a road cleared of traffic).
+    protected static void RideTo(float distance)
+    {
+        ClearTraffic();
+        Bike.transform.position += Vector3.right * (distance - Game.distanceTravelled) * 1.33f;
+        Step(1);
+    }
+
+    protected static void ClearTraffic()
+    {
+        foreach (var car in GameObject.FindGameObjectsWithTag("TrafficCar")) UnityEngine.Object.DestroyImmediate(car);
+    }
+
+    // A traffic car of the scene's prefab at x ahead of the bike (negative: behind) and at z beside it.
+    protected static TrafficCar PlaceCar(float x, float z)
+    {
+        var car = UnityEngine.Object.Instantiate(Game.trafficCars[0]).GetComponent<TrafficCar>();
+        car.transform.position = new Vector3(Bike.transform.position.x + x, 0f, z);
+        car.trackIndex = 1;
+        return car;
+    }
+
+    protected static string[] FloatingTexts()
+    {
+        return UnityEngine.Object.FindObjectsOfType<FloatingText>().Where(t => t.gameObject.activeSelf).Select(t => t.textMesh.text).ToArray();
+    }
+
+    protected void AssertNoErrors()
+    {
+        Assert.True(Errors.Count == 0, string.Join("\n", Errors.Distinct().Take(5)));
     }
 
     public void Dispose()

@@ -1,22 +1,11 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Garage (job 9): select, buy, upgrade and paint bikes; money is debited and the bike's state saved.
-public class GarageTests : MenuTest
+public class GarageTests : GameTest
 {
-    static GarageController OpenGarage(MenuController mc)
-    {
-        Tap(mc.paneMainMenu, "OpenGarage");
-        StepUntil(() => mc.paneGarage.activeSelf);
-        Step(3);
-        return mc.garageController;
-    }
-
     // A player at level 3, whom the garage's experience in these tests doesn't level up (its reward would add cash).
     public GarageTests() { PlayerPrefs.SetInt("PlayerLevel", 3); }
-
-    static CarInfo Saved(int car) { return CarInfo.Load(CarsData.instance.cars[car]); }
 
     [Fact]
     public void BuyUpgradeAndPaintABikeDebitTheirPricesAndAreSaved()

@@ -11,7 +11,7 @@ public class LocalizationTests : GameTest
         go.SetActive(false);
         var display = go.AddComponent<TextMesh>();
         var label = go.AddComponent<LocalizedLabel>();
-        typeof(FontLabel).GetField("display", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(label, display);
+        Scenes.SetField(label, "display", display);
         label.localizationId = id;
         label.localizationParams = args;
         go.SetActive(true);

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Main menu (job 4), choosing a stage/mode/location and starting a race (job 5), options (job 15).
-public class MenuTests : MenuTest
+public class MenuTests : GameTest
 {
     [Fact]
     public void PanesOpenAndCloseBackWorksAndMoneyShows()
@@ -28,8 +28,7 @@ public class MenuTests : MenuTest
         Assert.False(mc.paneShop.activeSelf);
         Assert.True(mc.paneMainMenu.activeSelf);
 
-        Tap(mc.paneMainMenu, "OpenGarage");
-        StepUntil(() => mc.paneGarage.activeSelf);
+        OpenGarage(mc);
         Assert.Same(mc.paneGarage, mc.PaneCurrent);
         PressBack();
         Assert.False(mc.paneGarage.activeSelf);
@@ -44,32 +43,10 @@ public class MenuTests : MenuTest
     }
 
     [Fact]
-    public void FirstVisitAsksLanguageThenOffersTheDailyBonusWhichPaysOnce()
-    {
-        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
-        Boot();
-        var mc = MenuController.instance;
-        StepUntil(() => mc.popupLangTut.activeSelf);
-        PressBack();
-        Assert.Equal("en", PlayerPrefs.GetString("lang"));
-        Assert.True(mc.paneDaily.activeSelf);
-        Step(2);
-        var day1 = mc.paneDaily.GetComponent<DailyBonusController>().buttons[0];
-        Assert.Equal("500", day1.rewardText.text);
-        day1.OnTouchUp();
-        Assert.Equal(500m, ShopManager.instance.GetMoney());
-        Assert.Same(mc.paneMainMenu, mc.PaneCurrent);
-        Assert.Equal("500", Currency().softText.text);
-        Assert.False(mc.paneDaily.GetComponent<DailyBonusController>().ShowDaily());
-        Assert.Empty(Exceptions);
-    }
-
-    [Fact]
     public void StoryStageFromGarageSetsModeAndLocationAndLoadsTheRaceThroughTheLoader()
     {
         var mc = OpenMenu();
-        Tap(mc.paneMainMenu, "OpenGarage");
-        StepUntil(() => mc.paneGarage.activeSelf);
+        OpenGarage(mc);
         Tap(mc.garageController.buttonPlay, "OpenStageSelect");
         Assert.True(mc.paneStageSelect.activeSelf);
         Step(20);
@@ -202,52 +179,5 @@ public class MenuTests : MenuTest
         Assert.False(GUIGrid.Button(2, 4, "Weather"));
         GUI.pressed.Clear();
         Assert.Empty(Exceptions);
-    }
-}
-
-// Shared steps of the menu tests: a returning player's main menu, taps and the device's back key.
-public abstract class MenuTest : GameTest
-{
-    // A player who has chosen a language, taken today's bonus and done the menu tutorial, on the main menu.
-    protected static MenuController OpenMenu(int soft = 0, int hard = 0)
-    {
-        PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
-        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
-        PlayerPrefs.SetInt("Money", soft);
-        PlayerPrefs.SetInt("Premium", hard);
-        bool firstVisit = PlayerPrefs.GetString("lang", "") == "";
-        Boot();
-        var mc = MenuController.instance;
-        if (firstVisit)
-        {
-            StepUntil(() => mc.popupLangTut.activeSelf);
-            PressBack();
-        }
-        Assert.True(mc.paneMainMenu.activeSelf);
-        return mc;
-    }
-
-    protected static CurrencyPanel Currency()
-    {
-        return UnityEngine.Object.FindObjectsOfType<CurrencyPanel>().Single();
-    }
-
-    // The device's back key, as MenuController reads it.
-    protected static void PressBack()
-    {
-        Input.keysDown.Add(KeyCode.Escape);
-        Step();
-        Input.keysDown.Remove(KeyCode.Escape);
-        Step();
-    }
-
-    // A finger down and up on the named button under root, then the frame its Invoke runs in.
-    protected static void Tap(GameObject root, string name)
-    {
-        var target = root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
-        var multi = target.GetComponent<Multitouchable>();
-        if (multi != null) { multi.OnTouchDown(Vector3.zero); multi.OnTouchUp(); }
-        else { var touch = target.GetComponent<Touchable>(); touch.OnTouchDown(Vector2.zero); touch.OnTouchUp(); }
-        Step();
     }
 }

@@ -3,8 +3,17 @@ using UnityEngine;
 using Xunit;
 
 // Job 7: the modes' rules, stage time gates and missions; job 16: the first race's tutorial.
-public class ModeTests : RaceTest
+public class ModeTests : GameTest
 {
+    // The race time a time gate adds as the bike rides through it.
+    static float TimeAddedAt(float gate)
+    {
+        RideTo(gate - 1f);
+        float before = Game.gameTime;
+        RideTo(gate + 1f);
+        return Game.gameTime - before;
+    }
+
     [Fact]
     public void TimeChallengeCountsDownAndEndsAtTimeOut()
     {
@@ -84,11 +93,7 @@ public class ModeTests : RaceTest
         Assert.True(Global.isStoryMode);
         Assert.True(Game.gameTime > 20f && Game.gameTime <= sheets.StageInitTime(2) * 2);
 
-        float gate = sheets.TimeGatesDistances(2)[0];
-        RideTo(gate - 1f);
-        float before = Game.gameTime;
-        RideTo(gate + 1f);
-        Assert.InRange(Game.gameTime - before, sheets.TimeGateBonus(2)[0] - 0.1f, sheets.TimeGateBonus(2)[0]);
+        Assert.InRange(TimeAddedAt(sheets.TimeGatesDistances(2)[0]), sheets.TimeGateBonus(2)[0] - 0.1f, sheets.TimeGateBonus(2)[0]);
         Assert.Contains("+" + (int)sheets.TimeGateBonus(2)[0], FloatingTexts());
 
         StepUntilSpeed(110f);
@@ -108,17 +113,10 @@ public class ModeTests : RaceTest
         Boot();
         PlayerPrefs.SetInt("tutorialAutoTilt", 1);
         PlayerPrefs.SetInt("racesPlayed", 5);
-        Object.FindObjectOfType<DailyQuest>().Invoke("PlayDailyQuest", 0f);
-        WaitForRace();
-        var race = DailyQuestsManager.GetDailyQuestMissionInfo().dailyQuestRaceInfo;
+        var race = StartDailyRace().dailyQuestRaceInfo;
         Assert.True(Game.gameTime <= race.stageStartingTime && Game.gameTime > race.stageStartingTime - 5f);
         foreach (int gate in new[] { 0, 1 })
-        {
-            RideTo(race.timeGatesDistances[gate] - 1f);
-            float before = Game.gameTime;
-            RideTo(race.timeGatesDistances[gate] + 1f);
-            Assert.InRange(Game.gameTime - before, race.timeGateBonuses[gate] - 0.1f, race.timeGateBonuses[gate]);
-        }
+            Assert.InRange(TimeAddedAt(race.timeGatesDistances[gate]), race.timeGateBonuses[gate] - 0.1f, race.timeGateBonuses[gate]);
         RideTo(race.finishDistance - 400f);
         Assert.False(Game.gameOver);
         RideTo(race.finishDistance + 1f);
@@ -141,7 +139,7 @@ public class ModeTests : RaceTest
         StepUntil(() => UI.paneControllsSelect.activeSelf, 150);
         var tutorial = UI.tutorialController;
         Assert.True(tutorial.gameObject.activeSelf && TutorialController.tutorialOn);
-        Touch(ButtonOf(UI.paneControllsSelect.transform, "SelectButtons"));
+        Tap(UI.paneControllsSelect, "SelectButtons");
         StepUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_slowDown"), 10);
         Assert.False(UI.paneControllsSelect.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("steering"));

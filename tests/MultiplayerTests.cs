@@ -12,22 +12,14 @@ public class MultiplayerTests : GameTest
     {
         PlayerPrefs.SetString("lang", "en");
         PlayerPrefs.SetInt("MenuTutorialProgress", 2);
-        PlayerPrefs.SetInt("tutorialAutoTilt", 1);
         SocialStandIn.Ascending.Add(Board);
     }
 
     // The stage map opened and stage 1's pin touched, as the player does; the opponent search starts.
     static MultiplayerStage OpenStageOne()
     {
-        Boot();
-        var mc = MenuController.instance;
-        mc.OpenStageSelect();
-        Step(20);
-        var pin = mc.panStageCamera.mapStageControllers[0].GetComponentsInChildren<GameButton>().First(b => b.methodName == "SelectStage");
-        pin.OnTouchDown(Vector3.zero);
-        pin.OnTouchUp();
-        Step(2);
-        return mc.paneStageMenu.GetComponent<MultiplayerStage>();
+        PickStage(0);
+        return MenuController.instance.paneStageMenu.GetComponent<MultiplayerStage>();
     }
 
     static long Packed(float seconds, int power, int car) { return (long)(seconds * 1000) * 10000000L + power * 100 + car; }
@@ -44,21 +36,18 @@ public class MultiplayerTests : GameTest
         Assert.Equal(bot.getName(), stage.NameOnlinePlayer.text);
         Assert.False(stage.NoLogin.activeSelf);
 
-        var play = stage.GetComponentsInChildren<ButtonMultiplayer>().First();
-        play.OnTouchUp();
-        StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
+        Touch(stage.GetComponentInChildren<ButtonMultiplayer>());
+        WaitForRace();
         Assert.NotNull(StageDistanceMultiplayerLine.Instance);
         Step(60);
-        Assert.True(GameInterface.instance.statisticsMultiplayer.percentage > 0f);
+        Assert.True(UI.statisticsMultiplayer.percentage > 0f);
 
-        var game = GameController.instance;
-        game.raceTime = 40f; // a full stage's ride; a result under 25 s is not reported
-        var pos = game.playerObj.transform.position;
-        game.playerObj.transform.position = new Vector3(game.StartPlayerCarPosition + 5000f * 1.33f, pos.y, pos.z);
-        StepUntil(() => GameInterface.instance.resultWindow.gameObject.activeSelf, 60);
+        Game.raceTime = 40f; // a full stage's ride; a result under 25 s is not reported
+        RideTo(5000f);
+        StepUntil(() => UI.resultWindow.gameObject.activeSelf, 60);
         var score = SocialStandIn.Scores[Board].Single();
         Assert.Equal("Rider", score.userID);
-        Assert.Equal(Packed(game.raceTime, Multiplayer.local.power.Value, 0) / 10000000L, score.value / 10000000L);
+        Assert.Equal(Packed(Game.raceTime, Multiplayer.local.power.Value, 0) / 10000000L, score.value / 10000000L);
         StepUntil(() => Object.FindObjectOfType<MultiplayerStageSummary>() != null, 300);
         var versus = Object.FindObjectOfType<MultiplayerStageSummary>();
         Assert.Equal(new[] { Multiplayer.local.getName(), bot.getName() }.OrderBy(n => n), new[] { versus.name1.text, versus.name2.text }.OrderBy(n => n));
@@ -119,15 +108,11 @@ public class MultiplayerTests : GameTest
     }
 
     // An endless one-line race ended with a score: results save the record and report it when signed in.
-    static void OneLineRaceWithScore(float score)
+    void OneLineRaceWithScore(float score)
     {
-        Boot();
-        Global.playModeType = Global.PlayModeType.one_line;
-        Global.isStoryMode = false;
-        MenuController.instance.StartGame();
-        StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
-        GameController.instance.score = score;
-        GameInterface.instance.OpenResultWindow();
+        StartRace(Global.PlayModeType.one_line);
+        Game.score = score;
+        UI.OpenResultWindow();
         Step(2);
     }
 

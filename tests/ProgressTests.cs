@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -12,32 +11,17 @@ public class ProgressTests : GameTest
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
     }
 
-    static long Soft => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft);
-    static long Hard => (long)ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard);
-
-    // The daily race as the menu's DailyQuest starts it (a touch on it): a quest drawn, the
-    // race scene loaded through the loader.
-    static DailyQuestMissionInfo StartDailyRace()
-    {
-        Touch(UnityEngine.Object.FindObjectOfType<DailyQuest>().transform);
-        Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
-        StepUntil(() => GameController.instance != null && GameController.instance.GameStarted, 900);
-        return DailyQuestsManager.GetDailyQuestMissionInfo();
-    }
-
     // The bike meets the quest's missions and crosses the finish line.
     static void FinishDailyRace(DailyQuestRaceInfo race, bool missionsDone)
     {
-        var game = GameController.instance;
         if (missionsDone)
         {
-            game.playerObj.overTaked = race.overtake;
+            Bike.overTaked = race.overtake;
             OneWheelDrivingButton.s_DistanceTravelled = race.oneWheel;
-            game.wrongWayDistance = race.wrongWay;
+            Game.wrongWayDistance = race.wrongWay;
         }
-        var pos = game.playerObj.transform.position;
-        game.playerObj.transform.position = new Vector3(game.StartPlayerCarPosition + (race.finishDistance + 10) * 1.33f, pos.y, pos.z);
-        StepUntil(() => game.gameOver, 30);
+        RideTo(race.finishDistance + 10);
+        StepUntil(() => Game.gameOver, 30);
         Step(2); // the summary's first frames
     }
 
@@ -47,10 +31,11 @@ public class ProgressTests : GameTest
         Boot();
         long soft = Soft, hard = Hard;
         var info = StartDailyRace();
+        Assert.Equal(Global.PlayModeType.daily_race, Global.playModeType);
         Assert.Equal(0, DailyQuestsManager.GetDailyRacersWinInDay());
         FinishDailyRace(info.dailyQuestRaceInfo, true);
 
-        Assert.True(GameInterface.instance.dailyQuestSummaryController.gameObject.activeSelf);
+        Assert.True(UI.dailyQuestSummaryController.gameObject.activeSelf);
         Assert.Equal(1, DailyQuestsManager.GetDailyRacersWinInDay());
         Assert.Equal(soft + info.dailyReward.soft, Soft);
         Assert.Equal(hard + info.dailyReward.hard, Hard);
@@ -70,7 +55,7 @@ public class ProgressTests : GameTest
         Assert.Equal(soft, Soft);
         Assert.True(DailyQuestsManager.WaitForDaily());
 
-        Touch(GameInterface.instance.dailyQuestSummaryController.transform.Find("BackToMenu"));
+        Touch(UI.dailyQuestSummaryController.transform.Find("BackToMenu"));
         StepUntil(() => MenuController.instance != null, 600);
         Step(3);
         var quest = UnityEngine.Object.FindObjectOfType<DailyQuest>();
@@ -95,7 +80,7 @@ public class ProgressTests : GameTest
 
         Assert.Equal(soft + info.dailyReward.soft + maxReward.soft, Soft);
         Assert.Equal(hard + info.dailyReward.hard + maxReward.hard, Hard);
-        Assert.True(GameInterface.instance.dailyQuestSummaryController.dailyMaxRewardsController.gameObject.activeSelf);
+        Assert.True(UI.dailyQuestSummaryController.dailyMaxRewardsController.gameObject.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("WinDayInRowProgress"));
         Assert.True(DailyQuestsManager.WaitForDaily());
         Assert.Empty(Exceptions);
@@ -185,7 +170,7 @@ public class ProgressTests : GameTest
         Assert.True(PlayerLevelManager.Instance.ShouldShowLevelUpWindow);
 
         long soft = Soft;
-        Touch(GameInterface.instance.dailyQuestSummaryController.transform.Find("BackToMenu"));
+        Touch(UI.dailyQuestSummaryController.transform.Find("BackToMenu"));
         StepUntil(() => MenuController.instance != null && MenuController.instance.playerLevelWindow.isShown, 600);
         Assert.Equal(soft + InGameTSVManager.instance.SoftAmmountNormal(InGameTSVManager.instance.LevelUpNormalRewardId(1)), Soft);
         Assert.Equal("LV. 2", MenuController.instance.playerLevelUpBarItem.lvlLabel.text);
@@ -242,23 +227,22 @@ public class ProgressTests : GameTest
         var mc = MenuController.instance;
         var tutorial = mc.menuTutorialController;
         StepUntil(() => mc.popupLangTut.activeSelf, 300);
-        Touch(mc.buttonBack, "Back");
+        Tap(mc.buttonBack, "Back");
+        Assert.Equal("en", PlayerPrefs.GetString("lang"));
         Touch(mc.paneDaily.GetComponent<DailyBonusController>().buttons[0]);
         Step(2);
         Assert.True(Global.menuTutorialRunning);
         Assert.True(Field<GameObject>(tutorial, "handPlayMenu").activeSelf);
         Assert.True(Field<GameObject>(tutorial, "handGarage").activeSelf);
 
-        Touch(mc.paneMainMenu, "OpenGarage");
-        StepUntil(() => mc.PaneCurrent == mc.paneGarage, 120);
-        Step(2);
+        OpenGarage(mc);
         Assert.False(Field<GameObject>(tutorial, "handPlayMenu").activeSelf);
-        Touch(mc.garageController.buttonPlay, "OpenStageSelect");
+        Tap(mc.garageController.buttonPlay, "OpenStageSelect");
         StepUntil(() => Field<GameObject>(tutorial, "handStageMode").activeSelf, 120);
         Assert.False(Global.isStoryMode);
         Assert.Equal(0, StageController.s_currentStageID);
 
-        Touch(mc.paneStageMenu, "SelectStoryMode");
+        Tap(mc.paneStageMenu, "SelectStoryMode");
         Step(2);
         Assert.False(Field<GameObject>(tutorial, "handStageMode").activeSelf);
         Assert.True(Field<GameObject>(tutorial, "handPlay").activeSelf);
@@ -277,21 +261,5 @@ public class ProgressTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("MenuTutorialProgress"));
         Assert.False(Field<GameObject>(MenuController.instance.menuTutorialController, "handPlayMenu").activeSelf);
         Assert.Empty(Exceptions);
-    }
-
-    // A touch on a GameButton (found by the method it names under parent) or on a Touchable.
-    static void Touch(GameObject parent, string method)
-    {
-        var button = parent.GetComponentsInChildren<GameButton>(true).First(b => b.methodName == method);
-        button.OnTouchDown(Vector3.zero);
-        button.OnTouchUp();
-        Step();
-    }
-
-    static void Touch(Touchable button)
-    {
-        button.OnTouchDown(Vector2.zero);
-        button.OnTouchUp();
-        Step();
     }
 }

@@ -1,136 +1,10 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// A race started the way the menu starts it, in the race scene the Host builds; the exceptions the game logs are kept.
-public abstract class RaceTest : GameTest, IDisposable
-{
-    protected readonly List<string> Errors = new List<string>();
-
-    protected RaceTest()
-    {
-        Application.logMessageReceived += OnLog;
-    }
-
-    void OnLog(string message, string stack, LogType type)
-    {
-        if (type == LogType.Exception || type == LogType.Error) Errors.Add(message + "\n" + stack);
-    }
-
-    void IDisposable.Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        Dispose();
-    }
-
-    protected static GameController Game { get { return GameController.instance; } }
-    protected static PlayerCarControl Bike { get { return GameController.instance.playerObj; } }
-    protected static GameInterface UI { get { return GameInterface.instance; } }
-
-    // Boot, then the menu's StartGame (tutorials done): loader_scene, then the race scene, until the race has started.
-    protected void StartRace(Global.PlayModeType mode, int acceleration = 0, int steering = 0, int lives = 1, float nearMissBonus = 1f)
-    {
-        Boot();
-        PlayerPrefs.SetInt("acceleration", acceleration);
-        PlayerPrefs.SetInt("steering", steering);
-        foreach (var key in new[] { "tutorialAutoTilt", "tutorialAutoButtons", "tutorialAutoSwipe", "tutorialNormalTilt", "tutorialNormalButtons", "tutorialNormalSwipe" })
-            PlayerPrefs.SetInt(key, 1);
-        PlayerPrefs.SetInt("racesPlayed", 5);
-        var bike = GarageController.CurrentCarInfo;
-        bike.totalLives = lives;
-        bike.nearMissBonus = nearMissBonus;
-        bike.Save();
-        Global.playModeType = mode;
-        Global.sceneType = Global.SceneType.suburbs;
-        Global.isStoryMode = false;
-        MenuController.instance.StartGame();
-        WaitForRace();
-    }
-
-    protected void WaitForRace(bool started = true)
-    {
-        StepUntil(() => GameController.instance != null);
-        Errors.Clear();
-        if (started) StepUntil(() => Game.GameStarted);
-    }
-
-    // The bike speeds up on a road kept clear of traffic, so no random crash comes first.
-    protected void StepUntilSpeed(float speed)
-    {
-        StepUntil(() =>
-        {
-            ClearTraffic();
-            return Bike.currentSpeed >= speed;
-        }, 600);
-    }
-
-    // A story stage picked on the menu's map (garage, stage select, the stage's pin) and played.
-    protected void StartStory(int stage)
-    {
-        PlayerPrefs.SetString("dailyLastDate", DateTime.Now.ToString());
-        PlayerPrefs.SetInt("MenuTutorialProgress", 2);
-        PlayerPrefs.SetInt("tutorialAutoTilt", 1);
-        PlayerPrefs.SetInt("racesPlayed", 5);
-        Boot();
-        var menu = MenuController.instance;
-        menu.OpenGarage();
-        StepUntil(() => menu.paneGarage.activeSelf, 60);
-        menu.OpenStageSelect();
-        Step(20);
-        menu.panStageCamera.mapStageControllers[stage].SelectStage(false);
-        StageController.s_StageMenu.PlayStage();
-        WaitForRace();
-    }
-
-    // The bike covers the metres to the given race distance within one frame (on a road cleared of traffic).
-    protected static void RideTo(float distance)
-    {
-        ClearTraffic();
-        Bike.transform.position += Vector3.right * (distance - Game.distanceTravelled) * 1.33f;
-        Step(1);
-    }
-
-    protected static void ClearTraffic()
-    {
-        foreach (var car in GameObject.FindGameObjectsWithTag("TrafficCar")) UnityEngine.Object.DestroyImmediate(car);
-    }
-
-    // A traffic car of the scene's prefab at x ahead of the bike (negative: behind) and at z beside it.
-    protected static TrafficCar PlaceCar(float x, float z)
-    {
-        var car = UnityEngine.Object.Instantiate(Game.trafficCars[0]).GetComponent<TrafficCar>();
-        car.transform.position = new Vector3(Bike.transform.position.x + x, 0f, z);
-        car.trackIndex = 1;
-        return car;
-    }
-
-    protected static string[] FloatingTexts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<FloatingText>().Where(t => t.gameObject.activeSelf).Select(t => t.textMesh.text).ToArray();
-    }
-
-    protected static void Touch(Multitouchable control)
-    {
-        control.OnTouchDown(Vector3.zero);
-        control.OnTouchUp();
-    }
-
-    protected static GameButton ButtonOf(Component window, string method)
-    {
-        return window.GetComponentsInChildren<GameButton>(true).First(b => b.methodName == method);
-    }
-
-    protected void AssertNoErrors()
-    {
-        Assert.True(Errors.Count == 0, string.Join("\n", Errors.Distinct().Take(5)));
-    }
-}
-
 // Job 6: riding in traffic.
-public class RaceTests : RaceTest
+public class RaceTests : GameTest
 {
     [Fact]
     public void RaceFromTheMenuSpawnsTrafficThatDrivesWithoutErrors()
@@ -193,15 +67,14 @@ public class RaceTests : RaceTest
     public void PauseStopsTheRaceUntilResumed()
     {
         StartRace(Global.PlayModeType.time_challenge);
-        Touch(ButtonOf(UI, "Pause"));
-        Step(1);
+        Tap(UI.gameObject, "PauseButton");
         Assert.True(UI.pauseWindow.activeSelf && Game.isPaused);
         Assert.Equal(0f, Time.timeScale);
         float x = Bike.transform.position.x, time = Game.gameTime;
         Step(30);
         Assert.Equal(x, Bike.transform.position.x);
         Assert.Equal(time, Game.gameTime);
-        Touch(ButtonOf(UI.pauseWindow.transform, "Resume"));
+        Tap(UI.pauseWindow, "ResumeButton");
         Step(10);
         Assert.False(UI.pauseWindow.activeSelf || Game.isPaused);
         Assert.True(Bike.transform.position.x > x && Game.gameTime < time);

@@ -16,11 +16,6 @@ public class RaterTests : GameTest
         Global.canShowRater = true;
     }
 
-    static void Touch(string button)
-    {
-        Touch(Window.transform.Find(button));
-    }
-
     [Fact]
     public void TheWindowShowsFromTheThirdSessionAndARatingIsRemembered()
     {
@@ -32,7 +27,7 @@ public class RaterTests : GameTest
         Assert.False(Window.activeSelf);
         Assert.True(RaterManager.instance.TryShowing());
         Assert.True(Window.activeSelf);
-        Touch("RateHigh");
+        Tap(Window, "RateHigh");
         Assert.False(Window.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Rater"));
 
@@ -55,7 +50,7 @@ public class RaterTests : GameTest
             SessionInfo.GameCounter = 5;
             Assert.False(StandardRater.Instance.CanShow("menu_opened"));
             Assert.True(RaterManager.instance.TryShowing());
-            Touch("RateLater");
+            Tap(Window, "RateLater");
             Assert.False(RaterManager.instance.CanShow());
             CloseGame();
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Job 8: the last life ends the race: revive window, then results with score and cash; revive by premium or video.
-public class ResultTests : RaceTest
+public class ResultTests : GameTest
 {
     // one_line with one life: a crash at speed ends the race and the revive window opens.
     void CrashOnLastLife(float nearMissBonus = 1f)
@@ -23,7 +23,7 @@ public class ResultTests : RaceTest
         Bike.overTaked = 10;
         var shop = ShopManager.instance;
         decimal money = shop.GetMoney();
-        Touch(ButtonOf(UI.reviveWindow, "SkipRevive"));
+        Tap(UI.reviveWindow.gameObject, "SkipRevive");
         var result = UI.resultWindow.GetComponentInChildren<ResultWindow>(true);
         StepUntil(() => result.gameObject.activeInHierarchy, 10);
         Assert.False(UI.reviveWindow.gameObject.activeSelf);
@@ -41,7 +41,7 @@ public class ResultTests : RaceTest
         // the counting runs to the total earned
         StepUntil(() => result.endMoney.text == cash.ToString(), 200);
         AssertNoErrors();
-        Touch(ButtonOf(result, "Garage"));
+        Tap(result.gameObject, "Garage");
         StepUntil(() => MenuController.instance != null, 300);
         Assert.Equal(money + cash, ShopManager.instance.GetMoney());
         Assert.Empty(Exceptions);
@@ -54,8 +54,8 @@ public class ResultTests : RaceTest
         var shop = ShopManager.instance;
         shop.CreditBalance(100, ShopManager.CurrencyType.hard);
         decimal hard = shop.GetMoney(ShopManager.CurrencyType.hard);
-        Touch(ButtonOf(UI.reviveWindow, "HardRevive"));
-        Step(2);
+        Tap(UI.reviveWindow.gameObject, "HardRevive");
+        Step();
         Assert.Equal(hard - InGameTSVManager.instance.ReviveHardCost(0), shop.GetMoney(ShopManager.CurrencyType.hard));
         Assert.False(Game.gameOver);
         Assert.False(UI.reviveWindow.gameObject.activeSelf);
@@ -72,8 +72,8 @@ public class ResultTests : RaceTest
         CrashOnLastLife();
         var shop = ShopManager.instance;
         shop.DebitBalance(shop.GetMoney(ShopManager.CurrencyType.hard), ShopManager.CurrencyType.hard);
-        Touch(ButtonOf(UI.reviveWindow, "HardRevive"));
-        Step(2);
+        Tap(UI.reviveWindow.gameObject, "HardRevive");
+        Step();
         Assert.Equal(0m, shop.GetMoney(ShopManager.CurrencyType.hard));
         Assert.True(UI.reviveWindow.GetComponentInChildren<Popup>(true).gameObject.activeSelf);
         Assert.True(Game.gameOver);
@@ -84,8 +84,8 @@ public class ResultTests : RaceTest
     public void ReviveByVideoWhenTheAdSdkReportsItWatched()
     {
         CrashOnLastLife();
-        Touch(ButtonOf(UI.reviveWindow, "VideoRevive"));
-        Step(2);
+        Tap(UI.reviveWindow.gameObject, "VideoRevive");
+        Step();
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains(AndroidJavaObject.calls, c => c.methodName == "showVideo" && (string)c.args[1] == "14");
         AdVedioCallBack.Instance.handleResult("0");

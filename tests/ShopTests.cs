@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Shop and purchases (job 10) through the Android pay SDK the game bills with, and offers (job 11).
-public class ShopTests : MenuTest
+public class ShopTests : GameTest
 {
     const string Sku = "com.syrivex.and.best_moto_race.iap.";
 
@@ -72,7 +72,7 @@ public class ShopTests : MenuTest
         OpenMenu();
         Assert.True(StarterGiftController.ClaimedStarterGift());
         Assert.Equal(1000m, ShopManager.instance.GetMoney());
-        Assert.True(CarInfo.Load(CarsData.instance.cars[1]).available);
+        Assert.True(Saved(1).available);
 
         CloseGame();
         OpenMenu(soft: 1000);
@@ -87,7 +87,7 @@ public class ShopTests : MenuTest
         var mc = OpenMenu();
         Assert.True(mc.freeBikePopup.gameObject.activeSelf);
         Assert.Equal(CarsData.instance.cars[1].displayName, mc.freeBikePopup.bikeName.text);
-        Assert.True(CarInfo.Load(CarsData.instance.cars[1]).available);
+        Assert.True(Saved(1).available);
         Assert.Equal(1, PlayerPrefs.GetInt("FreeBike4"));
         PressBack();
         Assert.False(mc.freeBikePopup.gameObject.activeSelf);
@@ -106,7 +106,7 @@ public class ShopTests : MenuTest
         CloseGame();
         var mc = OpenMenu();
         Assert.Equal(CarsData.instance.cars[2].displayName, mc.freeBikePopup.bikeName.text);
-        Assert.True(CarInfo.Load(CarsData.instance.cars[2]).available);
+        Assert.True(Saved(2).available);
         Assert.Empty(Exceptions);
     }
 
@@ -130,7 +130,7 @@ public class ShopTests : MenuTest
         Tap(popup.gameObject, "Buy");
         Assert.Equal(1, Charges(Sku + "pack1"));
         SdkAnswers("1,0," + Sku + "pack1");
-        var bike = CarInfo.Load(CarsData.instance.cars[2]);
+        var bike = Saved(2);
         Assert.True(bike.available);
         Assert.Equal(2, bike.totalLives);
         Assert.Equal(10000m, ShopManager.instance.GetMoney());

@@ -12,8 +12,6 @@ namespace UnityEngine
         {
             public string className, methodName;
             public object[] args;
-
-            public override string ToString() { return className + "." + methodName + "(" + string.Join(", ", args) + ")"; }
         }
 
         public static readonly List<JavaCall> calls = new List<JavaCall>();
@@ -26,7 +24,7 @@ namespace UnityEngine
 
         internal AndroidJavaObject(string className) { this.className = className; }
 
-        protected T Log<T>(string methodName, object[] args)
+        T Log<T>(string methodName, object[] args)
         {
             calls.Add(new JavaCall { className = className, methodName = methodName, args = args });
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + methodName) : default(T);
@@ -34,7 +32,6 @@ namespace UnityEngine
 
         void Log(string methodName, object[] args) { Log<object>(methodName, args); }
 
-        public void Call(string methodName, params object[] args) { Log(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Log<T>(methodName, args); }
         public void CallStatic(string methodName, params object[] args) { Log(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return Log<T>(methodName, args); }

@@ -1,22 +1,8 @@
-// Stand-in for the Google Analytics V4 plugin (SDK not available here): records each event in
-// GoogleAnalyticsV4.events. Each scene holds one; if none was built, the first call makes it.
-using System.Collections.Generic;
-using UnityEngine;
-
-public class GoogleAnalyticsV4 : MonoBehaviour
+// Stand-in for the Google Analytics V4 plugin (SDK not available here): events go nowhere. No scene here holds
+// the plugin's object, so instance is a plain one.
+public class GoogleAnalyticsV4
 {
-    static GoogleAnalyticsV4 _instance;
-    public static readonly List<string> events = new List<string>();
+    public static readonly GoogleAnalyticsV4 instance = new GoogleAnalyticsV4();
 
-    public static GoogleAnalyticsV4 instance
-    {
-        get { return _instance != null ? _instance : (_instance = new GameObject("GAv4").AddComponent<GoogleAnalyticsV4>()); }
-    }
-
-    void Awake() { _instance = this; }
-
-    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
-    {
-        events.Add(eventCategory + "/" + eventAction + "/" + eventLabel + "/" + value);
-    }
+    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value) { }
 }

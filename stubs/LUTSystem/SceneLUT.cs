@@ -1,19 +1,14 @@
 // Stand-in for the LUTSystem colour-grading effect (not shipped here): nothing is graded; Disable turns the
-// effect's component off. Each scene of the game holds one; if none was built, the first call makes it.
+// effect's component off. The scene that uses it holds one, which is the instance once it is awake.
 using UnityEngine;
 
 namespace LUTSystem
 {
     public class SceneLUT : MonoBehaviour
     {
-        static SceneLUT _instance;
+        public static SceneLUT instance { get; private set; }
 
-        public static SceneLUT instance
-        {
-            get { return _instance != null ? _instance : (_instance = new GameObject("SceneLUT").AddComponent<SceneLUT>()); }
-        }
-
-        void Awake() { _instance = this; }
+        void Awake() { instance = this; }
 
         public void Disable() { enabled = false; }
     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Component and UnityEngine.Behaviour (engine not available here):
 // a part of a GameObject that forwards lookups to it; Behaviour adds the enabled switch.
-using System;
 
 namespace UnityEngine
 {
@@ -14,15 +13,9 @@ namespace UnityEngine
         internal override void SetName(string value) { m_GameObject.m_Name = value; }
         public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component

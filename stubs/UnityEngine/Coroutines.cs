@@ -1,6 +1,6 @@
 // Stand-in for Unity's coroutine scheduler and yield instructions (engine not available here): YieldInstruction,
-// CustomYieldInstruction, WaitForSeconds(Realtime), WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, WaitWhile,
-// Coroutine, AsyncOperation; PlayerLoop resumes the coroutines at their points of the frame.
+// CustomYieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, Coroutine,
+// AsyncOperation; PlayerLoop resumes the coroutines at their points of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,25 +10,15 @@ namespace UnityEngine
 {
     public class YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil;
-        public WaitForSecondsRealtime(float time) { m_WaitUntil = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_WaitUntil; } }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -41,20 +31,10 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_Predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        internal float m_Progress;
         internal bool m_IsDone;
         public bool isDone { get { return m_IsDone; } }
-        public float progress { get { return m_Progress; } }
-        public bool allowSceneActivation = true;
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -106,7 +86,7 @@ namespace UnityEngine
             m_Wait = m_Routine.Current;
             m_YieldFrame = Time.frameCount;
             if (m_Wait is WaitForSeconds) m_ResumeTime = Time.time + ((WaitForSeconds)m_Wait).m_Seconds;
-            else if (m_Wait is IEnumerator && !(m_Wait is CustomYieldInstruction)) m_Wait = Start(m_Owner, (IEnumerator)m_Wait, null);
+            else if (m_Wait is IEnumerator) m_Wait = Start(m_Owner, (IEnumerator)m_Wait, null);
         }
 
         bool Ready(int phase)

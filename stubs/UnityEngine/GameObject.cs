@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject (engine not available here): components, hierarchy activity,
-// tags and layers, lookups by name/tag/type, SendMessage; lives in the object registry of PlayerLoop.
+// tags and layers, lookups by name/tag/type; lives in the object registry of PlayerLoop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +7,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -38,7 +36,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return m_Active; } }
         public bool activeInHierarchy { get { return m_Active && !m_IsTemplate && (m_Transform.m_Parent == null || m_Transform.m_Parent.gameObject.activeInHierarchy); } }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -61,8 +58,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(RectTransform)) return m_Transform as RectTransform ?? m_Transform.ReplaceWith(new RectTransform());
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
+                if (GetComponent(r.m_Type) == null) AddComponent(r.m_Type == typeof(Collider) ? typeof(BoxCollider) : r.m_Type);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             Serializer.FillDefaults(c, 0);
@@ -71,10 +67,8 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) { return m_Components.FirstOrDefault(type.IsInstanceOfType); }
-        public Component GetComponent(string type) { return m_Components.FirstOrDefault(c => c.GetType().Name == type); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public T[] GetComponents<T>() { return m_Components.OfType<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return m_Components.Where(type.IsInstanceOfType).ToArray(); }
 
         internal void CollectTree(List<GameObject> list, bool includeInactive)
         {
@@ -89,29 +83,15 @@ namespace UnityEngine
             return tree.SelectMany(g => g.m_Components.OfType<T>()).ToArray();
         }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = m_Transform; t != null; t = t.m_Parent)
-            {
-                var c = t.gameObject.m_Components.OfType<T>().FirstOrDefault();
-                if (c != null && t.gameObject.activeInHierarchy) return c;
-            }
-            return default(T);
-        }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        // Not public here: only iTween's oncomplete/onupdate send messages; every behaviour that has the method gets it.
+        internal void SendMessage(string methodName, object value)
         {
-            bool received = false;
             foreach (var b in m_Components.OfType<MonoBehaviour>().ToArray())
             {
                 var m = PlayerLoop.FindMethod(b.GetType(), methodName, value);
-                if (m == null) continue;
-                received = true;
-                PlayerLoop.Call(b, m, value);
+                if (m != null) PlayerLoop.Call(b, m, value);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)

@@ -17,7 +17,6 @@ namespace UnityEngine
             return Coroutine.Start(this, (IEnumerator)PlayerLoop.Call(this, m, value), methodName);
         }
         public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(this, c => c.m_Routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Coroutine.Stop(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Coroutine.Stop(this, c => c.m_MethodName == methodName); }
         public void StopAllCoroutines() { Coroutine.StopAll(this); }
 
@@ -26,11 +25,7 @@ namespace UnityEngine
         {
             PlayerLoop.s_Invokes.Add(new PlayerLoop.InvokeCall { owner = this, method = methodName, time = Time.time + time, rate = repeatRate });
         }
-        public void CancelInvoke() { PlayerLoop.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
         public void CancelInvoke(string methodName) { PlayerLoop.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-        public bool IsInvoking() { return PlayerLoop.s_Invokes.Any(i => ReferenceEquals(i.owner, this)); }
         public bool IsInvoking(string methodName) { return PlayerLoop.s_Invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

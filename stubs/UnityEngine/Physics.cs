@@ -8,18 +8,13 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        Vector3 m_Origin, m_Direction;
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+        internal Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform { get { return collider.attachedRigidbody != null ? collider.attachedRigidbody.transform : collider.transform; } }
     }
 
@@ -64,19 +59,23 @@ namespace UnityEngine
     {
         internal Collision(Collider other) { collider = other; }
         public Collider collider { get; private set; }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
-        public GameObject gameObject { get { return transform.gameObject; } }
+        public GameObject gameObject
+        {
+            get
+            {
+                var body = collider.attachedRigidbody;
+                return body != null ? body.gameObject : collider.gameObject;
+            }
+        }
     }
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
         static Dictionary<long, bool> s_Contacts = new Dictionary<long, bool>();
 
         static IEnumerable<Collider> Active() { return PlayerLoop.s_Colliders.Where(c => c.enabled && c is BoxCollider && c.gameObject.activeInHierarchy); }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
             float best = maxDistance;
@@ -97,24 +96,11 @@ namespace UnityEngine
                 }
                 if (miss || b.Contains(ray.origin)) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }
         static float Axis(Vector3 v, int axis) { return axis == 0 ? v.x : axis == 1 ? v.y : v.z; }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), maxDistance, layerMask);
-        }
 
         // One physics step: the pairs that started or stopped touching get their messages.
         internal static void Simulate()

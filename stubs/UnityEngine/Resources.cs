@@ -12,24 +12,16 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        byte[] m_Bytes = new byte[0];
-        public TextAsset() { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(string name, byte[] bytes) { m_Name = name; m_Bytes = bytes; }
-        public byte[] bytes { get { return m_Bytes; } }
+        readonly byte[] m_Bytes;
+        internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
         public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd(); } }
-        public override string ToString() { return text; }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-    }
+    public class ScriptableObject : Object { }
 
     public static class Resources
     {
-        static readonly string[] s_TextExtensions = { ".txt", ".json", ".tsv", ".csv", ".xml", ".bytes", ".html", ".htm", ".yaml", ".asset" };
+        static readonly string[] s_TextExtensions = { ".txt", ".json", ".tsv", ".xml" };
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
         static string s_ScannedPath;
         static string[] s_Folders;
@@ -50,7 +42,7 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static Object Load(string path, Type systemTypeInstance)
+        internal static Object Load(string path, Type systemTypeInstance)
         {
             Object loaded;
             var requested = systemTypeInstance.FullName + ":" + path;
@@ -63,10 +55,10 @@ namespace UnityEngine
             var key = type.FullName + ":" + path;
             if (s_Loaded.TryGetValue(key, out loaded) && loaded) return s_Loaded[requested] = loaded;
             var name = Path.GetFileName(path);
-            if (type == typeof(TextAsset)) loaded = new TextAsset(name, File.ReadAllBytes(file));
+            if (type == typeof(TextAsset)) loaded = new TextAsset(File.ReadAllBytes(file));
             else if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                loaded = ScriptableObject.CreateInstance(type);
+                loaded = (Object)Activator.CreateInstance(type, true);
                 Serializer.FillDefaults(loaded, 0);
                 Serializer.FromJson(File.ReadAllText(file), loaded);
             }
@@ -89,7 +81,7 @@ namespace UnityEngine
             foreach (var key in s_Loaded.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToArray()) s_Loaded.Remove(key);
         }
 
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_IsDone = true, m_Progress = 1f }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_IsDone = true }; }
 
         internal static void Reset()
         {

@@ -8,7 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -107,9 +107,8 @@ namespace UnityEngine
 
         // Instantiate: a GameObject tree is copied with its components' fields; references into the tree point
         // at the copies, arrays and lists are new; anything else (an asset) is a shallow copy.
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (src == null)
             {
@@ -127,9 +126,8 @@ namespace UnityEngine
                 foreach (var pair in map.ToArray())
                     if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
                 var tr = copy.transform;
-                if (parent != null) tr.SetParentRaw(parent);
-                if (position.HasValue) { tr.position = position.Value; tr.rotation = rotation.Value; }
-                else if (worldSpace || parent == null) { tr.position = src.transform.position; tr.rotation = src.transform.rotation; }
+                tr.position = position ?? src.transform.position;
+                tr.rotation = rotation ?? src.transform.rotation;
                 var tree = new List<GameObject>();
                 copy.CollectTree(tree, true);
                 FillReferences(tree, copy);
@@ -203,8 +201,7 @@ namespace UnityEngine
         // JsonUtility-like: public and [SerializeField] fields of target take the values of the JSON object's keys.
         internal static void FromJson(string json, object target)
         {
-            int i = 0;
-            Populate(target, ParseValue(json, ref i) as Dictionary<string, object>);
+            Populate(target, Plain(JToken.Parse(json)) as Dictionary<string, object>);
         }
 
         static void Populate(object target, Dictionary<string, object> values)
@@ -243,45 +240,12 @@ namespace UnityEngine
             return o;
         }
 
-        static object ParseValue(string s, ref int i)
+        // The JSON itself is read by Newtonsoft.Json; this hands its tokens on as plain values, objects and lists.
+        static object Plain(JToken token)
         {
-            while (char.IsWhiteSpace(s[i])) i++;
-            char c = s[i];
-            if (c == '{' || c == '[')
-            {
-                var d = new Dictionary<string, object>();
-                var l = new List<object>();
-                i++;
-                while (true)
-                {
-                    while (char.IsWhiteSpace(s[i]) || s[i] == ',') i++;
-                    if (s[i] == '}' || s[i] == ']') { i++; return c == '{' ? (object)d : l; }
-                    if (c == '[') { l.Add(ParseValue(s, ref i)); continue; }
-                    var key = (string)ParseValue(s, ref i);
-                    while (s[i] != ':') i++;
-                    i++;
-                    d[key] = ParseValue(s, ref i);
-                }
-            }
-            if (c == '"')
-            {
-                var sb = new StringBuilder();
-                for (i++; s[i] != '"'; i++)
-                {
-                    if (s[i] != '\\') { sb.Append(s[i]); continue; }
-                    char e = s[++i];
-                    if (e == 'u') { sb.Append((char)Convert.ToInt32(s.Substring(i + 1, 4), 16)); i += 4; }
-                    else sb.Append(e == 'n' ? '\n' : e == 't' ? '\t' : e == 'r' ? '\r' : e == 'b' ? '\b' : e == 'f' ? '\f' : e);
-                }
-                i++;
-                return sb.ToString();
-            }
-            int start = i;
-            while (i < s.Length && ",}] \t\r\n".IndexOf(s[i]) < 0) i++;
-            var word = s.Substring(start, i - start);
-            if (word == "true" || word == "false") return word == "true";
-            if (word == "null") return null;
-            return double.Parse(word, CultureInfo.InvariantCulture);
+            if (token is JObject) return ((JObject)token).Properties().ToDictionary(p => p.Name, p => Plain(p.Value));
+            if (token is JArray) return token.Select(Plain).ToList();
+            return ((JValue)token).Value;
         }
     }
 }

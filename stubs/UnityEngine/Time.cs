@@ -12,8 +12,7 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
         public static int frameCount { get; private set; }
 
@@ -23,12 +22,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             s_DeltaTime = dt * timeScale;
             time += s_DeltaTime;
-            unscaledTime += dt;
+            realtimeSinceStartup += dt;
         }
         internal static void LevelLoaded() { s_LevelLoadTime = time; }
         internal static void Reset()
         {
-            frameCount = 0; time = unscaledTime = unscaledDeltaTime = s_DeltaTime = s_LevelLoadTime = 0f;
+            frameCount = 0; time = realtimeSinceStartup = unscaledDeltaTime = s_DeltaTime = s_LevelLoadTime = 0f;
             timeScale = 1f; fixedDeltaTime = 0.02f;
         }
     }

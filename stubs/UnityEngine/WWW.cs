@@ -7,7 +7,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient();
         byte[] data = new byte[0];
@@ -53,10 +53,7 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? failure : null; } }
-        public byte[] bytes { get { return done ? data : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+        public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
         public override bool keepWaiting { get { return !done; } }
-
-        public void Dispose() { }
     }
 }

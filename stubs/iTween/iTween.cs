@@ -19,7 +19,7 @@ public class iTween : MonoBehaviour
     string type;
     Hashtable args;
     EaseType easeType;
-    float delay, duration, elapsed;
+    float duration, elapsed;
     bool stopped, realTime;
     Action<float> apply;
 
@@ -44,7 +44,7 @@ public class iTween : MonoBehaviour
     {
         args = Clean(args);
         Vector3 original = target.transform.localScale;
-        target.transform.localScale = ToVector3(args["scale"], true);
+        target.transform.localScale = (Vector3)args["scale"];
         args["scale"] = original;
         Launch(target, args, "scale");
     }
@@ -73,10 +73,8 @@ public class iTween : MonoBehaviour
         tween.type = type;
         tween.args = args = Clean(args);
         tween.duration = args.Contains("time") ? (float)args["time"] : 1f;
-        tween.delay = args.Contains("delay") ? (float)args["delay"] : 0f;
         tween.realTime = args.Contains("ignoretimescale") && (bool)args["ignoretimescale"];
-        object ease = args["easetype"];
-        tween.easeType = ease == null ? EaseType.easeOutExpo : ease is EaseType ? (EaseType)ease : (EaseType)Enum.Parse(typeof(EaseType), ease.ToString());
+        tween.easeType = args.Contains("easetype") ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
     }
 
     void Dispose()
@@ -89,14 +87,13 @@ public class iTween : MonoBehaviour
     {
         if (stopped) return;
         elapsed += realTime ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (elapsed < delay) return;
         if (apply == null) Begin();
-        float percentage = duration > 0f ? Mathf.Clamp01((elapsed - delay) / duration) : 1f;
+        float percentage = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
         apply(type == "punch" ? percentage : Ease(easeType, percentage));
         if (percentage < 1f) return;
         Dispose();
         if (args.Contains("oncomplete"))
-            Target("oncompletetarget").SendMessage((string)args["oncomplete"], args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
+            Target("oncompletetarget").SendMessage((string)args["oncomplete"], null);
     }
 
     GameObject Target(string key) { return args.Contains(key) ? (GameObject)args[key] : gameObject; }
@@ -104,7 +101,7 @@ public class iTween : MonoBehaviour
     void OnUpdate(object value)
     {
         if (args.Contains("onupdate"))
-            Target("onupdatetarget").SendMessage((string)args["onupdate"], value ?? args["onupdateparams"], SendMessageOptions.DontRequireReceiver);
+            Target("onupdatetarget").SendMessage((string)args["onupdate"], value);
     }
 
     void Begin()
@@ -115,7 +112,7 @@ public class iTween : MonoBehaviour
             case "move":
                 bool local = args.Contains("islocal") && (bool)args["islocal"];
                 Vector3 fromPos = local ? t.localPosition : t.position;
-                Vector3 toPos = ToVector3(args["position"], local);
+                Vector3 toPos = (Vector3)args["position"];
                 apply = p =>
                 {
                     Vector3 v = fromPos + (toPos - fromPos) * p;
@@ -124,7 +121,7 @@ public class iTween : MonoBehaviour
                 };
                 break;
             case "scale":
-                Vector3 fromScale = t.localScale, toScale = ToVector3(args["scale"], true);
+                Vector3 fromScale = t.localScale, toScale = (Vector3)args["scale"];
                 apply = p => { t.localScale = fromScale + (toScale - fromScale) * p; OnUpdate(null); };
                 break;
             case "punch":
@@ -132,11 +129,11 @@ public class iTween : MonoBehaviour
                 apply = p => { t.localScale = start + new Vector3(Punch(amount.x, p), Punch(amount.y, p), Punch(amount.z, p)); OnUpdate(null); };
                 break;
             case "value":
-                object from = args["from"], to = args["to"];
-                apply = p => OnUpdate(Lerp(from, to, p));
+                Vector2 from = (Vector2)args["from"], to = (Vector2)args["to"];
+                apply = p => OnUpdate(from + (to - from) * p);
                 break;
             case "color":
-                float alpha = args.Contains("alpha") ? (float)args["alpha"] : (float)args["amount"];
+                float alpha = (float)args["alpha"];
                 var getters = new List<Func<Color>>();
                 var setters = new List<Action<Color>>();
                 foreach (var renderer in GetComponentsInChildren<Renderer>())
@@ -165,22 +162,6 @@ public class iTween : MonoBehaviour
         }
     }
 
-    static Vector3 ToVector3(object value, bool local)
-    {
-        var target = value as Transform;
-        if (target == null) return (Vector3)value;
-        return local ? target.localPosition : target.position;
-    }
-
-    static object Lerp(object from, object to, float p)
-    {
-        if (from is float) return (float)from + ((float)to - (float)from) * p;
-        if (from is Vector2) return (Vector2)from + ((Vector2)to - (Vector2)from) * p;
-        if (from is Vector3) return (Vector3)from + ((Vector3)to - (Vector3)from) * p;
-        Color a = (Color)from, b = (Color)to;
-        return new Color(a.r + (b.r - a.r) * p, a.g + (b.g - a.g) * p, a.b + (b.b - a.b) * p, a.a + (b.a - a.a) * p);
-    }
-
     // iTween's punch curve: a shake that dies down and ends where it began.
     static float Punch(float amplitude, float value)
     {
@@ -189,28 +170,14 @@ public class iTween : MonoBehaviour
         return amplitude * Mathf.Pow(2f, -10f * value) * Mathf.Sin(value * (2f * Mathf.PI) / period);
     }
 
-    // The ease curves on 0..1; the ones not written here (spring, bounce, elastic, circ) run linear.
+    // The ease curves on 0..1 the game picks (the default easeOutExpo, and the power curves); the others run linear.
     static float Ease(EaseType ease, float t)
     {
+        if (ease == EaseType.easeOutExpo) return t == 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
         string name = ease.ToString();
         int power = name.EndsWith("Quad") ? 2 : name.EndsWith("Cubic") ? 3 : name.EndsWith("Quart") ? 4 : name.EndsWith("Quint") ? 5 : 0;
-        if (power > 0)
-        {
-            if (name.StartsWith("easeInOut")) return t < 0.5f ? Mathf.Pow(2f, power - 1) * Mathf.Pow(t, power) : 1f - Mathf.Pow(2f - 2f * t, power) / 2f;
-            return name.StartsWith("easeIn") ? Mathf.Pow(t, power) : 1f - Mathf.Pow(1f - t, power);
-        }
-        const float back = 1.70158f;
-        switch (ease)
-        {
-            case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-            case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-            case EaseType.easeInOutSine: return (1f - Mathf.Cos(Mathf.PI * t)) / 2f;
-            case EaseType.easeInExpo: return t == 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f);
-            case EaseType.easeOutExpo: return t == 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-            case EaseType.easeInOutExpo: return t == 0f || t == 1f ? t : t < 0.5f ? Mathf.Pow(2f, 20f * t - 10f) / 2f : (2f - Mathf.Pow(2f, 10f - 20f * t)) / 2f;
-            case EaseType.easeInBack: return t * t * ((back + 1f) * t - back);
-            case EaseType.easeOutBack: t -= 1f; return 1f + t * t * ((back + 1f) * t + back);
-            default: return t;
-        }
+        if (power == 0) return t;
+        if (name.StartsWith("easeInOut")) return t < 0.5f ? Mathf.Pow(2f, power - 1) * Mathf.Pow(t, power) : 1f - Mathf.Pow(2f - 2f * t, power) / 2f;
+        return name.StartsWith("easeIn") ? Mathf.Pow(t, power) : 1f - Mathf.Pow(1f - t, power);
     }
 }

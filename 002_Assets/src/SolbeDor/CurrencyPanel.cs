@@ -4,8 +4,6 @@ public class CurrencyPanel : MonoBehaviour
 {
     public enum CurrencyToUpdate
     {
-        soft,
-        hard,
         both
     }
 
@@ -25,9 +23,7 @@ public class CurrencyPanel : MonoBehaviour
 
     public void UpdateCurrency(CurrencyToUpdate currency)
     {
-        if (currency != CurrencyToUpdate.hard)
-            softText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString("N0");
-        if (currency != CurrencyToUpdate.soft)
-            hardText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard).ToString("N0");
+        softText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString("N0");
+        hardText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard).ToString("N0");
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's asset types (engine not available here): Material, Texture, Texture2D, Sprite,
-// Font, AudioClip, AnimationClip. Nothing is drawn or heard; each keeps what is set on it.
+// Font, AudioClip, AnimationClip. Nothing is drawn or heard; a material keeps its colors.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,30 +7,21 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public Material() { }
         public Material(Material source)
         {
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float f; floats.TryGetValue(name, out f); return f; }
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture t; textures.TryGetValue(name, out t); return t; }
-        public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-        public Vector2 GetTextureOffset(string name) { Vector2 v; offsets.TryGetValue(name, out v); return v; }
+        public void SetFloat(string name, float value) { }
+        public void SetTexture(string name, Texture value) { }
+        public void SetTextureOffset(string name, Vector2 value) { }
     }
 
     public class Texture : Object
@@ -70,19 +61,14 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { texture = texture };
         }
     }
 
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
+    public class Font : Object { }
 
     public class AudioClip : Object
     {

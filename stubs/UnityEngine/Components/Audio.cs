@@ -7,7 +7,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        bool playing, paused;
+        bool playing;
         float startTime, baseTime, rate = 1f;
 
         // The clip plays faster or slower with the pitch.
@@ -15,29 +15,22 @@ namespace UnityEngine
 
         public float time
         {
-            get { return playing && !paused ? baseTime + (Time.realtimeSinceStartup - startTime) * rate : baseTime; }
+            get { return playing ? baseTime + (Time.realtimeSinceStartup - startTime) * rate : baseTime; }
             set { baseTime = value; startTime = Time.realtimeSinceStartup; }
         }
 
-        public bool isPlaying { get { return playing && !paused && clip != null && (loop || time < clip.length); } }
+        public bool isPlaying { get { return playing && clip != null && (loop || time < clip.length); } }
 
         public void Play()
         {
             time = 0f;
             playing = true;
-            paused = false;
         }
 
         public void Stop()
         {
-            playing = paused = false;
+            playing = false;
             time = 0f;
-        }
-
-        public void Pause()
-        {
-            time = time;
-            paused = true;
         }
     }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
             get { return shared ?? (shared = new[] { new Material() }); }
             set { shared = value; instancedFor = 0; }
         }
-        public Material sharedMaterial { get { return sharedMaterials[0]; } set { sharedMaterials = new[] { value }; } }
 
         // Like Unity, the first read of material(s) gives this renderer (and not a copy made of it) its own
         // copies of the shared materials, which then become its shared ones.
@@ -53,7 +52,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class TextMesh : Component

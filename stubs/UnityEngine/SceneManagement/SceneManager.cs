@@ -10,15 +10,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool IsValid() { return name != null; }
     }
 
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> s_Builders = new List<KeyValuePair<string, Action>>();
         static readonly List<KeyValuePair<string, AsyncOperation>> s_Loads = new List<KeyValuePair<string, AsyncOperation>>();
-        static Scene s_Active = new Scene { buildIndex = -1 };
+        static Scene s_Active;
         internal static int s_Handle;
 
         public static void AddSceneBuilder(string sceneName, Action build)
@@ -30,30 +28,21 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return s_Active; }
         public static void LoadScene(string sceneName) { s_Loads.Add(new KeyValuePair<string, AsyncOperation>(sceneName, null)); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation();
             s_Loads.Add(new KeyValuePair<string, AsyncOperation>(sceneName, op));
             return op;
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
-        static string NameOf(int index) { return index >= 0 && index < s_Builders.Count ? s_Builders[index].Key : "#" + index; }
 
-        // At the start of a frame, the first queued load: a LoadScene, or a LoadSceneAsync once it has waited
-        // a frame at 0.9 and its allowSceneActivation is true.
+        // At the start of a frame, the first queued load.
         internal static void Update()
         {
             if (s_Loads.Count == 0) return;
             var load = s_Loads[0];
-            if (load.Value != null)
-            {
-                if (load.Value.m_Progress < 0.9f) { load.Value.m_Progress = 0.9f; return; }
-                if (!load.Value.allowSceneActivation) return;
-            }
             s_Loads.RemoveAt(0);
             Load(load.Key);
-            if (load.Value != null) { load.Value.m_Progress = 1f; load.Value.m_IsDone = true; }
+            if (load.Value != null) load.Value.m_IsDone = true;
         }
 
         static void Load(string sceneName)
@@ -63,7 +52,7 @@ namespace UnityEngine.SceneManagement
             foreach (var go in PlayerLoop.s_GameObjects.Where(g => g.transform.m_Parent == null && !g.m_DontDestroy).ToArray())
                 Object.DestroyNow(go, true);
             s_Handle++;
-            s_Active = new Scene { name = sceneName, buildIndex = index };
+            s_Active = new Scene { name = sceneName };
             Time.LevelLoaded();
             PlayerLoop.BeginDefer();
             try
@@ -77,7 +66,7 @@ namespace UnityEngine.SceneManagement
         internal static void Reset()
         {
             s_Loads.Clear();
-            s_Active = new Scene { buildIndex = -1 };
+            s_Active = default(Scene);
             s_Handle++;
         }
     }

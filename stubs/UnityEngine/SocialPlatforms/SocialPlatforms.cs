@@ -26,18 +26,14 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
         bool authenticated { get; }
     }
 
     public interface IScore
     {
-        string leaderboardID { get; set; }
-        long value { get; set; }
-        string formattedValue { get; }
+        long value { get; }
         string userID { get; }
         int rank { get; }
-        DateTime date { get; }
     }
 
     public interface ILeaderboard
@@ -47,9 +43,7 @@ namespace UnityEngine.SocialPlatforms
         UserScope userScope { get; set; }
         Range range { get; set; }
         TimeScope timeScope { get; set; }
-        IScore localUserScore { get; }
         IScore[] scores { get; }
-        string title { get; }
     }
 
     public interface ISocialPlatform

@@ -30,7 +30,6 @@ namespace UnityEngine.SocialPlatforms
         public static readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
         // Boards where the lower score ranks first (race times).
         public static readonly HashSet<string> Ascending = new HashSet<string>();
-        public static int LeaderboardUIShown, AchievementsUIShown;
         static readonly LocalUser user = new LocalUser();
 
         public static void SignIn(string userName, string id = null)
@@ -52,7 +51,7 @@ namespace UnityEngine.SocialPlatforms
         public static void AddScore(string board, string userID, long value)
         {
             if (!Scores.ContainsKey(board)) Scores[board] = new List<Score>();
-            Scores[board].Add(new Score { leaderboardID = board, userID = userID, value = value, date = DateTime.Now });
+            Scores[board].Add(new Score { userID = userID, value = value });
         }
 
         // Each player's best score on the board, ranked from 1.
@@ -63,7 +62,7 @@ namespace UnityEngine.SocialPlatforms
             bool ascending = Ascending.Contains(board);
             var best = all.GroupBy(s => s.userID).Select(g => ascending ? g.OrderBy(s => s.value).First() : g.OrderByDescending(s => s.value).First());
             var ranked = (ascending ? best.OrderBy(s => s.value) : best.OrderByDescending(s => s.value)).ToArray();
-            return ranked.Select((s, i) => new Score { leaderboardID = board, userID = s.userID, value = s.value, date = s.date, rank = i + 1 }).ToArray();
+            return ranked.Select((s, i) => new Score { userID = s.userID, value = s.value, rank = i + 1 }).ToArray();
         }
 
         public ILocalUser localUser { get { return user; } }
@@ -91,8 +90,8 @@ namespace UnityEngine.SocialPlatforms
         }
 
         public ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
-        public void ShowAchievementsUI() { AchievementsUIShown++; }
-        public void ShowLeaderboardUI() { LeaderboardUIShown++; }
+        public void ShowAchievementsUI() { }
+        public void ShowLeaderboardUI() { }
 
         class LocalUser : ILocalUser
         {
@@ -102,29 +101,23 @@ namespace UnityEngine.SocialPlatforms
             public bool authenticated { get; set; }
 
             public void Authenticate(Action<bool> callback) { callback(authenticated); }
-            public void Authenticate(Action<bool, string> callback) { callback(authenticated, authenticated ? null : "Not signed in"); }
         }
     }
 
     public class Score : IScore
     {
-        public string leaderboardID { get; set; }
         public long value { get; set; }
-        public string formattedValue { get { return value.ToString(); } }
         public string userID { get; set; }
         public int rank { get; set; }
-        public DateTime date { get; set; }
     }
 
     public class Leaderboard : ILeaderboard
     {
         public string id { get; set; }
         public UserScope userScope { get; set; }
-        public Range range { get; set; } = new Range(1, 10);
-        public TimeScope timeScope { get; set; } = TimeScope.AllTime;
-        public IScore localUserScore { get; private set; }
+        public Range range { get; set; }
+        public TimeScope timeScope { get; set; }
         public IScore[] scores { get; private set; } = new IScore[0];
-        public string title { get { return id; } }
 
         public void LoadScores(Action<bool> callback)
         {
@@ -133,9 +126,7 @@ namespace UnityEngine.SocialPlatforms
                 callback(false);
                 return;
             }
-            Score[] ranked = SocialStandIn.Ranked(id);
-            localUserScore = ranked.FirstOrDefault(s => s.userID == Social.localUser.id);
-            scores = ranked.Skip(range.from - 1).Take(range.count).ToArray();
+            scores = SocialStandIn.Ranked(id).Skip(range.from - 1).Take(range.count).ToArray();
             callback(true);
         }
     }

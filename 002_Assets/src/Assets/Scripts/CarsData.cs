@@ -41,15 +41,8 @@ public class CarsData : MonoBehaviour
 
 	private void Awake()
 	{
-		if (instance == null)
-		{
-			instance = this;
-			DontDestroyOnLoad(gameObject);
-		}
-		else
-		{
-			Destroy(gameObject);
-		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
 	}
 
 	public void GenerateCarArray()

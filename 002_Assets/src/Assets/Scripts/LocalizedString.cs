@@ -5,7 +5,6 @@ public enum LocalizedString
 	dailyRewards,
 	claim,
 	extraCar,
-	adCash,
 	followUs,
 	get100,
 	settings,

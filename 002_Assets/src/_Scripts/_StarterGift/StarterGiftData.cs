@@ -3,23 +3,13 @@ using UnityEngine;
 
 public class StarterGiftData
 {
-    private static bool Init;
     private static TSVData data;
-
-    public static void Initialize()
-    {
-        if (!Init)
-        {
-            StarterGiftData.data = TSVData.GetDataFromTSVText(Resources.Load<TextAsset>("starterGift").text);
-            StarterGiftData.Init = true;
-        }
-    }
 
     private static TSVData.Row GetRow(bool withAd)
     {
-        if (!StarterGiftData.Init)
+        if (StarterGiftData.data == null)
         {
-            StarterGiftData.Initialize();
+            StarterGiftData.data = TSVData.GetDataFromTSVText(Resources.Load<TextAsset>("starterGift").text);
         }
         string withAdValue = withAd ? "1" : "0";
         return StarterGiftData.data.FindRow(row => row["with_ad"] == withAdValue);

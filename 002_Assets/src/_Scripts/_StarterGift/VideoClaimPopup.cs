@@ -4,8 +4,6 @@ public class VideoClaimPopup : MonoBehaviour {
 
 	public void Claim() {
 		gameObject.SetActive(false);
-		if (MenuController.instance != null) {
-			MenuController.instance.UpdateMoney();
-		}
+		MenuController.instance.UpdateMoney();
 	}
 }

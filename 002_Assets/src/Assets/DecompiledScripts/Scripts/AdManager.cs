@@ -8,9 +8,8 @@ public class AdManager : AdManagerBase<AdManager>
     public int gameCounter;
     public int gameCounterToShowAd;
 
-    public override void Init()
+    public void Init()
     {
-        base.Init();
         gameCounterToShowAd = InGameTSVManager.instance.IngameRotationStart;
     }
 

@@ -2,7 +2,7 @@ public static class AdsDataDownloader
 {
     public static bool dataLoaded
     {
-        get { return InGameTSVManager.instance != null && InGameTSVManager.instance.IsAdManagementReady; }
+        get { return InGameTSVManager.instance.IsAdManagementReady; }
     }
 
     public static bool entryFirst

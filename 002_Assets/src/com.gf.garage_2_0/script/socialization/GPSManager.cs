@@ -33,10 +33,6 @@ using UnityEngine.SocialPlatforms;
 		int cacheWeek = -1;
 
 		void Awake() {
-			if( instance != null && instance != this ) {
-				Destroy( gameObject );
-				return;
-			}
 			instance = this;
 			DontDestroyOnLoad( gameObject );
 		}

@@ -12,10 +12,7 @@ namespace MIVEFEN.Ads
         {
             get
             {
-                if (instance == null)
-                {
-                    Create();
-                }
+                Create();
                 return instance;
             }
         }
@@ -40,17 +37,6 @@ namespace MIVEFEN.Ads
             }
         }
 
-        // The ads go through the Android bridge (Adunion4Unity); its SDK holds the ads once the bridge is up.
-        public virtual void Init()
-        {
-            Adunion4Unity.Instance.LogPlusPlusPlus("AdManager.Init");
-            if (IsRewardedVideoCached())
-            {
-                if (RewardedVideoLoadedEvent != null) RewardedVideoLoadedEvent();
-                if (onRewardedVideoLoaded != null) onRewardedVideoLoaded();
-            }
-        }
-
         public void MarkSceneLoaded()
         {
             sceneLoaded = true;
@@ -61,6 +47,7 @@ namespace MIVEFEN.Ads
             loaderFinished = true;
         }
 
+        // The ads go through the Android bridge (Adunion4Unity); its SDK holds the ads once the bridge is up.
         public bool IsReady()
         {
             return AdVedioCallBack.Instance != null;

@@ -25,10 +25,6 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
-            if (refresh)
-            {
-                RefreshIfEditor(path);
-            }
         }
 
         public static DateTime ReadModifiedTime(string path)

@@ -5,7 +5,6 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
     public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
     {
         private static T instance;
-        private bool initialized;
 
         public static T Instance
         {
@@ -13,16 +12,8 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
             {
                 if (instance == null)
                 {
-                    instance = FindObjectOfType<T>();
-                    if (instance == null)
-                    {
-                        instance = new GameObject(typeof(T).Name).AddComponent<T>();
-                    }
-                    if (!instance.initialized)
-                    {
-                        instance.initialized = true;
-                        instance.Init();
-                    }
+                    instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                    instance.Init();
                 }
                 return instance;
             }
