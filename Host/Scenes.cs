@@ -38,10 +38,8 @@ public static partial class Scenes
         foreach (var method in new[] { "RateHigh", "RateLow", "RateLater" })
             Wire(Add<GameButton>(method, window.transform), window, method);
         rater.raterWindow = window.gameObject;
-        Add<StandardRater>("StandardRater");
         Add<CurveWorldManager>("CurveWorldManager").gameObject.AddComponent<VacuumShaders.CurvedWorld.CurvedWorld_Controller>();
         Add<Logger>("Logger");
-        Add<MIVEFEN.Rater.Controller.DownloadManager>("DownloadManager");
         Add<GPSManager>("GPSManager");
         Add<Notifications>("Notifications");
         Add<Connectivity>("Connectivity");
