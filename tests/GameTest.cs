@@ -265,6 +265,16 @@ public abstract class GameTest : IDisposable
         Step(1);
     }
 
+    // A race with one life: a crash at speed ends it and the revive window opens.
+    protected static void CrashOnLastLife()
+    {
+        StepUntilSpeed(85f);
+        ClearTraffic();
+        PlaceCar(2f, Bike.transform.position.z);
+        StepUntil(() => Game.gameOver, 30);
+        StepUntil(() => UI.reviveWindow.gameObject.activeSelf, 60);
+    }
+
     protected static void ClearTraffic()
     {
         foreach (var car in GameObject.FindGameObjectsWithTag("TrafficCar")) UnityEngine.Object.DestroyImmediate(car);

@@ -89,6 +89,20 @@ public class GarageTests : GameTest
     }
 
     [Fact]
+    public void EveryExtraTimeUpgradeCostsGoldFromTheFirst()
+    {
+        var mc = OpenMenu(hard: 30);
+        var garage = OpenGarage(mc);
+        Assert.Equal("10", garage.buttonBrakeUpgrade.priceText.text);
+        Tap(garage.gameObject, "buttonBrakeUpgrade");
+        Tap(mc.popupBuy.gameObject, "BuyPopupConfirm");
+        Assert.Equal(20, Hard);
+        Assert.Equal(1, Saved(0).extraTime);
+        Assert.Equal("15", garage.buttonBrakeUpgrade.priceText.text);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void ColourPreviewNotBoughtFallsBackToTheOwnedColour()
     {
         var mc = OpenMenu(soft: 100);

@@ -54,6 +54,21 @@ public class MultiplayerTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // The ghost advances once a fixed step, so it crosses the line at its race time.
+    [Fact]
+    public void TheGhostReachesTheFinishAtItsRaceTime()
+    {
+        SocialStandIn.SignIn("Rider");
+        var stage = OpenStageOne();
+        StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
+        Touch(stage.GetComponentInChildren<ButtonMultiplayer>());
+        WaitForRace();
+        float start = Time.time, raceTime = (int)Multiplayer.online.raceTime;
+        StepUntil(() => { ClearTraffic(); return UI.statisticsMultiplayer.percentage >= 1f; }, 3000);
+        Assert.InRange(Time.time - start, raceTime - 0.5f, raceTime + 0.5f);
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void OpponentIsTheClosestPlayerRankedAboveYou()
     {

@@ -61,6 +61,30 @@ public class RaterTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // Four races restarted from the pause window and a fifth lost: leaving its results for the garage brings the window.
+    [Fact]
+    public void TheFifthRaceOfTheThirdSessionBringsTheWindowOnLeavingTheResults()
+    {
+        PlayerPrefs.SetInt("sessionsCount", 2);
+        StartRace(Global.PlayModeType.one_line);
+        for (int race = 1; race < 5; race++)
+        {
+            Tap(UI.gameObject, "PauseButton");
+            Tap(UI.pauseWindow, "RestartButton");
+            StepUntil(() => GameController.instance == null);
+            WaitForRace();
+        }
+        Assert.Equal(5, SessionInfo.GameCounter);
+        CrashOnLastLife();
+        Tap(UI.reviveWindow.gameObject, "SkipRevive");
+        var result = UI.resultWindow.GetComponentInChildren<ResultWindow>(true);
+        StepUntil(() => result.gameObject.activeInHierarchy, 10);
+        Assert.False(Window.activeSelf);
+        Tap(result.gameObject, "Garage");
+        Assert.True(Window.activeSelf);
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void ADownloadedConfigReplacesTheShippedConditionsAndAnIncompleteOneIsIgnored()
     {

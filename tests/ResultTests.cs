@@ -5,21 +5,11 @@ using Xunit;
 // Job 8: the last life ends the race: revive window, then results with score and cash; revive by premium or video.
 public class ResultTests : GameTest
 {
-    // one_line with one life: a crash at speed ends the race and the revive window opens.
-    void CrashOnLastLife(float nearMissBonus = 1f)
-    {
-        StartRace(Global.PlayModeType.one_line, nearMissBonus: nearMissBonus);
-        StepUntilSpeed(85f);
-        ClearTraffic();
-        PlaceCar(2f, Bike.transform.position.z);
-        StepUntil(() => Game.gameOver, 30);
-        StepUntil(() => UI.reviveWindow.gameObject.activeSelf, 60);
-    }
-
     [Fact]
     public void LastLifeOpensResultsWithScoreAndCashFromTheBikesBonuses()
     {
-        CrashOnLastLife(nearMissBonus: 2f);
+        StartRace(Global.PlayModeType.one_line, nearMissBonus: 2f);
+        CrashOnLastLife();
         Bike.overTaked = 10;
         var shop = ShopManager.instance;
         decimal money = shop.GetMoney();
@@ -50,6 +40,7 @@ public class ResultTests : GameTest
     [Fact]
     public void ReviveWithPremiumDebitsItAndTheRaceGoesOn()
     {
+        StartRace(Global.PlayModeType.one_line);
         CrashOnLastLife();
         var shop = ShopManager.instance;
         shop.CreditBalance(100, ShopManager.CurrencyType.hard);
@@ -69,6 +60,7 @@ public class ResultTests : GameTest
     [Fact]
     public void ReviveWithTooLittlePremiumShowsThePopupAndDebitsNothing()
     {
+        StartRace(Global.PlayModeType.one_line);
         CrashOnLastLife();
         var shop = ShopManager.instance;
         shop.DebitBalance(shop.GetMoney(ShopManager.CurrencyType.hard), ShopManager.CurrencyType.hard);
@@ -83,6 +75,7 @@ public class ResultTests : GameTest
     [Fact]
     public void ReviveByVideoWhenTheAdSdkReportsItWatched()
     {
+        StartRace(Global.PlayModeType.one_line);
         CrashOnLastLife();
         Tap(UI.reviveWindow.gameObject, "VideoRevive");
         Step();

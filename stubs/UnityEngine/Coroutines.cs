@@ -45,7 +45,8 @@ namespace UnityEngine
         internal string m_MethodName;
         internal object m_Wait;
         internal float m_ResumeTime;
-        internal int m_YieldFrame;
+        internal int m_YieldFrame, m_YieldStep;
+        static int s_FixedSteps;
         internal bool m_Done;
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -85,6 +86,7 @@ namespace UnityEngine
             if (!more) { Finish(); return; }
             m_Wait = m_Routine.Current;
             m_YieldFrame = Time.frameCount;
+            m_YieldStep = s_FixedSteps;
             if (m_Wait is WaitForSeconds) m_ResumeTime = Time.time + ((WaitForSeconds)m_Wait).m_Seconds;
             else if (m_Wait is IEnumerator) m_Wait = Start(m_Owner, (IEnumerator)m_Wait, null);
         }
@@ -92,7 +94,7 @@ namespace UnityEngine
         bool Ready(int phase)
         {
             if (m_Wait is WaitForEndOfFrame) return phase == 2;
-            if (m_Wait is WaitForFixedUpdate) return phase == 0 && m_YieldFrame < Time.frameCount;
+            if (m_Wait is WaitForFixedUpdate) return phase == 0 && m_YieldStep < s_FixedSteps;
             if (phase != 1 || m_YieldFrame >= Time.frameCount) return false;
             if (m_Wait is WaitForSeconds) return Time.time >= m_ResumeTime;
             if (m_Wait is CustomYieldInstruction) return !((CustomYieldInstruction)m_Wait).keepWaiting;
@@ -101,9 +103,10 @@ namespace UnityEngine
             return true;
         }
 
-        // phase 0: after FixedUpdate, 1: after Update, 2: end of frame
+        // phase 0: after each FixedUpdate, 1: after Update, 2: end of frame
         internal static void Resume(int phase)
         {
+            if (phase == 0) s_FixedSteps++;
             foreach (var co in s_All.ToArray())
                 if (!co.m_Done && co.Ready(phase)) co.Advance();
         }

@@ -5,8 +5,9 @@ public class AdManager : AdManagerBase<AdManager>
     private const string EntryAdType = "10";
     private const string IngameAdType = "12";
 
-    public int gameCounter;
-    public int gameCounterToShowAd;
+    // the races of this session and the race count the next in-game ad waits for, as the rater and the results read them
+    public int gameCounter { get { return SessionInfo.GameCounter; } set { SessionInfo.GameCounter = value; } }
+    public int gameCounterToShowAd { get { return SessionInfo.GameCounterForAd; } set { SessionInfo.GameCounterForAd = value; } }
 
     public void Init()
     {
