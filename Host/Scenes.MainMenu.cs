@@ -22,7 +22,18 @@ public static partial class Scenes
         Add<LUTSystem.SceneLUT>("SceneLUT");
         Add<Multiplayer>("Multiplayer");
         var board = Add<LeaderboardUI>("LeaderboardUI");
-        SetField(board, "_Fields", Many<FieldUI>("Field", board.transform, 3));
+        SetField(board, "_Container", Obj("Container", board.transform, false));
+        SetField(board, "_Fields", Many<FieldUI>("Field", board.transform.Find("Container"), GPSManager.instance.fieldsCount,
+            (field, i) =>
+            {
+                field.gameObject.AddComponent<BoxCollider>();
+                SetField(field, "_PositionSprites", Sprites(5));
+            }));
+        SetField(board, "_Reconnect", Obj("Reconnect", board.transform, false));
+        Touch("ReconnectToGPS", board.transform.Find("Reconnect"), board, "ReconnectToGPS");
+        SetField(board, "_Timeout", Obj("Timeout", board.transform, false));
+        Touch("Retry", board.transform.Find("Timeout"), board, "Retry");
+        SetField(board, "_Blocker", Obj("Blocker", board.transform, false));
         SetField(board, "_Pages", Many<SpriteRenderer>("Page", board.transform, 3));
         SetField(board, "_Tabs", Objs("Tab", board.transform, 3));
         SetField(board, "_TabsNames", Many<TextMesh>("TabName", board.transform, 3));

@@ -145,6 +145,31 @@ public class MultiplayerTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // Signed out, the board offers to reconnect; its button signs in and the week's board shows, the player selected.
+    [Fact]
+    public void SignedOutTheBoardAsksToLogInAndThenShowsTheWeeksScores()
+    {
+        foreach (var (player, score) in new[] { ("Ann", 900), ("Rider", 500), ("Bob", 300) })
+            SocialStandIn.AddScore("leaderboard_OneWay", player, score);
+        OpenMenu();
+        var board = LeaderboardUI.instance;
+        var reconnect = board.transform.Find("Reconnect").gameObject;
+        Assert.True(reconnect.activeSelf);
+        SocialStandIn.SignIn("Rider");
+        Tap(reconnect, "ReconnectToGPS");
+        Step();
+        Assert.True(GPSManager.instance.IsLoggedIn());
+        Assert.False(reconnect.activeSelf);
+        Assert.True(board.transform.Find("Container").gameObject.activeSelf);
+        string Text(int field, string part) => board.Field(field).transform.Find(part).GetComponent<TextMesh>().text;
+        Assert.Equal(new[] { "Ann - 900", "Rider - 500", "Bob - 300" }, new[] { Text(0, "name_txt"), Text(1, "name_txt"), Text(2, "name_txt") });
+        Assert.Equal("3", Text(2, "position_txt"));
+        Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(i => board.Field(i).transform.Find("selection").gameObject.activeSelf));
+        var tabs = Enumerable.Range(0, 3).Select(i => board.transform.Find("Tab" + i).gameObject.activeSelf);
+        Assert.Equal(new[] { true, false, false }, tabs);
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void SignedOutRecordStaysLocal()
     {

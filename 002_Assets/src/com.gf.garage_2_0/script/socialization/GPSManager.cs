@@ -28,7 +28,7 @@ using UnityEngine.SocialPlatforms;
 
 		public int fieldsCount = 10;
 
-		LeaderboardType currentLeaderboard = LeaderboardType.OneWay;
+		public LeaderboardType currentLeaderboard = LeaderboardType.OneWay;
 		ILeaderboard[] cache = new ILeaderboard[3];
 		int cacheWeek = -1;
 

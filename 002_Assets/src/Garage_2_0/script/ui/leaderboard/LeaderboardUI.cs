@@ -92,7 +92,11 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     void LateUpdate() {
-
+        foreach( FieldToUpdate field in _FieldsToUpdate ) {
+            _Fields[field.Index].UpdateField( field.Name, field.Score, field.Rank );
+            _Fields[field.Index].Select( field.Selected );
+        }
+        _FieldsToUpdate.Clear();
     }
 
     public void AddAvatarToUpdate( int index, string userId, Texture2D tex ) {
@@ -100,7 +104,7 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     public void AddFieldToUpdate( int index, string name, int score, int rank, bool select ) {
-
+        _FieldsToUpdate.Add( new FieldToUpdate( index, name, score, rank, select ) );
     }
 
     public FieldUI Field( int index ) {
@@ -108,7 +112,7 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     public void SelectPage( int index ) {
-        
+        StartCoroutine( SelectingPage( index ) );
     }
 
     IEnumerator SelectingPage( int index ) {
@@ -125,15 +129,19 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     public void ShowContainer( bool enabled = true ) {
-        
+        _Container.SetActive( enabled );
+        _Reconnect.SetActive( false );
+        _Timeout.SetActive( false );
     }
 
     public void ShowReconnect() {
-        
+        ShowContainer( false );
+        _Reconnect.SetActive( true );
     }
 
     public void ShowTimeout() {
-        
+        ShowContainer( false );
+        _Timeout.SetActive( true );
     }
 
     public void ShowPlayerProfile() {
@@ -153,15 +161,15 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     public void SlideIn( float time = 1.0f ) {
-        
+        gameObject.SetActive( _Visible = true );
     }
 
     public void SlideOut( float time = 1.0f ) {
-        
+        gameObject.SetActive( _Visible = false );
     }
 
     public void Block( bool active ) {
-        
+        _Blocker.SetActive( active );
     }
 
     static void ShowReconnectContextClick() {
@@ -188,10 +196,11 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     void Retry() {
-
+        GPSManager.instance.RetrieveLeaderboards( GPSManager.instance.currentLeaderboard );
     }
 
     void ReconnectToGPS() {
-
+        GPSManager.instance.LogIn( false );
+        Retry();
     }
 }
