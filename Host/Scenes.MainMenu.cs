@@ -71,6 +71,7 @@ public static partial class Scenes
             b.purchaseType = type;
             if (type >= ShopManager.PurchaseType.NoAds) b.purchaseText = None<TextMesh>();
         }
+        MenuEffects(mc);
     }
 
     static void BuildPopups(MenuController mc)

@@ -49,6 +49,7 @@ public static partial class Scenes
         Add<Multiplayer>("Multiplayer");
 
         BuildInterface();
+        RaceEffects(game);
     }
 
     static void BuildInterface()

@@ -43,6 +43,7 @@ public static partial class Scenes
         Add<GPSManager>("GPSManager");
         Add<Notifications>("Notifications");
         Add<Connectivity>("Connectivity");
+        FirstEffects();
     }
 
     static GameButton Wire(GameButton button, MonoBehaviour control, string method)

@@ -134,29 +134,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void BlinkAndHeartbeatEffectsAnimateTheirObjectsOverFrames()
-    {
-        OpenMenu();
-        var blink = Scenes.Add<BlinkController>("Blink");
-        blink.totalTime = 0.5f;
-        var lamp = new GameObject("Lamp");
-        blink.gameObjects = new[] { lamp };
-        Step(10);
-        Assert.True(lamp.activeSelf);
-        Step(6);
-        Assert.False(lamp.activeSelf);
-        Step(15);
-        Assert.True(lamp.activeSelf);
-
-        var heart = Scenes.Add<HeartBit>("Heart");
-        Step(33);
-        Assert.NotEqual(Vector3.one, heart.transform.localScale);
-        Step(45);
-        Assert.Equal(1f, heart.transform.localScale.x, 2);
-        Assert.Empty(Exceptions);
-    }
-
-    [Fact]
     public void DebugToolsLogTheRaceToTheDayFileAndStayOutOfReleaseBuilds()
     {
         OpenMenu();

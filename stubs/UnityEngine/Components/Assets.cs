@@ -1,5 +1,5 @@
 // Stand-in for Unity's asset types (engine not available here): Material, Texture, Texture2D, Sprite,
-// Font, AudioClip, AnimationClip. Nothing is drawn or heard; a material keeps its colors.
+// Font, AudioClip, AnimationClip. Nothing is drawn or heard; a material keeps its colors and floats.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,19 +7,22 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public Material() { }
         public Material(Material source)
         {
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
+            floats = new Dictionary<string, float>(source.floats);
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
-        public void SetFloat(string name, float value) { }
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0f; }
         public void SetTexture(string name, Texture value) { }
         public void SetTextureOffset(string name, Vector2 value) { }
     }
