@@ -214,7 +214,10 @@ public static partial class Scenes
         var bottom = Add<StageMenuBottom>("StageMenuBottom", side.transform);
         var slide = new GameObject("SlidePanel", typeof(RectTransform));
         slide.transform.SetParent(bottom.transform, false);
-        SetField(bottom, "_slidePanel", slide.AddComponent<SlidingPanelByPivot>());
+        var sliding = slide.AddComponent<SlidingPanelByPivot>();
+        SetField(sliding, "_pivotWhenShown", new Vector2(0.5f, 0f));
+        SetField(sliding, "_pivotWhenHidden", new Vector2(0.5f, 1f));
+        SetField(bottom, "_slidePanel", sliding);
         SetField(menu, "_stageBottom", bottom);
         var store = Touchable<MultiplayerStoreModeUI>("StoreModeUI", side.transform);
         SetField(store, "HideObjectMultiplayer", Objs("multiplayerOnly", store.transform, 1));

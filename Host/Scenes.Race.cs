@@ -47,6 +47,8 @@ public static partial class Scenes
         game.carCamera = carCamera;
         Add<EngineSoundController>("EngineSound").engineSource = Add<AudioSource>("EngineSource");
         Add<Multiplayer>("Multiplayer");
+        var weather = Add<WeatherController>("Weather");
+        weather.effects = Objs("Effect", weather.transform, 1);
 
         BuildInterface();
     }
@@ -57,6 +59,8 @@ public static partial class Scenes
         var root = ui.transform;
         root.position = new Vector3(0f, 1000f, 0f);
         var uiCamera = Add<Camera>("InterfaceCamera", root);
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = 360f;
         uiCamera.gameObject.layer = MenuLayer;
         uiCamera.gameObject.AddComponent<MultiTouchManager>();
         ui.interfaceCamera = uiCamera;
@@ -79,6 +83,7 @@ public static partial class Scenes
         for (int i = 0; i < 6; i++) Obj("Heart" + i, ui.heartBits.transform);
         var floating = HiddenAdd<FloatingText>("FloatingText", root);
         floating.textMesh = floating.gameObject.AddComponent<TextMesh>();
+        floating.gameObject.AddComponent<MeshRenderer>();
         floating.timeLife = 1f;
         floating.speed = 20f;
         ui.floatingText = floating;
@@ -89,15 +94,41 @@ public static partial class Scenes
 
         var stats = Add<StageDistanceMultiplayer>("StatisticsMultiplayer", root);
         stats.local = Add<StageDistance>("StageDistance", stats.transform);
+        // the player's bar and the ghost's scale from 0 to 1 along 452.6 units; moto1 rides the end of the player's
+        // bar, moto2's parent follows the end of the ghost's (unscaled), and the gap is the distance between them
+        var barEnd = new Vector3(452.6f, 0f, 0f);
+        stats.local._Progress = Obj("Progress", stats.local.transform).transform;
+        var moto1 = Obj("Moto1", stats.local._Progress).transform;
+        moto1.localPosition = barEnd;
+        SetField(stats, "moto1", moto1);
+        stats._Progress = Obj("Progress", stats.transform).transform;
+        stats._Progress.localScale = new Vector3(0f, 1f, 1f);
+        var ghostEnd = Add<SetXPosMotion>("GhostEnd", stats._Progress);
+        ghostEnd.transform.localPosition = barEnd;
+        var ghost = Obj("Ghost", stats.transform).transform;
+        SetField(ghostEnd, "posToChange", ghost);
+        SetField(ghostEnd, "procentObject", stats._Progress.gameObject);
+        SetField(stats, "moto2", Add<SpriteRenderer>("Moto2", ghost).transform);
+        Own<SpriteRenderer>(stats, "avatar", "ProgressColor");
         ui.statisticsMultiplayer = stats;
-        SetField(Add<StageMissions>("StageMissions", root), "missionSprites", Sprites(Enum.GetValues(typeof(MissionType)).Length));
+        var missions = Add<StageMissions>("StageMissions", root);
+        SetField(missions, "missionSprites", Sprites(Enum.GetValues(typeof(MissionType)).Length));
+        var missionRow = Add<MissionUI>("_MissionUI", missions.transform); // the HUD's row, apart from the result windows' own
+        SetField(missions, "_MissionUI", missionRow);
         ui.missionControllerGUI = Add<MissionControllerGUI>("MissionControllerGUI", root);
+        ui.missionControllerGUI.prefabMissionUI = missionRow;
         ui.missionControllerGUI.missionSprites = Sprites(Enum.GetValues(typeof(MissionType)).Length);
 
         ui.pauseWindow = Obj("PauseWindow", root, false);
         Touch("ResumeButton", ui.pauseWindow.transform, ui, "Resume");
         Touch("RestartButton", ui.pauseWindow.transform, ui, "Restart");
         Touch("GarageButton", ui.pauseWindow.transform, ui, "OpenGarage");
+        var options = ui.pauseWindow.AddComponent<GameOptionController>();
+        Texts(options);
+        options.colorOn = Color.white;
+        options.colorOff = Color.gray;
+        foreach (var toggle in new[] { "ToggleSteering", "ToggleAcceleration", "ToggleLights", "ToggleHorn", "ToggleLanguage" })
+            Touch(toggle, ui.pauseWindow.transform, options, toggle);
         ui.languagePopup = Obj("LanguagePopup", root, false);
         ui.loadingWindow = Obj("LoadingWindow", root, false);
         var steering = HiddenAdd<SteeringSelect>("PaneControllsSelect", root);
@@ -116,10 +147,14 @@ public static partial class Scenes
         SetField(results, "_ResultWindow", Results("ResultWindow", results.transform));
         var summary = Add<StageSummary>("StageSummary", results.transform);
         Texts(summary);
-        summary.buttons = Results("StageResultWindow", summary.transform).GetComponentsInChildren<GameButton>(true).Select(b => b.gameObject).ToArray();
+        var stageResult = Results("StageResultWindow", summary.transform);
+        Touch("ShowMissions", stageResult.transform, stageResult, "ShowMissions");
+        summary.buttons = stageResult.GetComponentsInChildren<GameButton>(true).Select(b => b.gameObject).ToArray();
         foreach (var button in summary.buttons) button.SetActive(false);
         SetField(results, "_StageSummary", summary);
-        SetField(summary, "singleplayer", Obj("singleplayer", summary.transform, false));
+        var single = Obj("singleplayer", summary.transform, false).AddComponent<SingleStageSummary>();
+        Texts(single);
+        SetField(summary, "singleplayer", single.gameObject);
         var versus = HiddenAdd<MultiplayerStageSummary>("multiplayer", summary.transform);
         Texts(versus);
         foreach (var logo in new[] { "Logo1", "Logo2" }) SetField(versus, logo, Add<SpriteRenderer>(logo, versus.transform).gameObject);
@@ -137,6 +172,7 @@ public static partial class Scenes
         tutorial.bigButtonBrakeLeft = Obj("BigButtonBrakeLeft", tutorial.transform, false);
         tutorial.bigButtonBrakeRight = Obj("BigButtonBrakeRight", tutorial.transform, false);
         foreach (var brake in new[] { tutorial.bigButtonBrakeLeft, tutorial.bigButtonBrakeRight }) brake.AddComponent<SpriteRenderer>();
+        Add<MeshRenderer>("TutorialText", tutorial.transform).gameObject.AddComponent<TutorialText>();
         ui.tutorialController = tutorial;
 
         var daily = HiddenAdd<DailyQuestSummaryController>("DailyQuestSummary", root);
@@ -156,6 +192,21 @@ public static partial class Scenes
         daily.superSaleBike.dailyQuestSummaryController = daily;
         Touch("BackToMenu", daily.transform, daily, "BackToMenu");
         ui.dailyQuestSummaryController = daily;
+
+        // the super sale's popups: buy confirmation, and the gold offers when the gold is short
+        var popups = Add<PopupsController>("Popups", root);
+        var buy = HiddenAdd<BuyPopup>("BuyPopup", popups.transform);
+        Touch("Buy", buy.transform, buy, "Buy");
+        Touch("Cancel", buy.transform, buy, "Cancel");
+        var gold = HiddenAdd<BuyCurrencyPopup>("BuyCurrencyPopup", popups.transform);
+        var amount = Add<MeshRenderer>("currencyAmountTextMesh", gold.transform);
+        amount.sharedMaterials = new[] { new Material(), new Material() };
+        SetField(gold, "currencyAmountTextMesh", amount.gameObject.AddComponent<TextMesh>());
+        var offers = Obj("hardOffers", gold.transform);
+        SetField(gold, "hardOffers", offers);
+        foreach (var pack in new[] { ShopManager.PurchaseType.Hard1, ShopManager.PurchaseType.Hard2, ShopManager.PurchaseType.Hard3 })
+            Touchable<GameShopButton>(pack.ToString(), offers.transform).purchaseType = pack;
+        Touch("Close", gold.transform, gold, "Close");
     }
 
     // A result window: each statistic on its own row (story stages hide rows and line missions up under them) and
@@ -166,13 +217,14 @@ public static partial class Scenes
         foreach (var stat in new[] { "overallDistance", "overtakes", "over100", "wrongWay", "oneWheel" })
             SetField(result, stat, Add<TextMesh>(stat, Obj(stat + "Row", result.transform).transform));
         Texts(result);
-        foreach (var action in new[] { "Restart", "OpenNextStage", "Garage", "StageSelect", "OpenShop", "WatchDoubleMoney", "BuyDoubleMoney" })
+        foreach (var action in new[] { "Restart", "OpenNextStage", "Garage", "GoToGarage", "StageSelect", "OpenShop", "WatchDoubleMoney", "BuyDoubleMoney" })
             Touch(action, result.transform, result, action);
         SetField(result, "restartButton", result.transform.Find("Restart").gameObject);
         SetField(result, "nextStageButton", result.transform.Find("OpenNextStage").gameObject);
         SetField(result, "shopButton", result.transform.Find("OpenShop").gameObject);
         result.videoButton = result.transform.Find("WatchDoubleMoney").gameObject;
         result.purchaseButton = result.transform.Find("BuyDoubleMoney").gameObject;
+        SetField(result, "_Mission", HiddenAdd<MissionUI>("Mission", result.transform));
         return result;
     }
 
