@@ -218,7 +218,7 @@ public static partial class Scenes
         foreach (var stat in new[] { "overallDistance", "overtakes", "over100", "wrongWay", "oneWheel" })
             SetField(result, stat, Add<TextMesh>(stat, Obj(stat + "Row", result.transform).transform));
         Texts(result);
-        foreach (var action in new[] { "Restart", "OpenNextStage", "Garage", "GoToGarage", "StageSelect", "OpenShop", "WatchDoubleMoney", "BuyDoubleMoney" })
+        foreach (var action in new[] { "Restart", "OpenNextStage", "Garage", "GoToGarage", "ShareScore", "StageSelect", "OpenShop", "WatchDoubleMoney", "BuyDoubleMoney" })
             Touch(action, result.transform, result, action);
         SetField(result, "restartButton", result.transform.Find("Restart").gameObject);
         SetField(result, "nextStageButton", result.transform.Find("OpenNextStage").gameObject);

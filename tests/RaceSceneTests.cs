@@ -84,7 +84,7 @@ public class RaceSceneTests : GameTest
     }
 
     [Fact]
-    public void ResultButtonsOpenTheGarageAndListTheStagesMissions()
+    public void ResultButtonsListTheStagesMissionsShareAndOpenTheGarage()
     {
         StartStory(0);
         RideTo(InGameTSVManager.instance.StageFinishDistance(0) + 400f);
@@ -95,6 +95,9 @@ public class RaceSceneTests : GameTest
         Tap(result.gameObject, "ShowMissions");
         Assert.Equal(missions + StageController.Current.AvailableMissions.Length, result.GetComponentsInChildren<MissionUI>().Length);
 
+        Tap(result.gameObject, "ShareScore");
+        Step(20);
+        Assert.True(Called("shareFb"));
         Tap(result.gameObject, "GoToGarage");
         StepUntil(() => MenuController.instance != null && MenuController.instance.paneGarage.activeSelf, 600);
         AssertNoErrors();

@@ -876,6 +876,11 @@ void ShareScore()
         InvokeAfterCounting("Share");
     }
 
+    void Share()
+    {
+        Adunion4Unity.Instance.FbShare();
+    }
+
     void GoToGarage()
     {
         GameInterface.instance.OpenGarage();
