@@ -31,12 +31,14 @@ public static partial class Scenes
         mc.gameObject.layer = MenuLayer;
         var m = mc.transform;
         mc.paneMainMenu = Obj("paneMainMenu", m);
-        foreach (var open in new[] { "OpenGarage", "OpenOptions", "OpenShop" }) Touch(open, mc.paneMainMenu.transform, mc, open);
+        foreach (var open in new[] { "OpenGarage", "OpenOptions", "OpenShop", "OpenDailyQuest", "OpenExtraMoney", "ShowDailyLate" })
+            Touch(open, mc.paneMainMenu.transform, mc, open);
+        Label(mc.paneMainMenu.transform.Find("OpenDailyQuest"), "button_daily_quest_play");
         foreach (var pane in new[] { "paneModeSelect", "paneFreeModeSelect", "paneStageSelect", "paneSceneSelect", "paneOptions",
                      "paneExtraMoney", "paneShop", "paneFreeRide", "buttonBack", "paneLoader", "blend", "paneDaily", "paneControllsSelect",
                      "popupLangTut", "optionsLanguage", "specialOffer", "_spawnedCar", "paneGarage" })
             SetField(mc, pane, Obj(pane, m, false));
-        Touch("Back", mc.buttonBack.transform, mc, "Back");
+        Label(Touch("Back", mc.buttonBack.transform, mc, "Back").transform, "button_back");
         Touch("OpenShop", (mc.buttonShop = Obj("buttonShop", m)).transform, mc, "OpenShop");
         mc.resetTime = Add<TextMesh>("resetTime", Obj("resetTimePanel", m).transform);
         Own<TextMesh>(mc, "dailyQuestTime", "starterPackTime");
@@ -46,21 +48,18 @@ public static partial class Scenes
         BuildStages(mc);
         BuildModeAndScene(mc);
         BuildDaily(mc);
+        BuildMainMenuParts(mc, board);
 
         var options = mc.paneOptions.AddComponent<OptionsController>();
         Touch("ToggleSteering", mc.paneOptions.transform, options, "ToggleSteering");
         Touch("ToggleAcceleration", mc.paneOptions.transform, options, "ToggleAcceleration");
         Touch("ToggleLanguage", mc.paneOptions.transform, options, "ToggleLanguage");
+        Own<TextMesh>(options, "textSteering", "textAcceleration", "textLeaderBoards");
+        var langName = Add<FontLabel>("lang", mc.paneOptions.transform);
+        SetField(langName, "display", options.lang = langName.gameObject.AddComponent<TextMesh>());
         foreach (Slider.SliderMode mode in new[] { Slider.SliderMode.music, Slider.SliderMode.sound, Slider.SliderMode.graphics })
         {
-            var slider = Add<Slider>(mode + "Slider", mc.paneOptions.transform);
-            slider.sliderMode = mode;
-            slider.sliderBar = Obj("sliderBar", slider.transform);
-            slider.sliderBar.AddComponent<SpriteRenderer>();
-            slider.sliderBar.transform.localScale = new Vector3(200f, 20f, 1f);
-            slider.sliderButton = Obj("sliderButton", slider.transform);
-            slider.sliderButton.layer = MenuLayer;
-            slider.sliderButton.AddComponent<BoxCollider>();
+            var slider = AddSlider(mode, mc.paneOptions.transform);
             slider.sliderButton.AddComponent<SliderButton>().slider = slider;
         }
 
@@ -71,6 +70,88 @@ public static partial class Scenes
             b.purchaseType = type;
             if (type >= ShopManager.PurchaseType.NoAds) b.purchaseText = None<TextMesh>();
         }
+        Touch("RestorePurchases", mc.paneShop.transform, ShopManager.instance, "RestorePurchases");
+        foreach (var type in new[] { ShopManager.PurchaseType.Soft1, ShopManager.PurchaseType.Soft2, ShopManager.PurchaseType.Soft3 })
+            Touchable<GameShopButton>(type.ToString(), mc.paneExtraMoney.transform).purchaseType = type;
+    }
+
+    // The main menu's own buttons (leaderboards, achievements, rate, twitter, avatar), the leaderboard's tabs and
+    // loader, the language popups (first visit and options), and the menu parts the side panes hold.
+    static void BuildMainMenuParts(MenuController mc, LeaderboardUI board)
+    {
+        var main = mc.paneMainMenu.AddComponent<MainMenuController>();
+        Touch("LeaderBoards", main.transform, main, "LeaderBoards");
+        Touch("Rate", main.transform, main, "Rate");
+        main.twitterButton = Touch("Twitter", main.transform, main, "Twitter").gameObject;
+        mc.AchievementsBtn = Touch("Achievments", mc.transform, main, "Achievments").gameObject;
+        Touch("Avatar", main.transform, mc.avatarPopup, "Show");
+
+        var tabs = Add<Tabs>("Tabs", board.transform);
+        SetField(tabs, "_TabTexts", Array.ConvertAll(new[] { "OpenOneWayLeaderboard", "OpenTwoWayLeaderboard", "OpenTimeChallangeLeaderboard" },
+            open => Touch(open, tabs.transform, mc, open).gameObject.AddComponent<TextMesh>()));
+        Add<SwipeTabSwitch>("SwipeTabSwitch", board.transform);
+        SetField(board, "_Loader", HiddenAdd<LoaderController>("Loader", board.transform).gameObject);
+
+        Languages(mc.popupLangTut, false);
+        var ok = Obj("Label", Touch("ChooseLang", mc.popupLangTut.transform, mc.popupLangTut.GetComponent<LanguagePopup>(), "ChooseLang").transform, false)
+            .AddComponent<LocalizedLabelCanvas>();
+        SetField(ok, "display", ok.gameObject.AddComponent<UnityEngine.UI.Text>());
+        ok.localizationId = "button_ok";
+        ok.gameObject.SetActive(true);
+        Languages(mc.optionsLanguage, true);
+
+        var gps = mc.popupTwoButtons.gpsButton = Obj("gpsButton", mc.popupTwoButtons.transform);
+        Touch("LogToLeaderBoards", gps.transform, mc, "LogToLeaderBoards");
+        Touch("CloseTwoButtonPopupGPS", gps.transform, mc, "CloseTwoButtonPopupGPS");
+        Touch("OpenGarageFromStageSelect", mc.paneStageSelect.transform, mc, "OpenGarageFromStageSelect");
+        var map = mc.paneStageSelect.AddComponent<MapVewController>();
+        SetField(map, "_verticalPosition", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+        var pinsEnd = new GameObject("pinsEnd", typeof(RectTransform)).transform;
+        pinsEnd.SetParent(map.transform, false);
+        pinsEnd.position = new Vector3(1000f, 0f, 0f); // the map's width
+        SetField(map, "_pinsEndPos", pinsEnd);
+        Touch("Play", mc.paneFreeRide.transform, mc, "ShowSteeringOrStartGame");
+        var traffic = AddSlider(Slider.SliderMode.traffic, mc.paneFreeRide.transform);
+        traffic.sliderButton.AddComponent<GameSliderButton>().slider = traffic;
+        Touchable<LeaderboardsCashModeUI>("LeaderboardsCashModeUI", mc.paneStageMenu.transform);
+        Add<GetLocalizedString>("Loading", mc.paneLoader.transform).text = LocalizedString.loading;
+    }
+
+    // A popup listing the game's eighteen languages: on first visit a flag selects and OK chooses, in the options a flag chooses.
+    static void Languages(GameObject pane, bool options)
+    {
+        var popup = pane.AddComponent<LanguagePopup>();
+        popup.flags = Sprites(18);
+        popup.buttons = Many<LanguageBtn>("Language", pane.transform, 18, (b, i) =>
+        {
+            b.langPopup = popup;
+            b.options = options;
+            var name = Add<FontLabelCanvas>("Name", b.transform);
+            SetField(name, "display", b.langText = name.gameObject.AddComponent<UnityEngine.UI.Text>());
+            Touch("Flag", b.transform, b, options ? "ChooseLanguage" : "SelectLanguage");
+        });
+    }
+
+    // A text that shows its string id in the current language.
+    static void Label(Transform parent, string id)
+    {
+        var label = Obj("Label", parent, false).AddComponent<LocalizedLabel>();
+        SetField(label, "display", label.gameObject.AddComponent<TextMesh>());
+        label.localizationId = id;
+        label.gameObject.SetActive(true);
+    }
+
+    static Slider AddSlider(Slider.SliderMode mode, Transform parent)
+    {
+        var slider = Add<Slider>(mode + "Slider", parent);
+        slider.sliderMode = mode;
+        slider.sliderBar = Obj("sliderBar", slider.transform);
+        slider.sliderBar.AddComponent<SpriteRenderer>();
+        slider.sliderBar.transform.localScale = new Vector3(200f, 20f, 1f);
+        slider.sliderButton = Obj("sliderButton", slider.transform);
+        slider.sliderButton.layer = MenuLayer;
+        slider.sliderButton.AddComponent<BoxCollider>();
+        return slider;
     }
 
     static void BuildPopups(MenuController mc)
@@ -120,6 +201,8 @@ public static partial class Scenes
         var avatars = mc.avatarPopup = HiddenAdd<AvatarPopup>("avatarPopup", m);
         avatars.avatarButtons = Many<AvatarButton>("AvatarButton", avatars.transform, 3);
         avatars.avatarSprites = Sprites(3);
+        foreach (var b in avatars.avatarButtons) Touch("Choose", b.transform, b, "Choose");
+        Touch("SaveChoosen", avatars.transform, avatars, "SaveChoosen");
         var level = mc.playerLevelWindow = Add<PlayerLevelWindow>("PlayerLevelWindow", m);
         level.playerLevelWindow = Obj("playerLevelWindow", level.transform, false);
         level.watchVideoButton = Touch("watchVideoButton", level.transform, level, "WatchVideo").gameObject;
@@ -173,6 +256,9 @@ public static partial class Scenes
         }
         garage.buttonPlay = Obj("buttonPlay", g);
         Touch("OpenStageSelect", garage.buttonPlay.transform, mc, "OpenStageSelect");
+        Touch("OpenModeSelect", g, mc, "OpenModeSelect");
+        garage.decalsPanel = Obj("decalsPanel", g);
+        for (int i = 0; i < 3; i++) Touchable<DecalButton>("DecalButton" + i, garage.decalsPanel.transform);
         foreach (var car in CarsData.instance.cars)
         {
             var prefab = Resources.Load<GameObject>("Garage/" + car.name);
@@ -229,19 +315,20 @@ public static partial class Scenes
 
     static void BuildModeAndScene(MenuController mc)
     {
+        // the mode select leads to the free modes; each free mode opens the location select (free ride its own pane)
         var modes = mc.paneModeSelect.AddComponent<ModeController>();
+        SetField(modes, "_Buttons", new[] { Touch("OpenFreeModeSelect", Obj("FreeModes", modes.transform).transform, mc, "OpenFreeModeSelect").GetComponent<Collider>() });
+        var free = mc.paneFreeModeSelect.AddComponent<FreeModeController>();
         var buttons = new Collider[4];
         var types = new[] { Global.PlayModeType.one_line, Global.PlayModeType.two_line, Global.PlayModeType.time_challenge, Global.PlayModeType.free_mode };
         for (int i = 0; i < types.Length; i++)
         {
-            var b = Touchable<ModeButton>(types[i].ToString(), Obj("Mode" + i, modes.transform).transform);
+            var b = Touchable<ModeButton>(types[i].ToString(), Obj("Mode" + i, free.transform).transform);
             b.menuController = mc;
             b.playModeType = types[i];
             buttons[i] = b.GetComponent<Collider>();
         }
-        SetField(modes, "_Buttons", buttons);
-        var free = mc.paneFreeModeSelect.AddComponent<FreeModeController>();
-        SetField(free, "_Buttons", new[] { Touch("OpenSceneSelect", Obj("Scenes", free.transform).transform, mc, "OpenSceneSelect").GetComponent<Collider>() });
+        SetField(free, "_Buttons", buttons);
         Touch("OpenSceneSelectAfterFreeRide", mc.paneFreeRide.transform, mc, "OpenSceneSelectAfterFreeRide");
 
         var scenes = mc.paneSceneSelect.AddComponent<SceneSelectController>();

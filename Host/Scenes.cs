@@ -32,6 +32,9 @@ public static partial class Scenes
         sound.gamePlayMusicAudioClips = Clips(4);
         sound.overtakeSounds = Clips(3);
         sound.sharpTurnSounds = Clips(2);
+        // the scene's mixing levels (menuVolume, buttonVolume, ...): each sound at its clip's own level
+        foreach (var level in typeof(SoundManager).GetFields())
+            if (level.FieldType == typeof(float)) level.SetValue(sound, 1f);
         Add<ShopManager>("ShopManager");
         var rater = Add<RaterManager>("RaterManager");
         var window = HiddenAdd<RaterWindow>("RaterWindow", rater.transform);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,6 +61,43 @@ public class LocalizationTests : GameTest
         Boot();
         Assert.Equal("ZURÜCK", Label("button_back").text);
         Assert.Empty(Exceptions);
+    }
+
+    // The menu's first-visit language popup and the options' language list, touched as a player would.
+    [Fact]
+    public void GermanFromTheFirstVisitPopupAndEnglishFromTheOptionsSwitchTheMenuLabelsAndAreKept()
+    {
+        PlayerPrefs.SetString("dailyLastDate", System.DateTime.Now.ToString());
+        Boot();
+        var mc = MenuController.instance;
+        StepUntil(() => mc.popupLangTut.activeSelf);
+        Tap(mc.popupLangTut.GetComponent<LanguagePopup>().buttons.First(b => b.lang == "de").gameObject, "Flag");
+        Tap(mc.popupLangTut, "ChooseLang");
+        Assert.False(mc.popupLangTut.activeSelf);
+        Assert.Equal("SPIELEN", PlayLabel(mc));
+        CloseGame();
+        Boot();
+        mc = MenuController.instance;
+        Assert.False(mc.popupLangTut.activeSelf);
+        Assert.Equal("SPIELEN", PlayLabel(mc));
+
+        Tap(mc.paneMainMenu, "OpenOptions");
+        Tap(mc.paneOptions, "ToggleLanguage");
+        Assert.True(mc.optionsLanguage.activeSelf);
+        Assert.Equal("ZURÜCK", mc.buttonBack.GetComponentInChildren<LocalizedLabel>().text);
+        Tap(mc.optionsLanguage.GetComponent<LanguagePopup>().buttons.First(b => b.lang == "en").gameObject, "Flag");
+        Assert.False(mc.optionsLanguage.activeSelf);
+        Assert.Equal("BACK", mc.buttonBack.GetComponentInChildren<LocalizedLabel>().text);
+        Assert.Equal("ENGLISH", mc.paneOptions.GetComponent<OptionsController>().lang.text);
+        CloseGame();
+        Boot();
+        Assert.Equal("PLAY", PlayLabel(MenuController.instance));
+        Assert.Empty(Exceptions);
+    }
+
+    static string PlayLabel(MenuController mc)
+    {
+        return mc.paneMainMenu.transform.Find("OpenDailyQuest").GetComponentInChildren<LocalizedLabel>().text;
     }
 
     [Fact]

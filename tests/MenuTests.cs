@@ -66,20 +66,28 @@ public class MenuTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // From the garage: the mode select, its free modes, one of them touched; the location select then shows.
+    static SceneButton[] ChooseMode(MenuController mc, Global.PlayModeType mode)
+    {
+        OpenGarage(mc);
+        Tap(mc.paneGarage, "OpenModeSelect");
+        Assert.True(mc.paneModeSelect.activeSelf);
+        Tap(mc.paneModeSelect, "OpenFreeModeSelect");
+        Assert.False(mc.paneModeSelect.activeSelf);
+        Touch(mc.paneFreeModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == mode));
+        Assert.Equal(mode, Global.playModeType);
+        Assert.False(mc.paneFreeModeSelect.activeSelf);
+        Assert.True(mc.paneSceneSelect.activeSelf);
+        Step(2);
+        return mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons;
+    }
+
     [Fact]
     public void ModeAndLocationChoiceStartsTheRaceAfterTheFirstAndLockedLocationsMustBeBought()
     {
         PlayerPrefs.SetInt("racesPlayed", 3);
         var mc = OpenMenu(soft: 20000);
-        mc.Invoke("OpenModeSelect", 0f);
-        Step();
-        var two = mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.two_line);
-        two.OnTouchUp();
-        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
-        Assert.True(mc.paneSceneSelect.activeSelf);
-        Step(2);
-        var snow = mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[(int)Global.SceneType.snow];
-        snow.OnTouchUp();
+        Touch(ChooseMode(mc, Global.PlayModeType.two_line)[(int)Global.SceneType.snow]);
         Assert.True(mc.popupBuy.gameObject.activeSelf);
         Tap(mc.popupBuy.gameObject, "BuyPopupConfirm");
         Assert.Equal(5000m, ShopManager.instance.GetMoney());
@@ -87,6 +95,9 @@ public class MenuTests : GameTest
         Assert.Equal(Global.SceneType.snow, Global.sceneType);
         Assert.Equal("Snow_bis", Global.sceneToLoad);
         StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+        WaitForRace(started: false);
+        Assert.Equal("Snow_bis", SceneManager.GetActiveScene().name);
+        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
         Assert.Empty(Exceptions);
     }
 
@@ -94,11 +105,7 @@ public class MenuTests : GameTest
     public void FirstEverRaceAsksForSteeringBeforeStarting()
     {
         var mc = OpenMenu();
-        mc.Invoke("OpenModeSelect", 0f);
-        Step();
-        mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.one_line).OnTouchUp();
-        Step(2);
-        mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[1].OnTouchUp();
+        Touch(ChooseMode(mc, Global.PlayModeType.one_line)[1]);
         Assert.True(mc.paneControllsSelect.activeSelf);
         Assert.Null(Global.loadingOperation);
         Assert.Equal(Global.SceneType.desert, Global.sceneType);
@@ -120,12 +127,18 @@ public class MenuTests : GameTest
             var knob = slider.sliderButton.GetComponent<SliderButton>();
             knob.OnTouchDown(Vector2.zero);
             var bar = slider.sliderBar.transform.position;
-            knob.transform.position = new Vector3(bar.x + 95f, bar.y, bar.z);
+            knob.transform.position = new Vector3(bar.x + (slider.sliderMode == Slider.SliderMode.graphics ? 95f : -60f), bar.y, bar.z);
             Step();
             knob.OnTouchUp();
         }
-        Assert.Equal(0.975f, PlayerPrefs.GetFloat("musicValue"), 3);
-        Assert.Equal(0.975f, PlayerPrefs.GetFloat("soundValue"), 3);
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("musicValue"), 3);
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("soundValue"), 3);
+        // the sound manager's sources: menu music first, the button sound second, at the slider's share of the scene's level
+        var sources = SoundManager.instance.gameObject.GetComponents<AudioSource>();
+        Assert.True(sources[0].isPlaying);
+        Assert.NotEqual(0f, sources[0].volume);
+        Assert.Equal(0.2f * SoundManager.instance.menuVolume, sources[0].volume, 3);
+        Assert.Equal(0.2f * SoundManager.instance.buttonVolume, sources[1].volume, 3);
         Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         PressBack();

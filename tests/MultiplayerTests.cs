@@ -162,16 +162,41 @@ public class MultiplayerTests : GameTest
     [Fact]
     public void ChosenAvatarIsSavedAndMarked()
     {
-        Boot();
-        var popup = MenuController.instance.avatarPopup;
-        popup.Show();
+        var mc = OpenMenu();
+        var popup = mc.avatarPopup;
+        Tap(mc.paneMainMenu, "Avatar");
+        Assert.True(popup.gameObject.activeSelf);
         Step(2);
         Assert.True(popup.avatarButtons[0].selection.activeSelf);
-        popup.avatarButtons[2].Choose();
+        Tap(popup.avatarButtons[2].gameObject, "Choose");
         Assert.Equal(2, PlayerPrefs.GetInt("playerAvatarID"));
         Assert.True(popup.avatarButtons[2].selection.activeSelf);
         Assert.False(popup.avatarButtons[0].selection.activeSelf);
         Assert.Same(popup.avatarSprites[2], popup.avatarButtons[2].avatar.sprite);
+        Tap(popup.gameObject, "SaveChoosen");
+        Assert.False(popup.gameObject.activeSelf);
+        CloseGame();
+        Boot();
+        Assert.Equal(2, Global.PlayerAvatarID);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void LeaderboardTabsAndTheMenusLeaderboardAndAchievementButtonsReachTheService()
+    {
+        SocialStandIn.SignIn("Rider");
+        SocialStandIn.AddScore("leaderboard_TwoWay", "Ace", 50000);
+        SocialStandIn.AchievementsShown = SocialStandIn.LeaderboardsShown = 0;
+        var mc = OpenMenu();
+        Assert.False(GPSManager.instance.IsCurrentWeekActive);
+        Tap(LeaderboardUI.instance.gameObject, "OpenTwoWayLeaderboard");
+        Assert.True(GPSManager.instance.IsCurrentWeekActive);
+        Tap(LeaderboardUI.instance.gameObject, "OpenTimeChallangeLeaderboard");
+        Assert.True(GPSManager.instance.IsCurrentWeekActive);
+        Tap(mc.paneMainMenu, "LeaderBoards");
+        Assert.Equal(1, SocialStandIn.LeaderboardsShown);
+        Tap(mc.AchievementsBtn, "Achievments");
+        Assert.Equal(1, SocialStandIn.AchievementsShown);
         Assert.Empty(Exceptions);
     }
 }

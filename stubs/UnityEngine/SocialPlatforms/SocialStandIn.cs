@@ -30,6 +30,8 @@ namespace UnityEngine.SocialPlatforms
         public static readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
         // Boards where the lower score ranks first (race times).
         public static readonly HashSet<string> Ascending = new HashSet<string>();
+        // How often the service's own achievements and leaderboards screens were opened.
+        public static int AchievementsShown, LeaderboardsShown;
         static readonly LocalUser user = new LocalUser();
 
         public static void SignIn(string userName, string id = null)
@@ -90,8 +92,8 @@ namespace UnityEngine.SocialPlatforms
         }
 
         public ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
-        public void ShowAchievementsUI() { }
-        public void ShowLeaderboardUI() { }
+        public void ShowAchievementsUI() { AchievementsShown++; }
+        public void ShowLeaderboardUI() { LeaderboardsShown++; }
 
         class LocalUser : ILocalUser
         {
