@@ -91,6 +91,7 @@ public static partial class Scenes
             open => Touch(open, tabs.transform, mc, open).gameObject.AddComponent<TextMesh>()));
         Add<SwipeTabSwitch>("SwipeTabSwitch", board.transform);
         SetField(board, "_Loader", HiddenAdd<LoaderController>("Loader", board.transform).gameObject);
+        Add<PlayerProfile>("PlayerProfile", board.transform); // the board's _PlayerProfile: its ShowPlayerProfile shows it
 
         Languages(mc.popupLangTut, false);
         var ok = Obj("Label", Touch("ChooseLang", mc.popupLangTut.transform, mc.popupLangTut.GetComponent<LanguagePopup>(), "ChooseLang").transform, false)

@@ -28,7 +28,23 @@ public class MenuTests : GameTest
         Assert.False(mc.paneShop.activeSelf);
         Assert.True(mc.paneMainMenu.activeSelf);
 
+        Tap(mc.paneMainMenu, "OpenDailyQuest");
+        Assert.True(mc.paneSceneSelect.activeSelf);
+        Assert.False(mc.paneMainMenu.activeSelf);
+        PressBack();
+        Assert.False(mc.paneSceneSelect.activeSelf);
+        Tap(mc.paneMainMenu, "OpenExtraMoney");
+        Assert.True(mc.paneExtraMoney.activeSelf);
+        Assert.False(mc.paneMainMenu.activeSelf);
+        PressBack();
+        Assert.False(mc.paneExtraMoney.activeSelf);
+        Assert.True(mc.paneMainMenu.activeSelf);
+
         OpenGarage(mc);
+        Assert.Same(mc.paneGarage, mc.PaneCurrent);
+        Tap(mc.garageController.buttonPlay, "OpenStageSelect");
+        Tap(mc.paneStageSelect, "OpenGarageFromStageSelect");
+        Assert.False(mc.paneStageSelect.activeSelf);
         Assert.Same(mc.paneGarage, mc.PaneCurrent);
         PressBack();
         Assert.False(mc.paneGarage.activeSelf);
@@ -66,8 +82,8 @@ public class MenuTests : GameTest
         Assert.Empty(Exceptions);
     }
 
-    // From the garage: the mode select, its free modes, one of them touched; the location select then shows.
-    static SceneButton[] ChooseMode(MenuController mc, Global.PlayModeType mode)
+    // From the garage: the mode select, its free modes, one of them touched.
+    static void ChooseMode(MenuController mc, Global.PlayModeType mode)
     {
         OpenGarage(mc);
         Tap(mc.paneGarage, "OpenModeSelect");
@@ -77,8 +93,12 @@ public class MenuTests : GameTest
         Touch(mc.paneFreeModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == mode));
         Assert.Equal(mode, Global.playModeType);
         Assert.False(mc.paneFreeModeSelect.activeSelf);
-        Assert.True(mc.paneSceneSelect.activeSelf);
         Step(2);
+    }
+
+    static SceneButton[] Locations(MenuController mc)
+    {
+        Assert.True(mc.paneSceneSelect.activeSelf);
         return mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons;
     }
 
@@ -87,7 +107,8 @@ public class MenuTests : GameTest
     {
         PlayerPrefs.SetInt("racesPlayed", 3);
         var mc = OpenMenu(soft: 20000);
-        Touch(ChooseMode(mc, Global.PlayModeType.two_line)[(int)Global.SceneType.snow]);
+        ChooseMode(mc, Global.PlayModeType.two_line);
+        Touch(Locations(mc)[(int)Global.SceneType.snow]);
         Assert.True(mc.popupBuy.gameObject.activeSelf);
         Tap(mc.popupBuy.gameObject, "BuyPopupConfirm");
         Assert.Equal(5000m, ShopManager.instance.GetMoney());
@@ -102,10 +123,32 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void FreeRideSetsItsTrafficAndStartsFromItsPlayButton()
+    {
+        PlayerPrefs.SetInt("racesPlayed", 3);
+        var mc = OpenMenu();
+        ChooseMode(mc, Global.PlayModeType.free_mode);
+        Assert.True(mc.paneFreeRide.activeSelf);
+        var slider = mc.paneFreeRide.GetComponentInChildren<Slider>();
+        var knob = slider.sliderButton.GetComponent<GameSliderButton>();
+        knob.OnTouchDown(Vector3.zero);
+        knob.transform.position = slider.sliderBar.transform.position + Vector3.left * 60f;
+        Step();
+        knob.OnTouchUp();
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("traffic"), 3);
+        Tap(mc.paneFreeRide, "Play");
+        Assert.NotNull(Global.loadingOperation);
+        Assert.Equal(Global.PlayModeType.free_mode, Global.playModeType);
+        StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void FirstEverRaceAsksForSteeringBeforeStarting()
     {
         var mc = OpenMenu();
-        Touch(ChooseMode(mc, Global.PlayModeType.one_line)[1]);
+        ChooseMode(mc, Global.PlayModeType.one_line);
+        Touch(Locations(mc)[1]);
         Assert.True(mc.paneControllsSelect.activeSelf);
         Assert.Null(Global.loadingOperation);
         Assert.Equal(Global.SceneType.desert, Global.sceneType);
