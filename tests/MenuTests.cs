@@ -28,7 +28,23 @@ public class MenuTests : GameTest
         Assert.False(mc.paneShop.activeSelf);
         Assert.True(mc.paneMainMenu.activeSelf);
 
+        Tap(mc.paneMainMenu, "OpenDailyQuest");
+        Assert.True(mc.paneSceneSelect.activeSelf);
+        Assert.False(mc.paneMainMenu.activeSelf);
+        PressBack();
+        Assert.False(mc.paneSceneSelect.activeSelf);
+        Tap(mc.paneMainMenu, "OpenExtraMoney");
+        Assert.True(mc.paneExtraMoney.activeSelf);
+        Assert.False(mc.paneMainMenu.activeSelf);
+        PressBack();
+        Assert.False(mc.paneExtraMoney.activeSelf);
+        Assert.True(mc.paneMainMenu.activeSelf);
+
         OpenGarage(mc);
+        Assert.Same(mc.paneGarage, mc.PaneCurrent);
+        Tap(mc.garageController.buttonPlay, "OpenStageSelect");
+        Tap(mc.paneStageSelect, "OpenGarageFromStageSelect");
+        Assert.False(mc.paneStageSelect.activeSelf);
         Assert.Same(mc.paneGarage, mc.PaneCurrent);
         PressBack();
         Assert.False(mc.paneGarage.activeSelf);
@@ -66,26 +82,63 @@ public class MenuTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // From the garage: the mode select, its free modes, one of them touched.
+    static void ChooseMode(MenuController mc, Global.PlayModeType mode)
+    {
+        OpenGarage(mc);
+        Tap(mc.paneGarage, "OpenModeSelect");
+        Assert.True(mc.paneModeSelect.activeSelf);
+        Tap(mc.paneModeSelect, "OpenFreeModeSelect");
+        Assert.False(mc.paneModeSelect.activeSelf);
+        Touch(mc.paneFreeModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == mode));
+        Assert.Equal(mode, Global.playModeType);
+        Assert.False(mc.paneFreeModeSelect.activeSelf);
+        Step(2);
+    }
+
+    static SceneButton[] Locations(MenuController mc)
+    {
+        Assert.True(mc.paneSceneSelect.activeSelf);
+        return mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons;
+    }
+
     [Fact]
     public void ModeAndLocationChoiceStartsTheRaceAfterTheFirstAndLockedLocationsMustBeBought()
     {
         PlayerPrefs.SetInt("racesPlayed", 3);
         var mc = OpenMenu(soft: 20000);
-        mc.Invoke("OpenModeSelect", 0f);
-        Step();
-        var two = mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.two_line);
-        two.OnTouchUp();
-        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
-        Assert.True(mc.paneSceneSelect.activeSelf);
-        Step(2);
-        var snow = mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[(int)Global.SceneType.snow];
-        snow.OnTouchUp();
+        ChooseMode(mc, Global.PlayModeType.two_line);
+        Touch(Locations(mc)[(int)Global.SceneType.snow]);
         Assert.True(mc.popupBuy.gameObject.activeSelf);
         Tap(mc.popupBuy.gameObject, "BuyPopupConfirm");
         Assert.Equal(5000m, ShopManager.instance.GetMoney());
         Assert.Equal(1, PlayerPrefs.GetInt("snow"));
         Assert.Equal(Global.SceneType.snow, Global.sceneType);
         Assert.Equal("Snow_bis", Global.sceneToLoad);
+        StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
+        WaitForRace(started: false);
+        Assert.Equal("Snow_bis", SceneManager.GetActiveScene().name);
+        Assert.Equal(Global.PlayModeType.two_line, Global.playModeType);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void FreeRideSetsItsTrafficAndStartsFromItsPlayButton()
+    {
+        PlayerPrefs.SetInt("racesPlayed", 3);
+        var mc = OpenMenu();
+        ChooseMode(mc, Global.PlayModeType.free_mode);
+        Assert.True(mc.paneFreeRide.activeSelf);
+        var slider = mc.paneFreeRide.GetComponentInChildren<Slider>();
+        var knob = slider.sliderButton.GetComponent<GameSliderButton>();
+        knob.OnTouchDown(Vector3.zero);
+        knob.transform.position = slider.sliderBar.transform.position + Vector3.left * 60f;
+        Step();
+        knob.OnTouchUp();
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("traffic"), 3);
+        Tap(mc.paneFreeRide, "Play");
+        Assert.NotNull(Global.loadingOperation);
+        Assert.Equal(Global.PlayModeType.free_mode, Global.playModeType);
         StepUntil(() => SceneManager.GetActiveScene().name == "loader_scene", 3);
         Assert.Empty(Exceptions);
     }
@@ -94,11 +147,8 @@ public class MenuTests : GameTest
     public void FirstEverRaceAsksForSteeringBeforeStarting()
     {
         var mc = OpenMenu();
-        mc.Invoke("OpenModeSelect", 0f);
-        Step();
-        mc.paneModeSelect.GetComponentsInChildren<ModeButton>().First(b => b.playModeType == Global.PlayModeType.one_line).OnTouchUp();
-        Step(2);
-        mc.paneSceneSelect.GetComponent<SceneSelectController>().sceneButtons[1].OnTouchUp();
+        ChooseMode(mc, Global.PlayModeType.one_line);
+        Touch(Locations(mc)[1]);
         Assert.True(mc.paneControllsSelect.activeSelf);
         Assert.Null(Global.loadingOperation);
         Assert.Equal(Global.SceneType.desert, Global.sceneType);
@@ -120,12 +170,18 @@ public class MenuTests : GameTest
             var knob = slider.sliderButton.GetComponent<SliderButton>();
             knob.OnTouchDown(Vector2.zero);
             var bar = slider.sliderBar.transform.position;
-            knob.transform.position = new Vector3(bar.x + 95f, bar.y, bar.z);
+            knob.transform.position = new Vector3(bar.x + (slider.sliderMode == Slider.SliderMode.graphics ? 95f : -60f), bar.y, bar.z);
             Step();
             knob.OnTouchUp();
         }
-        Assert.Equal(0.975f, PlayerPrefs.GetFloat("musicValue"), 3);
-        Assert.Equal(0.975f, PlayerPrefs.GetFloat("soundValue"), 3);
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("musicValue"), 3);
+        Assert.Equal(0.2f, PlayerPrefs.GetFloat("soundValue"), 3);
+        // the sound manager's sources: menu music first, the button sound second, at the slider's share of the scene's level
+        var sources = SoundManager.instance.gameObject.GetComponents<AudioSource>();
+        Assert.True(sources[0].isPlaying);
+        Assert.NotEqual(0f, sources[0].volume);
+        Assert.Equal(0.2f * SoundManager.instance.menuVolume, sources[0].volume, 3);
+        Assert.Equal(0.2f * SoundManager.instance.buttonVolume, sources[1].volume, 3);
         Assert.Equal(2, PlayerPrefs.GetInt("graphics"));
         Assert.Equal(4, QualitySettings.GetQualityLevel());
         PressBack();

@@ -145,7 +145,8 @@ public class LeaderboardUI : MonoBehaviour {
     }
 
     public void ShowPlayerProfile() {
-        
+        _PlayerProfile.gameObject.SetActive( true );
+        _PlayerProfile.ShowProfile();
     }
 
     public void Show() {
