@@ -241,6 +241,21 @@ public static partial class Scenes
         var g = garage.transform;
         SetField(garage, "_spawnedCar", mc._spawnedCar);
         garage.carsObject = Obj("carsObject", mc._spawnedCar.transform);
+        // the bike's extras: its lives, and a mark lit for each bonus it has
+        var extras = Add<Extras>("Extras", g);
+        SetField(garage, "_Extras", extras);
+        Own<TextMesh>(extras, "_LifeAmount");
+        var life = Add<SpriteRenderer>("_Life", extras.transform).gameObject.AddComponent<ToggleColor>();
+        SetField(life, "_ActiveColor", Color.white);
+        SetField(life, "_InactiveColor", Color.gray);
+        SetField(extras, "_Life", life);
+        foreach (var bonus in new[] { "_NearMiss", "_Speeding", "_WrongWay" })
+        {
+            var toggle = Add<SpriteRenderer>(bonus, extras.transform).gameObject.AddComponent<ToggleSprite>();
+            SetField(toggle, "_ActiveSprite", new Sprite { name = "on" });
+            SetField(toggle, "_InactiveSprite", new Sprite { name = "off" });
+            SetField(extras, bonus, toggle);
+        }
         garage.colorButtons = Many<ColorButton>("ColorButton", g, 6, (b, i) =>
         {
             b.id = i;

@@ -131,6 +131,7 @@ public static partial class Scenes
         foreach (var toggle in new[] { "ToggleSteering", "ToggleAcceleration", "ToggleLights", "ToggleHorn", "ToggleLanguage" })
             Touch(toggle, ui.pauseWindow.transform, options, toggle);
         ui.languagePopup = Obj("LanguagePopup", root, false);
+        Languages(ui.languagePopup, true);
         ui.loadingWindow = Obj("LoadingWindow", root, false);
         var steering = HiddenAdd<SteeringSelect>("PaneControllsSelect", root);
         foreach (var select in new[] { "SelectTilt", "SelectButtons", "SelectSwipe" }) Touch(select, steering.transform, steering, select);

@@ -54,7 +54,7 @@ public class RaceSceneTests : GameTest
     }
 
     [Fact]
-    public void PauseWindowOptionsChangeAndSaveSteeringAccelerationLightsAndHorn()
+    public void PauseWindowOptionsChangeAndSaveSteeringAccelerationLightsHornAndLanguage()
     {
         StartRace(Global.PlayModeType.one_line, acceleration: 0, steering: 0);
         Tap(UI.gameObject, "PauseButton");
@@ -75,6 +75,10 @@ public class RaceSceneTests : GameTest
         Assert.Equal("ON", options.textLight.text);
         Tap(UI.pauseWindow, "ToggleLanguage");
         Assert.True(UI.languagePopup.activeSelf);
+        Tap(UI.languagePopup.GetComponent<LanguagePopup>().buttons.First(b => b.lang == "de").gameObject, "Flag");
+        Assert.Equal("de", PlayerPrefs.GetString("lang"));
+        Assert.False(UI.languagePopup.activeSelf);
+        Assert.True(UI.pauseWindow.activeSelf);
 
         Tap(UI.pauseWindow, "ResumeButton");
         Assert.Equal(1, PlayerPrefs.GetInt("steering"));

@@ -136,6 +136,14 @@ public class ShopTests : GameTest
         Assert.Equal(10000m, ShopManager.instance.GetMoney());
         Assert.Equal(50m, ShopManager.instance.GetMoney(ShopManager.CurrencyType.hard));
         Assert.Equal(1, PlayerPrefs.GetInt("noAds"));
+        // the garage shows the pack bike's bonuses lit, a plain bike's dark
+        var garage = mc.garageController;
+        string Marks() => string.Join(",", garage.GetComponentInChildren<Extras>().GetComponentsInChildren<SpriteRenderer>().Skip(1).Select(m => m.sprite.name));
+        Assert.Equal(2, GarageController.selectedCarIndex);
+        Assert.False(garage.padlock.activeSelf);
+        Assert.Equal("on,on,on", Marks());
+        Tap(garage.gameObject, "PreviousCar");
+        Assert.Equal("off,off,off", Marks());
         Assert.Empty(Exceptions);
     }
 }
