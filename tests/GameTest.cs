@@ -184,6 +184,14 @@ public abstract class GameTest : IDisposable
         Touch(root.GetComponentsInChildren<Transform>(true).First(t => t.name == name));
     }
 
+    // A message the engine sends the behaviours on an object (a mouse press on its box, the app's pause), then a frame.
+    protected static void EngineMessage(Component target, string message, params object[] args)
+    {
+        foreach (var b in target.gameObject.GetComponents<MonoBehaviour>())
+            b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(b, args);
+        Step();
+    }
+
     protected static bool Called(string method, params object[] args)
     {
         return AndroidJavaObject.calls.Any(c => c.methodName == method && args.All(a => c.args.Contains(a)));

@@ -7,6 +7,24 @@ using Xunit;
 // Main menu (job 4), choosing a stage/mode/location and starting a race (job 5), options (job 15).
 public class MenuTests : GameTest
 {
+    // Back from the Twitter page (the app paused, then resumed) the game pays its reward once and hides the button.
+    [Fact]
+    public void TwitterPaysItsRewardWhenThePlayerComesBack()
+    {
+        var mc = OpenMenu(soft: 100);
+        var main = mc.paneMainMenu.GetComponent<MainMenuController>();
+        EngineMessage(main, "OnApplicationPause", false);
+        Assert.Equal(100, Soft);
+        Tap(mc.paneMainMenu, "Twitter");
+        EngineMessage(main, "OnApplicationPause", true);
+        EngineMessage(main, "OnApplicationPause", false);
+        EngineMessage(main, "OnApplicationPause", false);
+        Assert.Equal(1100, Soft);
+        Assert.False(main.twitterButton.activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt("twitter"));
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void PanesOpenAndCloseBackWorksAndMoneyShows()
     {

@@ -237,6 +237,13 @@ public class MultiplayerTests : GameTest
         Assert.True(GPSManager.instance.IsCurrentWeekActive);
         Step();
         Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(i => LeaderboardUI.instance.transform.Find("Tab" + i).gameObject.activeSelf));
+        // a swipe to the left over the board shows the next board
+        var swipe = LeaderboardUI.instance.GetComponentInChildren<SwipeTabSwitch>();
+        Input.mousePosition = new Vector3(600f, 300f, 0f);
+        EngineMessage(swipe, "OnMouseDown");
+        Input.mousePosition = new Vector3(300f, 300f, 0f);
+        EngineMessage(swipe, "OnMouseUp");
+        Assert.Equal(GPSManager.LeaderboardType.Time, GPSManager.instance.currentLeaderboard);
         Tap(LeaderboardUI.instance.gameObject, "OpenTimeChallangeLeaderboard");
         Assert.True(GPSManager.instance.IsCurrentWeekActive);
         Tap(mc.paneMainMenu, "LeaderBoards");
