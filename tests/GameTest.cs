@@ -243,7 +243,7 @@ public abstract class GameTest : IDisposable
     protected void StartStory(int stage)
     {
         PickStage(stage);
-        StageController.s_StageMenu.PlayStage();
+        Tap(StageController.s_StageMenu.playButton, "PlayStage");
         WaitForRace();
     }
 

@@ -198,7 +198,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal("Rider", texts["_Nickname"]);
         Assert.Equal("30000", texts["_OneWayScore"]);
         Assert.Equal(187.5f.ToString("0.0 km/h"), texts["_HighestSpeed"]);
-        MenuController.instance.Back();
+        PressBack();
         Assert.False(profile.gameObject.activeSelf);
         Assert.Empty(Exceptions);
     }
