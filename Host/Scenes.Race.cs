@@ -230,18 +230,21 @@ public static partial class Scenes
         return result;
     }
 
-    // The bikes the race loads from Resources ("Player/" + car name), the bike's front light and the ghost line.
+    // The bikes the race loads from Resources ("Player/" + car name, and "Player/Police", the daily race's bike while
+    // the kill switch has its update off), the bike's front light and the ghost line.
     static PlayerCarControl PlayerPrefabs()
     {
         var cars = Cars();
-        for (int i = 0; i < cars.Length; i++)
+        var names = cars.Select(c => c.name).Concat(new[] { "Police" }).ToArray();
+        for (int i = 0; i < names.Length; i++)
         {
-            var bike = Prefab("Player/" + cars[i].name);
+            var bike = Prefab("Player/" + names[i]);
             if (bike.GetComponent<PlayerCarControl>() != null) continue;
+            var car = cars[Math.Min(i, cars.Length - 1)];
             bike.layer = CarLayer;
             var control = bike.AddComponent<PlayerCarControl>();
-            control.gears = cars[i].gears;
-            control.brakeController = cars[i].brakeController;
+            control.gears = car.gears;
+            control.brakeController = car.brakeController;
             control.changeGearTime = 0.3f;
             var box = bike.AddComponent<BoxCollider>();
             box.center = new Vector3(0f, 0.5f, 0f);

@@ -109,6 +109,24 @@ public class EffectsTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // With the kill switch's daily update off, the daily race rides the police bike and the camera's flares flash.
+    [Fact]
+    public void OldDailyRaceRidesThePoliceBikeWithItsLightsFlashing()
+    {
+        var server = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(SaveDir, "server")).FullName;
+        System.IO.File.WriteAllText(System.IO.Path.Combine(server, "killswitch.json"), "{ \"dailyUpdate\": false, \"multiplayer\": true }");
+        OpenMenu();
+        Touch(UnityEngine.Object.FindObjectOfType<DailyQuest>());
+        WaitForRace();
+        Assert.Equal("Police(Clone)", Bike.name);
+        var flares = Find("PoliceLightFlares").GetComponent<PoliceLightsFlaresAnim>();
+        Assert.True(flares.gameObject.activeInHierarchy);
+        var red = flares.policeRed.material.GetColor("_TintColor");
+        Step(3);
+        Assert.NotEqual(red, flares.policeRed.material.GetColor("_TintColor"));
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void DailySummaryBlendSpansTheRewardStripAndItsBordersCutTheRewardsOff()
     {
