@@ -66,8 +66,6 @@ public static partial class Scenes
         var flares = cam.transform.Find("PoliceLightFlares").gameObject.AddComponent<PoliceLightsFlaresAnim>();
         flares.policeRed = Add<MeshRenderer>("Red", flares.transform);
         flares.policeBlue = Add<MeshRenderer>("Blue", flares.transform);
-        // BayController reads the bike by the Player tag
-        foreach (var car in CarsData.instance.cars) Prefab("Player/" + car.name).tag = "Player";
 
         // the HUD: the lives beat while shown, an EKG line runs beside them, the screen fades in at the start
         var lives = ui.heartBits.transform.parent;

@@ -242,6 +242,7 @@ public static partial class Scenes
             if (bike.GetComponent<PlayerCarControl>() != null) continue;
             var car = cars[Math.Min(i, cars.Length - 1)];
             bike.layer = CarLayer;
+            bike.tag = "Player"; // as BayController finds the bike
             var control = bike.AddComponent<PlayerCarControl>();
             control.gears = car.gears;
             control.brakeController = car.brakeController;
