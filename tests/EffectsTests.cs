@@ -82,13 +82,7 @@ public class EffectsTests : GameTest
     [Fact]
     public void DesertHorizonKeepsAheadOfTheCameraItsBalloonDriftsAndItsBayLetsTheBikePastTheCurb()
     {
-        Boot();
-        PlayerPrefs.SetInt("tutorialAutoTilt", 1);
-        PlayerPrefs.SetInt("racesPlayed", 5);
-        Global.playModeType = Global.PlayModeType.one_line;
-        Global.sceneType = Global.SceneType.desert;
-        MenuController.instance.StartGame();
-        WaitForRace();
+        StartRace(Global.PlayModeType.one_line, scene: Global.SceneType.desert);
         var cam = Game.carCamera.transform;
         Transform horizon = Find("Horizon"), landmark = Find("Landmark"), sun = Find("Sun"), balloon = Find("Balloon");
         Vector3 stays = landmark.position;

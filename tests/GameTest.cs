@@ -202,7 +202,8 @@ public abstract class GameTest : IDisposable
     protected static GameInterface UI { get { return GameInterface.instance; } }
 
     // Boot, then the menu's StartGame (tutorials done): loader_scene, then the race scene, until the race has started.
-    protected void StartRace(Global.PlayModeType mode, int acceleration = 0, int steering = 0, int lives = 1, float nearMissBonus = 1f)
+    protected void StartRace(Global.PlayModeType mode, int acceleration = 0, int steering = 0, int lives = 1, float nearMissBonus = 1f,
+        Global.SceneType scene = Global.SceneType.suburbs)
     {
         Boot();
         PlayerPrefs.SetInt("acceleration", acceleration);
@@ -215,7 +216,7 @@ public abstract class GameTest : IDisposable
         bike.nearMissBonus = nearMissBonus;
         bike.Save();
         Global.playModeType = mode;
-        Global.sceneType = Global.SceneType.suburbs;
+        Global.sceneType = scene;
         Global.isStoryMode = false;
         MenuController.instance.StartGame();
         WaitForRace();

@@ -33,30 +33,17 @@ public class MenuTests : GameTest
         Assert.Equal("12,345", Currency().softText.text);
         Assert.Equal("67", Currency().hardText.text);
 
-        Tap(mc.paneMainMenu, "OpenOptions");
-        Assert.True(mc.paneOptions.activeSelf);
-        Assert.False(mc.paneMainMenu.activeSelf);
-        PressBack();
-        Assert.False(mc.paneOptions.activeSelf);
-        Assert.True(mc.paneMainMenu.activeSelf);
-
-        Tap(mc.paneMainMenu, "OpenShop");
-        Assert.True(mc.paneShop.activeSelf);
-        PressBack();
-        Assert.False(mc.paneShop.activeSelf);
-        Assert.True(mc.paneMainMenu.activeSelf);
-
-        Tap(mc.paneMainMenu, "OpenDailyQuest");
-        Assert.True(mc.paneSceneSelect.activeSelf);
-        Assert.False(mc.paneMainMenu.activeSelf);
-        PressBack();
-        Assert.False(mc.paneSceneSelect.activeSelf);
-        Tap(mc.paneMainMenu, "OpenExtraMoney");
-        Assert.True(mc.paneExtraMoney.activeSelf);
-        Assert.False(mc.paneMainMenu.activeSelf);
-        PressBack();
-        Assert.False(mc.paneExtraMoney.activeSelf);
-        Assert.True(mc.paneMainMenu.activeSelf);
+        // each main-menu button opens its pane over the menu, and back closes it again
+        foreach (var (button, pane) in new[] { ("OpenOptions", mc.paneOptions), ("OpenShop", mc.paneShop),
+                     ("OpenDailyQuest", mc.paneSceneSelect), ("OpenExtraMoney", mc.paneExtraMoney) })
+        {
+            Tap(mc.paneMainMenu, button);
+            Assert.True(pane.activeSelf, button);
+            Assert.False(mc.paneMainMenu.activeSelf, button);
+            PressBack();
+            Assert.False(pane.activeSelf, button);
+            Assert.True(mc.paneMainMenu.activeSelf, button);
+        }
 
         OpenGarage(mc);
         Assert.Same(mc.paneGarage, mc.PaneCurrent);
