@@ -10,6 +10,9 @@ Application.dataPath = Path.Combine(AppContext.BaseDirectory, "Assets");
 Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_SAVE_DIR")
     ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MotoTraffic");
 Directory.CreateDirectory(Application.persistentDataPath);
+// The device's language, as Android's Locale answers it (GAME_DEVICE_LANGUAGE, e.g. de); unset, it answers none.
+var language = Environment.GetEnvironmentVariable("GAME_DEVICE_LANGUAGE");
+if (language != null) AndroidJavaObject.answers["getLanguage"] = language;
 PlayerLoop.Reset();
 Scenes.Register();
 SceneManager.LoadScene(Scenes.First);

@@ -30,6 +30,7 @@ public static partial class Scenes
                 field.gameObject.AddComponent<BoxCollider>();
                 Wire(field.gameObject.AddComponent<GameButton>(), field, "ShowPlayer");
                 SetField(field, "_PositionSprites", Sprites(5));
+                SetField(field, "selection", Obj("selection", field.transform, false));
             }));
         SetField(board, "_Reconnect", Obj("Reconnect", board.transform, false));
         Touch("ReconnectToGPS", board.transform.Find("Reconnect"), board, "ReconnectToGPS");

@@ -128,6 +128,7 @@ public static partial class Scenes
         Texts(options);
         options.colorOn = Color.white;
         options.colorOff = Color.gray;
+        options.textLight.text = options.textHorn.text = "ON";
         foreach (var toggle in new[] { "ToggleSteering", "ToggleAcceleration", "ToggleLights", "ToggleHorn", "ToggleLanguage" })
             Touch(toggle, ui.pauseWindow.transform, options, toggle);
         ui.languagePopup = Obj("LanguagePopup", root, false);

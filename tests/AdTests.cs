@@ -64,4 +64,50 @@ public class AdTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
         Assert.Empty(Exceptions);
     }
+
+    // A finger down where the SDK reports its video icon, for one frame.
+    static void TouchVideoIcon()
+    {
+        AndroidJavaObject.answers["checkVideoIconClick"] = true;
+        Input.touches = new[] { new Touch { phase = TouchPhase.Began } };
+        Step();
+        Input.touches = new Touch[0];
+        AndroidJavaObject.answers.Remove("checkVideoIconClick");
+    }
+
+    // On a German device: the garage's free-upgrade icon levels the bike up once a cooldown, the coin icon pays 2000.
+    [Fact]
+    public void TheSdksVideoIconsLevelTheBikeUpOnceACooldownAndPayCoins()
+    {
+        AndroidJavaObject.answers["getLanguage"] = "de";
+        PlayerPrefs.SetInt("PlayerLevel", 3);
+        var mc = OpenMenu(soft: 100);
+        mc.paneLoader.SetActive(true);
+        Assert.Equal("LADEN", mc.paneLoader.GetComponentInChildren<TextMesh>().text);
+        mc.paneLoader.SetActive(false);
+        var garage = OpenGarage(mc);
+        Tap(garage.gameObject, "ShowUpgrade");
+        var before = Saved(0);
+        TouchVideoIcon();
+        Assert.True(Called("showVideo", "14"));
+        AdVedioCallBack.Instance.handleResult("1");
+        Assert.Equal(before.extraTime + 1, Saved(0).extraTime);
+        Assert.Equal(before.totalLives + 1, Saved(0).totalLives);
+
+        AndroidJavaObject.calls.Clear();
+        TouchVideoIcon();
+        Step();
+        Assert.False(Called("showVideo", "14"));
+        Assert.Matches("Cooldown time left:\n11\\d s", mc.popupOneButton.text.text);
+        Tap(mc.popupOneButton.gameObject, "OneButtonPopup");
+
+        Tap(garage.gameObject, "buttonSpeedUpgrade");
+        Assert.True(mc.buyMoneyPopupController.gameObject.activeSelf);
+        long money = Soft;
+        TouchVideoIcon();
+        Assert.True(Called("showVideo", "14"));
+        AdVedioCallBack.Instance.handleResult("1");
+        Assert.Equal(money + 2000, Soft);
+        Assert.Empty(Exceptions);
+    }
 }

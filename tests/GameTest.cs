@@ -38,6 +38,8 @@ public abstract class GameTest : IDisposable
         SocialStandIn.Achievements.Clear();
         SocialStandIn.Ascending.Clear();
         AndroidJavaObject.calls.Clear();
+        AndroidJavaObject.answers.Clear();
+        SocialStandIn.Account = null;
         Application.logMessageReceived += Collect;
         Scenes.Register();
     }

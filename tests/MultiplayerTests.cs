@@ -99,10 +99,11 @@ public class MultiplayerTests : GameTest
         Assert.False(stage.OnlinePlayer.activeSelf);
         Assert.Null(Multiplayer.online);
 
-        Touch(stage.NoLogin.transform.Find("LoginButton")); // the service's sign-in opens; the player signs in
-        Assert.Null(Multiplayer.online);
-        SocialStandIn.SignIn("Rider");
-        stage.SignedInEvent(); // the service's signed-in event
+        Touch(stage.NoLogin.transform.Find("LoginButton")); // the service's sign-in opens; the player cancels it
+        Assert.True(stage.NoLogin.activeSelf);
+        SocialStandIn.Account = "Rider";
+        Touch(stage.NoLogin.transform.Find("LoginButton"));
+        Assert.True(Social.localUser.authenticated);
         StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
         Assert.False(stage.NoLogin.activeSelf);
         Assert.True(Multiplayer.online.isMultiplayerReady());
@@ -155,7 +156,7 @@ public class MultiplayerTests : GameTest
         var board = LeaderboardUI.instance;
         var reconnect = board.transform.Find("Reconnect").gameObject;
         Assert.True(reconnect.activeSelf);
-        SocialStandIn.SignIn("Rider");
+        SocialStandIn.Account = "Rider";
         Tap(reconnect, "ReconnectToGPS");
         Step();
         Assert.True(GPSManager.instance.IsLoggedIn());
@@ -164,7 +165,8 @@ public class MultiplayerTests : GameTest
         string Text(int field, string part) => board.Field(field).transform.Find(part).GetComponent<TextMesh>().text;
         Assert.Equal(new[] { "Ann - 900", "Rider - 500", "Bob - 300" }, new[] { Text(0, "name_txt"), Text(1, "name_txt"), Text(2, "name_txt") });
         Assert.Equal("3", Text(2, "position_txt"));
-        Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(i => board.Field(i).transform.Find("selection").gameObject.activeSelf));
+        var marks = Enumerable.Range(0, GPSManager.instance.fieldsCount).Select(i => board.Field(i).transform.Find("selection").gameObject.activeSelf);
+        Assert.Equal(Enumerable.Range(0, GPSManager.instance.fieldsCount).Select(i => i == 1), marks);
         var tabs = Enumerable.Range(0, 3).Select(i => board.transform.Find("Tab" + i).gameObject.activeSelf);
         Assert.Equal(new[] { true, false, false }, tabs);
         Assert.Empty(Exceptions);

@@ -60,6 +60,7 @@ public class RaceSceneTests : GameTest
         Tap(UI.gameObject, "PauseButton");
         var options = UI.pauseWindow.GetComponent<GameOptionController>();
         string tilt = options.textSteering.text;
+        Assert.Equal(new[] { "ON", "ON" }, new[] { options.textLight.text, options.textHorn.text });
         Tap(UI.pauseWindow, "ToggleSteering");
         Tap(UI.pauseWindow, "ToggleAcceleration");
         Assert.NotEqual(tilt, options.textSteering.text);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's Android bridge, AndroidJavaClass/AndroidJavaObject/AndroidJNI (no Android device or
 // ad/pay SDK here): calls do nothing and return defaults (a plain AndroidJavaObject where one is asked for,
-// so chained calls work); every call is logged in AndroidJavaObject.calls for tests to read.
+// so chained calls work), or the answer a test or a run set for the method's name in AndroidJavaObject.answers;
+// every call is logged in AndroidJavaObject.calls for tests to read.
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +16,8 @@ namespace UnityEngine
         }
 
         public static readonly List<JavaCall> calls = new List<JavaCall>();
+        // The device's or the SDK's answer to a call, by the method's name (e.g. "getLanguage", "checkVideoIconClick").
+        public static readonly Dictionary<string, object> answers = new Dictionary<string, object>();
         public readonly string className;
 
         public AndroidJavaObject(string className, params object[] args) : this(className)
@@ -27,6 +30,8 @@ namespace UnityEngine
         T Log<T>(string methodName, object[] args)
         {
             calls.Add(new JavaCall { className = className, methodName = methodName, args = args });
+            object answer;
+            if (answers.TryGetValue(methodName, out answer)) return (T)answer;
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(className + "." + methodName) : default(T);
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Social and the Google Play Games service behind it (not available here): signed out until
-// a test calls SocialStandIn.SignIn; scores and achievements reported while signed in are kept for tests to read.
+// a test calls SocialStandIn.SignIn, or sets SocialStandIn.Account, which Authenticate then signs in with (with none
+// set, the player cancels the sign-in); scores and achievements reported while signed in are kept for tests to read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +33,8 @@ namespace UnityEngine.SocialPlatforms
         public static readonly HashSet<string> Ascending = new HashSet<string>();
         // How often the service's own achievements and leaderboards screens were opened.
         public static int AchievementsShown, LeaderboardsShown;
+        // The account the service's sign-in screen signs in with; null: the player cancels it.
+        public static string Account;
         static readonly LocalUser user = new LocalUser();
 
         public static void SignIn(string userName, string id = null)
@@ -102,7 +105,11 @@ namespace UnityEngine.SocialPlatforms
             public Texture2D image { get; set; }
             public bool authenticated { get; set; }
 
-            public void Authenticate(Action<bool> callback) { callback(authenticated); }
+            public void Authenticate(Action<bool> callback)
+            {
+                if (!authenticated && Account != null) SignIn(Account);
+                callback(authenticated);
+            }
         }
     }
 
