@@ -100,6 +100,54 @@ public class RaceTests : GameTest
         PlaceCar(1f, z + 6f);
         Step(30);
         Assert.Equal(2, Bike.overTaked);
+        // 3.5 s on, within the 5 s combo window, the next near miss still counts the combo
+        for (int i = 0; i < 75; i++) { ClearTraffic(); Step(); }
+        PlaceCar(1f, z + 1.8f);
+        StepUntil(() => Bike.overTaked == 3, 60);
+        Assert.Contains("+450", FloatingTexts());
+        Assert.Empty(Exceptions);
+    }
+
+    // With every lane ahead blocked no car spawns; once the lanes clear, traffic comes again.
+    [Fact]
+    public void TrafficComesAgainAfterTheLanesAheadWereBlocked()
+    {
+        StartRace(Global.PlayModeType.one_line);
+        StepUntilSpeed(90f);
+        ClearTraffic();
+        var block = new GameObject("RoadBlock");
+        for (int x = 100; x < 3000; x += 20)
+        {
+            var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+            wall.size = new Vector3(0.2f, 10f, 100f);
+            wall.gameObject.layer = Bike.gameObject.layer;
+            wall.transform.SetParent(block.transform);
+            wall.transform.localPosition = new Vector3(x, 0f, 0f);
+        }
+        for (int i = 0; i < 450; i++)
+        {
+            block.transform.position = Bike.transform.position;
+            Step();
+        }
+        Assert.Empty(GameObject.FindGameObjectsWithTag("TrafficCar"));
+        UnityEngine.Object.Destroy(block);
+        StepUntil(() => GameObject.FindGameObjectsWithTag("TrafficCar").Length > 0, 150);
+        Assert.Empty(Exceptions);
+    }
+
+    // An oncoming car behind a slower one moves over to the next oncoming lane and counts that lane as its own.
+    [Fact]
+    public void OncomingCarOvertakingIntoTheNextLaneTakesThatLane()
+    {
+        StartRace(Global.PlayModeType.two_line, acceleration: 1);
+        ClearTraffic();
+        var slow = PlaceCar(120f, Game.tracks[0].GetCenter());
+        var fast = PlaceCar(140f, Game.tracks[0].GetCenter());
+        slow.maxSpeed = slow.currentSpeed = 30f;
+        foreach (var car in new[] { slow, fast }) { car.backward = true; car.trackIndex = 0; }
+        StepUntil(() => fast.trackIndex != 0, 90);
+        Assert.Equal(1, fast.trackIndex);
+        Assert.InRange(fast.transform.position.z, Game.tracks[1].GetRight(), Game.tracks[1].GetLeft());
         Assert.Empty(Exceptions);
     }
 

@@ -42,6 +42,7 @@ public class ResultTests : GameTest
     {
         StartRace(Global.PlayModeType.one_line);
         CrashOnLastLife();
+        Assert.Equal(InGameTSVManager.instance.ReviveHardCost(0).ToString(), UI.reviveWindow.transform.Find("_HardPrice").GetComponent<TextMesh>().text);
         var shop = ShopManager.instance;
         shop.CreditBalance(100, ShopManager.CurrencyType.hard);
         decimal hard = shop.GetMoney(ShopManager.CurrencyType.hard);

@@ -48,7 +48,7 @@ public class TutorialController : MonoBehaviour
 	{
 		if (tutorialOn)
 		{
-			EndTutorial();
+			EndTutorial(false);
 		}
 	}
 
@@ -520,6 +520,7 @@ public class TutorialController : MonoBehaviour
 		if (tutorialMode == TutorialMode.showHint)
 		{
 			hint.SetActive(true);
+			tutorialMode = TutorialMode.none;
 			if (accelerationMode == 1)
 			{
 				if (hintIndex == 0)

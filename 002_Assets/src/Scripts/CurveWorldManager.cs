@@ -77,6 +77,10 @@ public class CurveWorldManager : MonoBehaviour
             _CurvedWorldController = GetComponent<CurvedWorld_Controller>();
             UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
         }
+        else
+        {
+            UnityEngine.Object.Destroy(base.gameObject);
+        }
     }
 
     private void Start()

@@ -31,7 +31,10 @@ public class FloatingText : MonoBehaviour
 
     private void Update()
     {
-        gameObject.SetActive(!GameController.instance.isPaused);
+        foreach (Renderer obj in renderers)
+        {
+            obj.enabled = !GameController.instance.isPaused;
+        }
         transform.position = new Vector3(transform.position.x, transform.position.y + speed * Time.deltaTime, transform.position.z);
         time -= Time.deltaTime;
         if (time <= 0f)

@@ -757,7 +757,6 @@ public class PlayerCarControl : CarController
 			}
 			Horn();
 		}
-		overTakingTime -= Time.deltaTime;
 		if (overTakingTime < 0f)
 		{
 			if ((float)overTakedCurrent > maxCombo)

@@ -704,7 +704,7 @@ public class ResultWindow : MonoBehaviour
                 scorePhase = ScorePhase.wrongWay;
                 speed = wrongWayMoneyCount / (time / 4);
             }
-            oneWheelMoney.text = oneWheelMoneyCount.ToString();
+            oneWheelMoney.text = ((int)oneWheelCurr).ToString();
         }
         else if (scorePhase == ScorePhase.wrongWay)
         {

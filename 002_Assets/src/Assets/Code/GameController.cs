@@ -791,13 +791,12 @@ public class GameController : MonoBehaviour
                         trafficCar.transform.position = new Vector3(playerObj.transform.position.x + 1.33f * distanceBetweenCars, trafficCar.transform.position.y, tracks[t].GetCenter());
                         lastTrackIndex = t;
                         trafficCar.GetComponent<TrafficCar>().trackIndex = t;
+                        carCount++;
                         break;
                     }
                 }
             }
         }
-
-        carCount++;
     }
 
     int GetPlayerTrack()

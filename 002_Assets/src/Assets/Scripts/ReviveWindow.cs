@@ -78,6 +78,7 @@ public class ReviveWindow : MonoBehaviour
 		_TimeScale = duration / 5f;
 
 		_HardPrice.gameObject.SetActive (true);
+		_HardPrice.text = InGameTSVManager.instance.ReviveHardCost(StageController.s_currentStageID).ToString();
 
 		_VideoRevive.gameObject.SetActive (Application.internetReachability != NetworkReachability.NotReachable && AdManager.Instance.IsRewardedVideoCached () && (!Global.isStoryMode || (Global.isStoryMode && InGameTSVManager.instance.CanVideoRevive(StageController.s_currentStageID))));
 		gameObject.SetActive(true);

@@ -472,7 +472,7 @@ public class TrafficCar : CarController {
 			else{
 				if(changingTrack == ChangeTrackType.left && transform.position.z + 0.133F < newPositionZ || 
 				   changingTrack == ChangeTrackType.right && transform.position.z - 0.133F > newPositionZ){
-					trackIndex += changingTrack == ChangeTrackType.left ? -1 : 1;
+					trackIndex += changingTrack == ChangeTrackType.left ? 1 : -1;
 					carActionType = CarActionType.none;
 					transform.position = new Vector3(transform.position.x, transform.position.y, newPositionZ);
 					

@@ -47,7 +47,7 @@ public class CameraController : MonoBehaviour
 
             if (index < Cameras.Length)
             {
-                Invoke("SwitchCamera", RealTime[index]);
+                Invoke("SwitchCamera", Time[index]);
             }
         }
     }
