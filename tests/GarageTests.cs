@@ -103,6 +103,16 @@ public class GarageTests : GameTest
     }
 
     [Fact]
+    public void SavedBikePastTheBikeListOpensTheGarageOnTheLastBike()
+    {
+        var mc = OpenMenu();
+        PlayerPrefs.SetInt("car", CarsData.carsInfo.Length);
+        OpenGarage(mc);
+        Assert.Equal(CarsData.carsInfo.Length - 1, GarageController.selectedCarIndex);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void ColourPreviewNotBoughtFallsBackToTheOwnedColour()
     {
         var mc = OpenMenu(soft: 100);

@@ -71,6 +71,9 @@ public class MenuTests : GameTest
         Tap(mc.garageController.buttonPlay, "OpenStageSelect");
         Assert.True(mc.paneStageSelect.activeSelf);
         Step(20);
+        // the free bike sheet's stages (4 and 8) carry the free bike mark
+        Assert.True(mc.panStageCamera.mapStageControllers[4].freeBike.activeSelf);
+        Assert.True(mc.panStageCamera.mapStageControllers[8].freeBike.activeSelf);
         var stage1 = mc.panStageCamera.mapStageControllers[1];
         PlayerPrefs.SetInt("stage1", 0);
         Tap(stage1.gameObject, "Pin");

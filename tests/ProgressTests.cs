@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -153,6 +154,29 @@ public class ProgressTests : GameTest
         Assert.Equal("500", bonus.buttons[0].rewardText.text);
         bonus.buttons[1].OnTouchUp();
         Assert.Equal(soft + 750, Soft);
+        Assert.Empty(Exceptions);
+    }
+
+    // A sheet whose fourth day gives bike 2: after a full week the day still gives that bike, not one the week's extra scales to.
+    [Fact]
+    public void DailyBonusBikeDayGivesTheSheetsBikeAfterAFullWeek()
+    {
+        PlayerPrefs.SetString("lang", "en");
+        PlayerPrefs.SetString("dailyLastDate", DateTime.Now.AddDays(-1).ToString());
+        PlayerPrefs.SetInt("dailyRewardCount", 10);
+        PlayerPrefs.SetInt("dailyComboCount", 1);
+        Boot();
+        var shipped = File.ReadAllText(Path.Combine(SaveDir, "daily_rewards.tsv"));
+        File.WriteAllText(Path.Combine(SaveDir, "206131688.tsv"), shipped.Replace("4\t0\t5\t0", "4\t0\t0\t2"));
+        InGameTSVManager.instance.GenerateDailyRewards("file://" + SaveDir + "/{0}.tsv");
+        StepUntil(() => InGameTSVManager.instance.DailyRewardCarID(4) == 2, 30);
+        MenuController.instance.ShowDaily();
+        Step(2);
+        var bonus = MenuController.instance.paneDaily.GetComponent<DailyBonusController>();
+        Assert.Equal(CarsData.instance.cars[2].displayName, bonus.buttons[3].rewardText.text);
+        bonus.buttons[3].OnTouchUp();
+        Assert.True(Saved(2).available);
+        Assert.False(Saved(3).available);
         Assert.Empty(Exceptions);
     }
 

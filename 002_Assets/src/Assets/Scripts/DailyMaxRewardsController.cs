@@ -40,7 +40,7 @@ public class DailyMaxRewardsController : MonoBehaviour {
         DailyMaxReward[] dailyRewards = DailyQuestsManager.GetMaxDeilyRewards();
         maxRewarGameObjects = new GameObject[dailyRewards.Length];
 
-        distanceBetweenGO *= UIScalerX.UIRange / 1.333F;
+        float distanceBetweenGO = this.distanceBetweenGO * UIScalerX.UIRange / 1.333F;
 		float firstElementXpos = CenterXPos.transform.localPosition.x - 3 * distanceBetweenGO;
         for (int i = 0; i < dailyRewards.Length; i++)
         {

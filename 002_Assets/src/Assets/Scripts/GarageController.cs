@@ -149,7 +149,7 @@ public class GarageController : MonoBehaviour
 
 		yield return new WaitUntil(()=> InGameTSVManager.instance.IsSteeringDataReady);
 		
-		SelectCar(Mathf.Clamp(PlayerPrefs.GetInt("car"),0,CarsData.carsInfo.Length));
+		SelectCar(Mathf.Clamp(PlayerPrefs.GetInt("car"),0,CarsData.carsInfo.Length-1));
 
 		if(currentPurchaseType == PurchaseType.upgrade)
 			ShowUpgrade();
@@ -172,7 +172,7 @@ public class GarageController : MonoBehaviour
 		{
 			colorButtons[i].transform.position = new Vector3(x, colorButtons[i].transform.position.y, colorButtons[i].transform.position.z);
 
-			x += 110;
+			x += 110+buttonDistance;
 		}
 	}
 

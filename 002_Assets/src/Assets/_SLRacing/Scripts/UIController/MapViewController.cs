@@ -98,12 +98,12 @@ public class MapVewController : MonoBehaviour, IBeginDragHandler, IEndDragHandle
 		foreach(StageController stage in FindObjectsOfType<StageController>())
 		{
 			
-			if(_pinsToIgnoreAndSetTo0.Contains(stage))
+			if(stage.StageID == StageController.s_currentStageID && _pinsToIgnoreAndSetTo0.Contains(stage))
 			{
 				startPos = horizontalStart;
 				break;
 			}
-			if(_pinsToIgnoreAndSetTo1.Contains(stage))
+			if(stage.StageID == StageController.s_currentStageID && _pinsToIgnoreAndSetTo1.Contains(stage))
 			{
 				startPos = horizontalEnd - 1;
 				break;

@@ -172,6 +172,7 @@ public class StageController : MonoBehaviour
 			if(StageID == FreeBikeData.GetStageId(i) && PlayerPrefs.GetInt("FreeBike"+FreeBikeData.GetStageId(i),0) == 0)
 			{
 				freeBike.SetActive(true);
+				break;
 			}
 			else
 			{
