@@ -20,6 +20,8 @@ public class DailyRewardsController : MonoBehaviour
     private static int distanceBetweenGO = 180;
     private DailyQuestSummaryController dailyQuestSummaryController;
     private Vector3 oldMouseposition;
+    private float colliderWidth;
+    private IEnumerator changeMargin;
 
     public float hideAnimTime = 1.3f;
     public float margin = 10;
@@ -55,7 +57,8 @@ public class DailyRewardsController : MonoBehaviour
     public void Show(bool win)
     {	        
         BoxCollider collider = GetComponent<BoxCollider>();			
-        collider.size = new Vector3(collider.size.x * UIScalerX.UIRange / 1.333f, collider.size.y, collider.size.z);			
+        if (colliderWidth == 0) colliderWidth = collider.size.x;
+        collider.size = new Vector3(colliderWidth * UIScalerX.UIRange / 1.333f, collider.size.y, collider.size.z);			
 				
         gameObject.SetActive(true);
         UpdateProgressBar(win);
@@ -155,8 +158,8 @@ public class DailyRewardsController : MonoBehaviour
 
     public void FocusOn(int index)
     {
-        StopCoroutine(MoveTo(index));
-        StartCoroutine(MoveTo(index));
+        StopCoroutine("MoveTo");
+        StartCoroutine("MoveTo", index);
     }
 
     IEnumerator MoveTo(int index)
@@ -216,7 +219,7 @@ public class DailyRewardsController : MonoBehaviour
 
     public void OnMouseUp()
     {
-        StartCoroutine(SetAtNearest());
+        StartCoroutine("SetAtNearest");
     }
 
     public IEnumerator SetAtNearest()
@@ -242,8 +245,9 @@ public class DailyRewardsController : MonoBehaviour
     public void MoveRewardByMargines(int index, float targetMargin, float time)
     {
         centerIndex = index;
-        StopCoroutine(ChangeMarginC(time, targetMargin));
-        StartCoroutine(ChangeMarginC(time, targetMargin));
+        if (changeMargin != null) StopCoroutine(changeMargin);
+        changeMargin = ChangeMarginC(time, targetMargin);
+        StartCoroutine(changeMargin);
     }
 
     void ChangeMargin(float value)
