@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -67,6 +69,37 @@ public class MultiplayerTests : GameTest
         StepUntil(() => { ClearTraffic(); return UI.statisticsMultiplayer.percentage >= 1f; }, 3000);
         Assert.InRange(Time.time - start, raceTime - 0.5f, raceTime + 0.5f);
         Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void WithTheDailyUpdateSwitchedOffAStoryGhostStillRaces()
+    {
+        Directory.CreateDirectory(Path.Combine(SaveDir, "server"));
+        File.WriteAllText(Path.Combine(SaveDir, "server", "killswitch.json"), "{\"dailyUpdate\": false, \"freeBike\": true, \"multiplayer\": true}");
+        SocialStandIn.SignIn("Rider");
+        var stage = OpenStageOne();
+        StepUntil(() => stage.OnlinePlayer.activeSelf, 120);
+        Touch(stage.GetComponentInChildren<ButtonMultiplayer>());
+        WaitForRace();
+        Assert.False(KIllSwitch.dailyUpdate);
+        Step(60);
+        Assert.True(UI.statisticsMultiplayer.percentage > 0f);
+        Assert.Empty(Exceptions);
+    }
+
+    // The communicator logs in through the sign-in service; a cancelled sign-in ends it with an error that stays.
+    [Fact]
+    public void TheCommunicatorEndsAsItsLoginEnds()
+    {
+        var state = typeof(MIVEFEN.Shared.ManagerBase).GetField("state", BindingFlags.NonPublic | BindingFlags.Instance);
+        var communicator = new GameObject("Communicator").AddComponent<MIVEFEN.Multiplayer.Communicator>();
+        communicator.Run();
+        Step(3);
+        Assert.Equal(MIVEFEN.Shared.EManagerState.finishedWithError, state.GetValue(communicator));
+        SocialStandIn.Account = "Rider";
+        communicator.Run();
+        Step(3);
+        Assert.Equal(MIVEFEN.Shared.EManagerState.finished, state.GetValue(communicator));
     }
 
     [Fact]

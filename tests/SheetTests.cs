@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,6 +63,36 @@ public class SheetTests : GameTest
         Assert.Equal(FileUpdateStatus.Error, manager.Files["dailyQuestRace"].status);
         Assert.Equal("2222", manager.LoadTSV("dailyQuestRace")[1]["finish_distance"]);
         Assert.Empty(Exceptions);
+    }
+
+    [Fact]
+    public void ADownloadedSheetEndingInANewlineWithItsLastCellLeftOffLoadsWhole()
+    {
+        var manager = TSVManager.Instance;
+        int races = manager.LoadTSV("dailyQuestRace").Count;
+        var shipped = File.ReadAllText(manager.GetTSVPath("dailyQuestRace", false));
+        File.WriteAllText(Path.Combine(Folder("daily-quests"), "0.tsv"), shipped.Substring(0, shipped.LastIndexOf('\t')) + "\n");
+        bool done = false;
+        AuthorizedRequest.driveUrl = "file://" + SaveDir + "/";
+        manager.DownloadTSV("dailyQuestRace", () => done = true, e => { });
+        StepUntil(() => done, 30);
+        var sheet = manager.LoadTSV("dailyQuestRace");
+        Assert.Equal(races, sheet.Count);
+        Assert.Equal("2000", sheet[races - 1]["finish_distance"]);
+        Assert.Equal("", sheet[races - 1]["car_spawn_modif"]);
+    }
+
+    [Fact]
+    public void DailyRaceDecimalsReadAlikeWhereTheRegionWritesThemWithAComma()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(0.16f, DailyQuestRaceData.GetZ1(0));
+            Assert.Equal(new[] { 500f, 1000f }, DailyQuestRaceData.GetTimepointDistance(0));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -146,4 +146,25 @@ public class ShopTests : GameTest
         Assert.Equal("off,off,off", Marks());
         Assert.Empty(Exceptions);
     }
+
+    // Pack 3 was on offer and its bike then bought in the garage: the offer moves to the eligible pack 2.
+    [Fact]
+    public void AnOfferWhoseBikeWasBoughtGivesWayToAnotherEligiblePack()
+    {
+        OpenMenu();
+        CarsData.carsInfo[4].available = true;
+        CarsData.carsInfo[4].Save();
+        CloseGame();
+        PlayerPrefs.SetInt("sessionsCount", 5);
+        PlayerPrefs.SetInt("PrivacyPolicy", 1);
+        PlayerPrefs.SetInt("ClaimedStarterGift", 1);
+        PlayerPrefs.SetInt("racesPlayed", 10);
+        PlayerPrefs.SetInt("storyProgress", 4);
+        PlayerPrefs.SetInt("shownPackId", 3);
+        var mc = OpenMenu();
+        Tap(mc.paneMainMenu, "OpenGarage");
+        StepUntil(() => StarterPack.CurrentPack != null, 60);
+        Assert.Equal(2, StarterPack.CurrentPack.ID);
+        Assert.Empty(Exceptions);
+    }
 }

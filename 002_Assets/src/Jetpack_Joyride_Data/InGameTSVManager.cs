@@ -2512,7 +2512,7 @@ public class InGameTSVManager : MonoBehaviour
 				}
 			}
 		}
-		if (starterPack != null && starterPack.ID > result.ID)
+		if (starterPack != null && (result == null || starterPack.ID > result.ID))
 		{
 			result = starterPack;
 		}
@@ -3010,7 +3010,7 @@ public class InGameTSVManager : MonoBehaviour
 			{
 				Entry entry = new Entry();
 				entry.name = ((!string.IsNullOrEmpty(array[j])) ? array[j] : string.Format("Name {0}", j));
-				entry.value = ((!string.IsNullOrEmpty(array2[j])) ? array2[j] : "0");
+				entry.value = ((j < array2.Length && !string.IsNullOrEmpty(array2[j])) ? array2[j] : "0");
 				tSVData.entries.Add(entry);
 			}
 			data.Add(tSVData);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using MIVEFEN.GoogleDriveAccess;
 using MIVEFEN.GoogleDriveAccess.Internal;
 using UnityEngine;
@@ -102,7 +103,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		if (!Init) {
 			Initialize ();
 		}
-		return float.Parse(data [raceId] ["stage_starting_time"]);
+		return float.Parse(data [raceId] ["stage_starting_time"], CultureInfo.InvariantCulture);
 	}
 
 	public static int GetStageAdditionalTime(int raceId)
@@ -146,7 +147,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		float[] numbers = new float[numberStrings.Length];
 		for (int i = 0; i < numberStrings.Length; i++)
 		{
-			numbers[i] = float.Parse(numberStrings[i]);
+			numbers[i] = float.Parse(numberStrings[i], CultureInfo.InvariantCulture);
 		}
 		return numbers;
 	}
@@ -159,7 +160,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		float[] numbers = new float[numberStrings.Length];
 		for (int i = 0; i < numberStrings.Length; i++)
 		{
-			numbers[i] = float.Parse(numberStrings[i]);
+			numbers[i] = float.Parse(numberStrings[i], CultureInfo.InvariantCulture);
 		}
 		return numbers;
 	}
@@ -201,7 +202,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		if (!Init) {
 			Initialize ();
 		}
-		return float.Parse(data [raceId] ["z1"]);
+		return float.Parse(data [raceId] ["z1"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZ2(int raceId)
@@ -209,7 +210,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		if (!Init) {
 			Initialize ();
 		}
-		return float.Parse(data [raceId] ["z2"]);
+		return float.Parse(data [raceId] ["z2"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZ3(int raceId)
@@ -217,7 +218,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		if (!Init) {
 			Initialize ();
 		}
-		return float.Parse(data [raceId] ["z3"]);
+		return float.Parse(data [raceId] ["z3"], CultureInfo.InvariantCulture);
 	}
 
 	public static float GetZMax(int raceId)
@@ -225,7 +226,7 @@ public class DailyQuestRaceData : MonoBehaviour
 		if (!Init) {
 			Initialize ();
 		}
-		return float.Parse(data [raceId] ["z_max"]);
+		return float.Parse(data [raceId] ["z_max"], CultureInfo.InvariantCulture);
 	}
 	public static int[] GetCarSpawnModif(int raceId)
 	{

@@ -279,7 +279,7 @@ public class MultiplayerStage : MonoBehaviour
         PowerOnlinePlayer.text = LocalizationManager.GetText("power_new2") + " " + online.power;
         RefreshOnlineAvatar();
         int? num = (local.position - online.position);
-        if (local.position != null)
+        if (num != null)
         {
             ComparisonText.text = Mathf.Abs((int)num).ToString();
             if ((num != null) && ((int)num > 0))

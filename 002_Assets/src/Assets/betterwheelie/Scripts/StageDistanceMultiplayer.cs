@@ -86,12 +86,12 @@ public class  StageDistanceMultiplayer : StageDistance
 
     public void SimulateRace(MultiplayerUser player)
     {
-        if ((Multiplayer.online == null && !Global.isStoryMode || !KIllSwitch.dailyUpdate) || (Global.playModeType == Global.PlayModeType.daily_race && !KIllSwitch.dailyUpdate)) return;
+        if ((Multiplayer.online == null && !Global.isStoryMode && !KIllSwitch.dailyUpdate) || (Global.playModeType == Global.PlayModeType.daily_race && !KIllSwitch.dailyUpdate)) return;
         DistanceProgresbar.SetActive(true);
         float crashTime = player.crash == null ? 0 : player.crash.Length*this.crashTime;
         raceTime = (int) player.raceTime - crashTime;
         endRace = (int) player.endRace;
-        crash = player.crash.ToList();
+        crash = player.crash == null ? new List<int>() : player.crash.ToList();
        
         
         percentageOneframe = Time.fixedDeltaTime / raceTime;

@@ -190,7 +190,7 @@ namespace MIVEFEN.GoogleDriveAccess
         /// </summary>
         public static string[][] GetMatrixFromTSVText(string text)
         {
-            string[] lines = text.Split(newlineChars, StringSplitOptions.None);
+            string[] lines = text.TrimEnd('\r', '\n').Split(newlineChars, StringSplitOptions.None);
 
             string[][] matrix = new string[lines.Length][];
             if (lines.Length > 0)
@@ -205,7 +205,7 @@ namespace MIVEFEN.GoogleDriveAccess
                     string[] lineVals = lines[i].Split('\t');
                     for (int j = 0; j < matrixCount; j++)
                     {
-                        matrix[i][j] = lineVals[j];
+                        matrix[i][j] = j < lineVals.Length ? lineVals[j] : string.Empty;
                     }
                 }
             }

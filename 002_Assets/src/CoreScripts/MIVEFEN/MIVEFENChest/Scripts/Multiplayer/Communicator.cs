@@ -35,9 +35,15 @@ namespace MIVEFEN.Multiplayer
                 pingCount = !success ? -1 : 1;
             });
 
+            while (pingCount == 0)
+            {
+                yield return null;
+            }
+
             if (pingCount < 1)
             {
                 ChangeState(Shared.EManagerState.finishedWithError);
+                yield break;
             }
 
             yield return null;
