@@ -2796,6 +2796,10 @@ public class InGameTSVManager : MonoBehaviour
 				num2++;
 			}
 		}
+		if (num3 == -1)
+		{
+			return 0;
+		}
 		if (SpawnCarsList[num3].isTruck)
 		{
 			foreach (SpawningCar spawnCarsList2 in SpawnCarsList)

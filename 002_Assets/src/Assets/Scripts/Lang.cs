@@ -83,7 +83,7 @@ public class Lang
     public string restartCapital = "RESTART";
     public string garage = "GARAGE";
     public string newRecord = "NEW RECORD";
-    public string twitterSharingFailed = "TWITTER SHARING FAILED.\nPLEASE TRY AGAIN LATER.\nBY RIDING NEAR TRAFFIC CARS.";
+    public string twitterSharingFailed = "TWITTER SHARING FAILED.\nPLEASE TRY AGAIN LATER.";
     public string ridingOver100 = "WHEN YOU'RE RIDING ABOVE 100 KM/H\nYOU WILL GET ADDITIONAL POINTS";
 
     private static Lang _instance;

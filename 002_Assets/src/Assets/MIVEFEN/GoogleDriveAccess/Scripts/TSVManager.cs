@@ -252,7 +252,7 @@ namespace MIVEFEN.GoogleDriveAccess
         {
             foreach (var file in files)
             {
-                string filePath = GetTSVPath(file.Key, false);
+                string filePath = GetTSVPath(file.Key, !FileHelper.IsEditor() && FileHelper.DoesFileExist(GetTSVPath(file.Key, true)));
                 if (FileHelper.DoesFileExist(filePath))
                 {
                     file.Value.modifiedDate = FileHelper.ReadModifiedTime(filePath);
