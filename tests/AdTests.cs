@@ -65,6 +65,21 @@ public class AdTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // The SDK's entry ad never gets ready: the loader stops waiting after its timeout and leaves the menu.
+    [Fact]
+    public void TheLoaderGivesUpOnAnEntryAdThatNeverGetsReady()
+    {
+        Boot();
+        CloseGame();
+        Boot();
+        var loader = Object.FindObjectOfType<Loader>();
+        Object.DestroyImmediate(AdVedioCallBack.Instance.gameObject);
+        Tap(loader.pp, "Play");
+        StepUntil(() => loader == null);
+        Assert.False(Called("showFullAd", "10"));
+        Assert.Empty(Exceptions);
+    }
+
     // A finger down where the SDK reports its video icon, for one frame.
     static void TouchVideoIcon()
     {

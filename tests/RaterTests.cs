@@ -109,6 +109,15 @@ public class RaterTests : GameTest
     }
 
     [Fact]
+    public void AConfigThatFailsToDownloadIsReportedAsNotReceived()
+    {
+        AppRaterController.SetConfigUrlOverride("file://" + System.IO.Path.Combine(SaveDir, "missing.json"));
+        StartSession();
+        Assert.False(AppRaterController.ConfigReceived);
+        Assert.Empty(Exceptions);
+    }
+
+    [Fact]
     public void ConditionsCompareTheGameValueWithTheTarget()
     {
         var expected = new[]

@@ -83,7 +83,8 @@ public class Loader : MonoBehaviour
     private IEnumerator WaitForInterstitialCache()
     {
         Global.loaderDone = true;
-        while (!AdManager.Instance.IsReady() && (SessionInfo.Session == 1 && AdsDataDownloader.entryFirst || SessionInfo.Session > 1) && Connectivity.IsInternetConnected() && Global.CanShowAds)
+        float deadline = Time.realtimeSinceStartup + this.adLoadTimeout;
+        while (!AdManager.Instance.IsReady() && (SessionInfo.Session == 1 && AdsDataDownloader.entryFirst || SessionInfo.Session > 1) && Connectivity.IsInternetConnected() && Global.CanShowAds && Time.realtimeSinceStartup < deadline)
         {
             yield return null;
         }
@@ -98,6 +99,8 @@ public class Loader : MonoBehaviour
             else
             {
                 AdManager.InterstitialClosedEvent -= this.EntryClosed;
+                AdManager.Instance.MarkLoaderFinished();
+                Destroy(base.gameObject);
             }
         }
         else

@@ -34,6 +34,8 @@ namespace MIVEFEN.Rater.Controller
 				if (!string.IsNullOrEmpty(request.error))
 				{
 					Error(request.error);
+					onFailure(request.error);
+					Destroy(gameObject);
 					yield break;
 				}
 
@@ -48,11 +50,14 @@ namespace MIVEFEN.Rater.Controller
 			if (!string.IsNullOrEmpty(request.error))
 			{
 				Error(request.error);
+				onFailure(request.error);
+				Destroy(gameObject);
 
 				yield break;
 			}
 
 			onSuccess(request.text);
+			Destroy(gameObject);
 		}
 
 		private void Error(string msg)
