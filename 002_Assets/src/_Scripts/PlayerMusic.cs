@@ -4,7 +4,9 @@ public class PlayerMusic : MonoBehaviour
 {
     public static bool IsMusicActive()
     {
-        AndroidJavaClass helloPlugin = new AndroidJavaClass("com.mivefen.ismusicactive.UnityPlugin");
-        return helloPlugin.CallStatic<bool>("isMusicActive");
+        using (AndroidJavaClass helloPlugin = new AndroidJavaClass("com.mivefen.ismusicactive.UnityPlugin"))
+        {
+            return helloPlugin.CallStatic<bool>("isMusicActive");
+        }
     }
 }

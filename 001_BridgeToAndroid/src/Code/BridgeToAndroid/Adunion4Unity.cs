@@ -170,7 +170,7 @@ public class Adunion4Unity
     public long getFakeServerTime()
     {
         DateTime start = new DateTime(1970, 1, 1);
-        TimeSpan timeSpan = DateTime.Now - start;
+        TimeSpan timeSpan = DateTime.UtcNow - start;
         long phoneNowTime = timeSpan.Ticks / TimeSpan.TicksPerSecond;
         return phoneNowTime;
     }

@@ -21,7 +21,8 @@ public class LoaderScene : MonoBehaviour {
             if (Global.sceneToLoad == "MainMenu" && AdManager.Instance.CanShowIngame())
             {
                 AdManager.InterstitialClosedEvent += WatchedVideo;
-                AdManager.Instance.TryShowIngame();
+                if (!AdManager.Instance.TryShowIngame())
+                    AdManager.InterstitialClosedEvent -= WatchedVideo;
             }
         }
         else

@@ -23,7 +23,8 @@ namespace MIVEFEN.Notifications.Internal
             }
             AndroidJNI.AttachCurrentThread();
             pluginClass = new AndroidJavaClass(NotifPluginClassPath);
-            using (AndroidJavaObject context = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject context = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 pluginClass.CallStatic("init", context, logsEnabled);
             }
@@ -38,7 +39,8 @@ namespace MIVEFEN.Notifications.Internal
                 Debug.LogWarning(string.Format("NotificationsAndroid class was not initialized. First, call {0}.Init(). Return -1", NotifPluginClassPath));
                 return -1;
             }
-            using (AndroidJavaObject context = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"))
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            using (AndroidJavaObject context = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 return pluginClass.CallStatic<int>("getCurrNotifNumRaw", context);
             }

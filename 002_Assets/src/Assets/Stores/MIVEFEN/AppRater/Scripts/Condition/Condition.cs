@@ -45,13 +45,13 @@ namespace MIVEFEN.Rater.Controller
 					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) != 0; };
 					break;
 				case ConditionOperator.LessThan:
-					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) == -1; };
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) < 0; };
 					break;
 				case ConditionOperator.LEqualThan:
 					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) <= 0; };
 					break;
 				case ConditionOperator.GreaterThan:
-					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) == 1; };
+					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) > 0; };
 					break;
 				case ConditionOperator.GEqualThan:
 					conditionEvaluator = () => { return gameValueGetter().CompareTo(targetValueGetter()) >= 0; };
