@@ -513,7 +513,7 @@ public class MenuController : MonoBehaviour
     {
         Adunion4Unity.Instance.LogPlusPlusPlus("MenuController.BackFreeModeSelect");
         paneModeSelect.SetActive(true);
-        paneCurrent = paneFreeModeSelect;
+        paneCurrent = paneModeSelect;
         paneFreeModeSelect.SetActive(false);
         blend.SetActive(true);
         backAction = BackModeSelect;
@@ -578,7 +578,7 @@ public class MenuController : MonoBehaviour
     {
         Adunion4Unity.Instance.LogPlusPlusPlus("MenuController.BackSteeringSelect");
         paneControllsSelect.SetActive(false);
-        paneCurrent = paneSceneSelect;
+        paneCurrent = paneStageSelect;
         paneStageSelect.SetActive(true);
         _spawnedCar.SetActive(true);
         backAction = BackStageSelect;
@@ -606,7 +606,7 @@ public class MenuController : MonoBehaviour
     {
         Adunion4Unity.Instance.LogPlusPlusPlus("MenuController.BackSceneSelect");
         paneFreeModeSelect.SetActive(true);
-        paneCurrent = paneModeSelect;
+        paneCurrent = paneFreeModeSelect;
         paneSceneSelect.SetActive(false);
         backAction = BackFreeModeSelect;
     }
@@ -731,6 +731,10 @@ public class MenuController : MonoBehaviour
             backAction = BackGarage;
         }
         else if (paneCurrent == paneFreeModeSelect)
+        {
+            backAction = BackFreeModeSelect;
+        }
+        else if (paneCurrent == paneFreeRide)
         {
             backAction = BackFreeRide;
         }
