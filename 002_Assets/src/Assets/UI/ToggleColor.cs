@@ -21,6 +21,7 @@ public class ToggleColor : MonoBehaviour {
 	}
 
 	public void SetActive(bool active){
+		_IsActive = active;
 		spriteRenderer.color = !active ? _InactiveColor : _ActiveColor;
 	}
 

@@ -28,6 +28,7 @@ public class ToggleSprite : MonoBehaviour {
 		while(spriteRenderer == null){
 			yield return null;
 		}
+		_IsActive = active;
 		spriteRenderer.sprite = !active ? _InactiveSprite : _ActiveSprite;
 	}
 

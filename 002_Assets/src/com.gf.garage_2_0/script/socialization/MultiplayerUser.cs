@@ -46,7 +46,7 @@ using UnityEngine.SocialPlatforms;
 		//AVATAR
 		public void setAvatar(Texture2D avatar)
 		{
-			var cropped_texture=CalculateTexture(avatar.height,avatar.width,Mathf.FloorToInt(avatar.height/2),avatar.height/2,avatar.width/2,avatar);
+			var cropped_texture=CalculateTexture(avatar.height,avatar.width,Mathf.FloorToInt(avatar.height/2),avatar.width/2,avatar.height/2,avatar);
 			this.avatar = UnityEngine.Sprite.Create(cropped_texture, new Rect(0,0,avatar.width,avatar.height), new Vector2(0.5f,0.5f),39.0f);
 		}
 
@@ -54,7 +54,7 @@ using UnityEngine.SocialPlatforms;
 		Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
 		{
 			Color[] allPixels = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
-			var calcTex = new Texture2D(h, w);
+			var calcTex = new Texture2D(w, h);
 
 			for (int pixel = 0; pixel < h*w; pixel++)
 			{

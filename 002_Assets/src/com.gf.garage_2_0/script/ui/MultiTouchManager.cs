@@ -97,6 +97,7 @@ using System;
 				{
 					((MultiTouch)pressedObjectList[i]).touchObject.OnTouchUp();
 					pressedObjectList.Remove(pressedObjectList[i]);
+					i--;
 				} 
 			}
 
@@ -116,6 +117,7 @@ using System;
 							{						
 								oneMultitouch.touchObject.OnTouchUp();			
 								pressedObjectList.Remove(oneMultitouch);
+								i--;
 							} else {						
 								oneMultitouch.touchObject.OnTouchDrag( Input.touches[j].position );
 							}
