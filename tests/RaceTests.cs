@@ -21,6 +21,19 @@ public class RaceTests : GameTest
         Assert.Empty(Exceptions);
     }
 
+    // A saved bike past the bike list (the list got shorter): the race starts on the last bike.
+    [Fact]
+    public void SavedBikePastTheBikeListRacesTheLastBike()
+    {
+        Boot();
+        int bikes = CarsData.carsInfo.Length;
+        CloseGame();
+        PlayerPrefs.SetInt("car", bikes);
+        StartRace(Global.PlayModeType.one_line);
+        Assert.Equal(bikes - 1, PlayerCarControl.carID);
+        Assert.Empty(Exceptions);
+    }
+
     [Fact]
     public void ThrottleRaisesSpeedAndLeftArrowChangesLane()
     {

@@ -372,7 +372,7 @@ public class GameController : MonoBehaviour
 
     private void LoadCarIndex()
     {
-        int carIndex = PlayerPrefs.GetInt("car", 0);
+        int carIndex = Mathf.Clamp(PlayerPrefs.GetInt("car", 0), 0, CarsData.carsInfo.Length - 1);
 
         LoadPlayerBike(carIndex);
 

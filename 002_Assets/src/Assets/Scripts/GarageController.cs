@@ -929,7 +929,7 @@ public class GarageController : MonoBehaviour
 	{
 		if(Global.playModeType == Global.PlayModeType.daily_race){ return; }
 		
-		int newCarIndex = PlayerPrefs.GetInt("car", 0);
+		int newCarIndex = Mathf.Clamp(PlayerPrefs.GetInt("car", 0), 0, CarsData.carsInfo.Length - 1);
 		
 		int favouriteCarTimesRaced = CarsData.carsInfo[PlayerPrefs.GetInt("favouriteCarIndex",0)].races;
 		
