@@ -126,30 +126,6 @@ public class ModeTests : GameTest
         Assert.Empty(Exceptions);
     }
 
-    // A hint's button touched as soon as the hint shows: the next hint follows.
-    [Fact]
-    public void TutorialHintTouchedAtOnceLeadsToTheNextHint()
-    {
-        Boot();
-        PlayerPrefs.SetInt("racesPlayed", 0);
-        Global.playModeType = Global.PlayModeType.one_line;
-        Global.sceneType = Global.SceneType.suburbs;
-        Global.isStoryMode = false;
-        MenuController.instance.StartGame();
-        WaitForRace(false);
-        StepUntil(() => UI.paneControllsSelect.activeSelf, 150);
-        var tutorial = UI.tutorialController;
-        Tap(UI.paneControllsSelect, "SelectButtons");
-        StepUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_slowDown"), 10);
-        UI.bigBrakeButton.OnTouchDown(Vector3.zero);
-        StepUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_turnLeft"), 10);
-        UI.bigBrakeButton.OnTouchUp();
-        Step(5);
-        Assert.Equal(Translations.Get("tutorial_turnLeft"), tutorial.tutorialText.text);
-        Assert.False(tutorial.bigButtonBrakeRight.activeSelf);
-        Assert.Empty(Exceptions);
-    }
-
     [Fact]
     public void FirstRaceWalksThroughTheTutorialAfterTheSteeringChoice()
     {
@@ -168,13 +144,15 @@ public class ModeTests : GameTest
         Assert.False(UI.paneControllsSelect.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("steering"));
         Assert.True(tutorial.bigButtonBrakeRight.activeSelf);
-        Step(5);
-        Assert.False(Game.GameStarted);
 
+        // the hint's button touched as soon as the hint shows: the next hint follows and stays
         UI.bigBrakeButton.OnTouchDown(Vector3.zero);
         StepUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_turnLeft"), 10);
         UI.bigBrakeButton.OnTouchUp();
         Step(5);
+        Assert.Equal(Translations.Get("tutorial_turnLeft"), tutorial.tutorialText.text);
+        Assert.False(tutorial.bigButtonBrakeRight.activeSelf);
+        Assert.False(Game.GameStarted);
         var left = UI.leftArrow.GetComponent<TurnButton>();
         left.OnTouchDown(Vector3.zero);
         StepUntil(() => tutorial.tutorialText.text == Translations.Get("tutorial_turnRight"), 10);
