@@ -7,8 +7,8 @@ public class AdVedioCallBack : MonoBehaviour
 
     private static AdVedioCallBack mInstance;
 
-    private GameObject go;
-    private GameObject go2;
+    private GameObject endOfContestBox;
+    private GameObject showAchievements;
 
     public static AdVedioCallBack Instance
     {
@@ -30,8 +30,8 @@ public class AdVedioCallBack : MonoBehaviour
         Debug.Log("+++AdVedioCallBack handleResult: " + result);
         if (!string.IsNullOrEmpty(result))
         {
-            int AdResult = int.Parse(result);
-            if (AdResult == 1)
+            int adResult = int.Parse(result);
+            if (adResult == 1)
             {
                 Debug.Log("+++AdVedioCallBack");
                 if (callback != null)
@@ -49,7 +49,7 @@ public class AdVedioCallBack : MonoBehaviour
     float normalDelay = 0.2f;
     float overDelay = 0.2f;
 
-    IEnumerator delayNomal(string index)
+    IEnumerator delayNormal(string index)
     {
         Debug.Log("+++ Ready To Show Nomal Delay");
         yield return new WaitForSeconds(normalDelay);
@@ -70,7 +70,7 @@ public class AdVedioCallBack : MonoBehaviour
 
     public void showDelayFull(string index)
     {
-        StartCoroutine("delayNomal", index);
+        StartCoroutine("delayNormal", index);
     }
 
     IEnumerator delayHideIcon()
@@ -130,24 +130,24 @@ public class AdVedioCallBack : MonoBehaviour
             Adunion4Unity.Instance.ShowVideoAd("14");
         }
 
-        if(go == null)
+        if(endOfContestBox == null)
         {
-            go = GameObject.Find("End of contest box");
+            endOfContestBox = GameObject.Find("End of contest box");
         }
 
-        if (go2 == null)
+        if (showAchievements == null)
         {
-            go2 = GameObject.Find("ShowAchievements");
+            showAchievements = GameObject.Find("ShowAchievements");
         }
 
-        if (go != null && go.activeSelf)
+        if (endOfContestBox != null && endOfContestBox.activeSelf)
         {
-            go.SetActive(false);
+            endOfContestBox.SetActive(false);
         }
 
-        if (go2 != null && go2.activeSelf)
+        if (showAchievements != null && showAchievements.activeSelf)
         {
-            go2.SetActive(false);
+            showAchievements.SetActive(false);
         }
     }
 

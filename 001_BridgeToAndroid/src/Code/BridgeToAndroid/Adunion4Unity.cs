@@ -4,13 +4,13 @@ using System;
 
 public class Adunion4Unity
 {
-    readonly string AdndroidAdPackageName = "com.aug_sdkcall.UnityCallAug";
+    readonly string AndroidAdClassName = "com.aug_sdkcall.UnityCallAug";
     readonly string UnityPlayerName = "com.unity3d.player.UnityPlayer";
     readonly string AndroidPayClassName = "com.aug_payfunc.aug_paysdk.PayCalls";
 
     private AndroidJavaClass mAndroidAdClass;
     private AndroidJavaClass mAndroidPayClass;
-    private AndroidJavaObject mAdnroidGameObj;
+    private AndroidJavaObject mAndroidGameObj;
     private AndroidJavaObject mActivity;
     private AndroidJavaObject mWindow;
 
@@ -39,7 +39,7 @@ public class Adunion4Unity
     {
         if (null == mAndroidAdClass)
         {
-            mAndroidAdClass = new AndroidJavaClass(AdndroidAdPackageName);
+            mAndroidAdClass = new AndroidJavaClass(AndroidAdClassName);
         }
         if (null == mAndroidPayClass)
         {
@@ -47,8 +47,7 @@ public class Adunion4Unity
         }
         if (null == mActivity)
         {
-            AndroidJavaClass jc = new AndroidJavaClass(UnityPlayerName);
-            using (jc)
+            using (AndroidJavaClass jc = new AndroidJavaClass(UnityPlayerName))
             {
                 mActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
             }
@@ -171,8 +170,7 @@ public class Adunion4Unity
     {
         DateTime start = new DateTime(1970, 1, 1);
         TimeSpan timeSpan = DateTime.UtcNow - start;
-        long phoneNowTime = timeSpan.Ticks / TimeSpan.TicksPerSecond;
-        return phoneNowTime;
+        return timeSpan.Ticks / TimeSpan.TicksPerSecond;
     }
 
     public void Toast(string msg)
