@@ -64,11 +64,11 @@ public class MainMenuController : MonoBehaviour
     {
         if (!pauseStatus && this.twitterShowed)
         {
-            int num = 1000;
-            ShopManager.instance.CreditBalance((decimal)num, ShopManager.CurrencyType.soft);
+            int twitterReward = 1000;
+            ShopManager.instance.CreditBalance(twitterReward, ShopManager.CurrencyType.soft);
             MenuController.instance.UpdateMoney();
             string text = "CONGRATULATIONS!\nYOU HAVE WON ";
-            text += num.ToString();
+            text += twitterReward.ToString();
             text += " CASH";
             MenuController.instance.ShowOneButtonPopup(text, "BACK", new Action(MenuController.instance.CloseOneButtonPopup));
             PlayerPrefs.SetInt("twitter", 1);

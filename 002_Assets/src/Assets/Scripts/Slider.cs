@@ -108,9 +108,9 @@ public class Slider : MonoBehaviour
 
 			if (valueText) valueText.text = amount.ToString("P0");
 
-			if (WeatherController.I)
+			if (WeatherController.instance)
 				if (SceneManager.GetActiveScene().name != "MainMenu")
-					WeatherController.I.UpdateFxSettings();
+					WeatherController.instance.UpdateFxSettings();
 		}
 
 		dragging = false;

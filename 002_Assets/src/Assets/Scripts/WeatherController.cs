@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class WeatherController : MonoBehaviour
 {
-	public static WeatherController I;
+	public static WeatherController instance;
 
 	public GameObject[] effects;
 
 	void Awake()
 	{
-		I = this;
+		instance = this;
 		UpdateFxSettings();
 	}
 
