@@ -40,15 +40,15 @@ public class StageDistanceMultiplayerLine : MonoBehaviour
     }
 
     IEnumerator CrashIE() {
-        var amount = 5f;
-        var time = 3.5f;
-        var posAmount = 0f;
+        var shakeAngle = 5f;
+        var duration = 3.5f;
+        var elapsed = 0f;
 
         crash.SetActive(true);
 
-        while (posAmount <= time) {
-            crash.transform.localRotation = Quaternion.Euler(new Vector3(0f, 90f, Random.insideUnitSphere.x * amount));
-            posAmount += Time.deltaTime;
+        while (elapsed <= duration) {
+            crash.transform.localRotation = Quaternion.Euler(new Vector3(0f, 90f, Random.insideUnitSphere.x * shakeAngle));
+            elapsed += Time.deltaTime;
             yield return null;
         }
 
@@ -77,7 +77,7 @@ public class StageDistanceMultiplayerLine : MonoBehaviour
 
         startPos = gameObject.transform.position;
         pin.transform.localPosition = new Vector3(0f, 0f, Multiplayer.PinSettings.leftEdge);
-        StartCoroutine("PinaMove");
+        StartCoroutine("MovePin");
     }
 
     void OnEnable() {
@@ -149,8 +149,7 @@ public class StageDistanceMultiplayerLine : MonoBehaviour
         moving = transform.position != lastPos;
         lastPos = transform.position;
 
-        var distString = Multiplayer.Distance.ToString("0") + "m";
-        distance.text = distString;
+        distance.text = Multiplayer.Distance.ToString("0") + "m";
         
         offset -= offsetUp;
 
@@ -158,7 +157,7 @@ public class StageDistanceMultiplayerLine : MonoBehaviour
         l2.materials[0].SetTextureOffset("_MainTex", new Vector2(offset, 0));
     }
 
-    IEnumerator PinaMove() {
+    IEnumerator MovePin() {
 
         Vector3 goal = new Vector3(pin.transform.localPosition.x, pin.transform.localPosition.y, Multiplayer.PinSettings.getNewZ());
         float speed = Multiplayer.PinSettings.getSpeed();
@@ -183,7 +182,7 @@ public class StageDistanceMultiplayerLine : MonoBehaviour
         }
 
 
-        StartCoroutine("PinaMove");
+        StartCoroutine("MovePin");
 
     }
 
