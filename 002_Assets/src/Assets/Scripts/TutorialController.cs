@@ -309,7 +309,7 @@ public class TutorialController : MonoBehaviour
 		pulsing.enabled = true;
 		pulsing.sizeMultiplier = 1.5f;
 		Vector3 hintPosition = throttleButton.transform.position;
-		hintPosition.x -= 50f;
+		hintPosition.x -= hintOffsetX;
 		hintPosition.y += (throttleButton.GetComponent<Renderer>().bounds.size.y / 2f + hintOffsetY);
 		hint.transform.position = hintPosition;
 		tutorialText.text = Translations.Get("tutorial_acc");

@@ -20,9 +20,9 @@ public class UIFloatingElement : MonoBehaviour {
 			cam = UnityEngine.Camera.main;
 		}
 		if(type == UIFloatType.Relative){
-			float sideDesc = side == UIFloatSide.Left ? -1 : 1;
-			float uiR = UIRange * sideDesc;
-			pos.x = transform.localPosition.x + (((-designLimit) *sideDesc) + uiR) * cam.orthographicSize;
+			float sideSign = side == UIFloatSide.Left ? -1 : 1;
+			float signedRange = UIRange * sideSign;
+			pos.x = transform.localPosition.x + (((-designLimit) *sideSign) + signedRange) * cam.orthographicSize;
 		}
 		else{
 			pos.x =  transform.localPosition.x / designLimit * UIRange;

@@ -15,14 +15,14 @@ public class WhiteScreen : MonoBehaviour {
 	}
 
 	private IEnumerator Fade(float duration, float delay){
-		float tester = duration + delay;
+		float timeLeft = duration + delay;
 		Color newColor = _Renderer.material.color;
 		_Renderer.enabled = true;
-		while(tester > 0){
-			newColor.a = tester / duration;
+		while(timeLeft > 0){
+			newColor.a = timeLeft / duration;
 			_Renderer.material.color = newColor;
 			yield return null;
-			tester -= Time.deltaTime;
+			timeLeft -= Time.deltaTime;
 		}
 		_Renderer.enabled = false;
 	}
