@@ -17,12 +17,12 @@ public class ToggleColor : MonoBehaviour {
 
 	public void Toggle(){
 		_IsActive = !_IsActive;
-		spriteRenderer.color = !_IsActive ? _InactiveColor : _ActiveColor;
+		spriteRenderer.color = _IsActive ? _ActiveColor : _InactiveColor;
 	}
 
 	public void SetActive(bool active){
 		_IsActive = active;
-		spriteRenderer.color = !active ? _InactiveColor : _ActiveColor;
+		spriteRenderer.color = active ? _ActiveColor : _InactiveColor;
 	}
 
 	[ContextMenu("Set Renderer")]

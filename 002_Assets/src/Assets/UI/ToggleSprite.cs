@@ -17,7 +17,7 @@ public class ToggleSprite : MonoBehaviour {
 
 	public void Toggle(){
 		_IsActive = !_IsActive;
-		spriteRenderer.sprite = !_IsActive ? _InactiveSprite : _ActiveSprite;
+		spriteRenderer.sprite = _IsActive ? _ActiveSprite : _InactiveSprite;
 	}
 
 	public void SetActive(bool active){
@@ -29,7 +29,7 @@ public class ToggleSprite : MonoBehaviour {
 			yield return null;
 		}
 		_IsActive = active;
-		spriteRenderer.sprite = !active ? _InactiveSprite : _ActiveSprite;
+		spriteRenderer.sprite = active ? _ActiveSprite : _InactiveSprite;
 	}
 
 	[ContextMenu("Set Renderer")]
