@@ -43,8 +43,8 @@ public class Slider : MonoBehaviour
 			}
 			if (sliderMode == SliderMode.fx)
 			{
-				var x = (xMin + xMax) / 2;
-				if (sliderButton.transform.position.x > x) {
+				var middleX = (xMin + xMax) / 2;
+				if (sliderButton.transform.position.x > middleX) {
 					sliderButton.transform.position = new Vector3 (xMax, sliderButton.transform.position.y, sliderButton.transform.position.z);
 				} else {
 					sliderButton.transform.position = new Vector3 (xMin, sliderButton.transform.position.y, sliderButton.transform.position.z);

@@ -123,10 +123,10 @@ public class StarterPack : MonoBehaviour {
 	private IEnumerator Move(Transform trans, float delta, float time = 1f){
 		var pos = trans.localPosition;
 		var end = pos.x + delta;
-		float v = 0;
+		float step = 0;
 		while(Mathf.Abs(pos.x - end) > 1f){
-			v = (end - pos.x) / time * Time.deltaTime;
-			pos.x += v;
+			step = (end - pos.x) / time * Time.deltaTime;
+			pos.x += step;
 			trans.localPosition = pos;
 			yield return null;
 		}
