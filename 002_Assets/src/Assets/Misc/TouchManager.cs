@@ -28,10 +28,10 @@ public class TouchManager : MonoBehaviour{
 				Ray ray = interfaceCamera.ScreenPointToRay(Input.touches[0].position);
 				RaycastHit hit;
 				if(Physics.Raycast(ray, out hit, 1000, 1 << gameObject.layer)){
-					Touchable pressededButton = hit.collider.gameObject.GetComponent<Touchable>();
-					if(pressededButton != null){
-						pressededButton.OnTouchDown(Input.touches[0].position);
-						buttonPressed = pressededButton;
+					Touchable touchedButton = hit.collider.gameObject.GetComponent<Touchable>();
+					if(touchedButton != null){
+						touchedButton.OnTouchDown(Input.touches[0].position);
+						buttonPressed = touchedButton;
 					}
 				}
 			}else{

@@ -35,31 +35,31 @@ public class DisplayIndicators : MonoBehaviour
 
     private void SetSpeed(float ratio)
     {
-        int num = Mathf.RoundToInt(ratio * (float)this._Count);
+        int lastLit = Mathf.RoundToInt(ratio * this._Count);
         for (int i = 0; i < this._SpeedIndicator.Length; i++)
         {
-            this._SpeedIndicator[i].enabled = i <= num;
+            this._SpeedIndicator[i].enabled = i <= lastLit;
         }
     }
 
     [ContextMenu("Create Dots")]
     private void CreateDots()
     {
-        float num = this._FirstDot.transform.localPosition.x - this._LastDot.transform.localPosition.x;
-        float num2 = num / (float)this._Count;
-        float num3 = 2f * this._FirstDot.transform.localEulerAngles.z / (float)this._Count;
-        Transform transform = this._FirstDot.transform;
+        float span = this._FirstDot.transform.localPosition.x - this._LastDot.transform.localPosition.x;
+        float step = span / this._Count;
+        float angleStep = 2f * this._FirstDot.transform.localEulerAngles.z / this._Count;
+        Transform previous = this._FirstDot.transform;
         for (int i = 0; i < this._Count; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this._FirstDot);
-            gameObject.transform.SetParent(this._Container);
-            Vector3 localPosition = transform.localPosition;
-            localPosition -= transform.right * num2;
-            gameObject.transform.localPosition = localPosition;
-            Vector3 localEulerAngles = transform.localEulerAngles;
-            localEulerAngles.z -= num3;
-            gameObject.transform.localEulerAngles = localEulerAngles;
-            transform = gameObject.transform;
+            GameObject dot = UnityEngine.Object.Instantiate<GameObject>(this._FirstDot);
+            dot.transform.SetParent(this._Container);
+            Vector3 localPosition = previous.localPosition;
+            localPosition -= previous.right * step;
+            dot.transform.localPosition = localPosition;
+            Vector3 localEulerAngles = previous.localEulerAngles;
+            localEulerAngles.z -= angleStep;
+            dot.transform.localEulerAngles = localEulerAngles;
+            previous = dot.transform;
         }
     }
 
@@ -67,11 +67,11 @@ public class DisplayIndicators : MonoBehaviour
     private void FillArray()
     {
         this._SpeedIndicator = new SpriteRenderer[this._Count + 2];
-        int num = 0;
+        int index = 0;
         foreach (Transform item in this._Container)
         {
-            this._SpeedIndicator[num] = item.GetComponent<SpriteRenderer>();
-            num++;
+            this._SpeedIndicator[index] = item.GetComponent<SpriteRenderer>();
+            index++;
         }
     }
 }

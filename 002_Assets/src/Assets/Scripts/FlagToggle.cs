@@ -17,10 +17,10 @@ public class FlagToggle : MonoBehaviour
 
     public void SetFlag(FlagToggle.FlagType flag)
     {
-        int num = (int)flag;
+        int flagIndex = (int)flag;
         for (int i = 0; i < 3; i++)
         {
-            this._Flags[i].SetActive(num == i);
+            this._Flags[i].SetActive(flagIndex == i);
         }
     }
 

@@ -16,7 +16,7 @@ public class GameSliderButton : Multitouchable
 
     public override void OnTouchDrag(Vector3 touchPosition)
     {
-        Vector3 vector = MultiTouchManager.instance.interfaceCamera.ScreenToWorldPoint(touchPosition);
-        base.transform.position = new Vector3(vector.x, base.transform.position.y, base.transform.position.z);
+        Vector3 worldPoint = MultiTouchManager.instance.interfaceCamera.ScreenToWorldPoint(touchPosition);
+        base.transform.position = new Vector3(worldPoint.x, base.transform.position.y, base.transform.position.z);
     }
 }

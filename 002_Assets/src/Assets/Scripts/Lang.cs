@@ -93,10 +93,10 @@ public class Lang
         {
             if (_instance == null)
             {
-                AndroidJavaObject loc = new AndroidJavaClass("java.util.Locale").CallStatic<AndroidJavaObject>("getDefault");
-                string langu = loc.Call<string>("getLanguage");
-                systemLang = langu;
-                _instance = LoadXML(langu);
+                AndroidJavaObject locale = new AndroidJavaClass("java.util.Locale").CallStatic<AndroidJavaObject>("getDefault");
+                string language = locale.Call<string>("getLanguage");
+                systemLang = language;
+                _instance = LoadXML(language);
             }
 
 

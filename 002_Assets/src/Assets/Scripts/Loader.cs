@@ -30,10 +30,10 @@ public class Loader : MonoBehaviour
                 break;
         }
         LanguageController.Init();
-        string @string = PlayerPrefs.GetString("lang", string.Empty);
-        if (@string != string.Empty)
+        string savedLang = PlayerPrefs.GetString("lang", string.Empty);
+        if (savedLang != string.Empty)
         {
-            LocalizationManager.SwitchTo(LanguageController.LangVal(@string));
+            LocalizationManager.SwitchTo(LanguageController.LangVal(savedLang));
         }
         else
         {
@@ -91,8 +91,7 @@ public class Loader : MonoBehaviour
         if ((SessionInfo.Session == 1 && AdsDataDownloader.entryFirst && AdManager.Instance.CanShowEntry() && AdManager.Instance.IsReady() || SessionInfo.Session > 1 && AdManager.Instance.CanShowEntry() && AdManager.Instance.IsReady()) && Connectivity.IsInternetConnected())
         {
             AdManager.InterstitialClosedEvent += this.EntryClosed;
-            bool flag = AdManager.Instance.TryShowEntry();
-            if (flag)
+            if (AdManager.Instance.TryShowEntry())
             {
                 this.entryShowing = true;
             }
