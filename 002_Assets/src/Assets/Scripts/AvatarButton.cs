@@ -14,7 +14,7 @@ public class AvatarButton : MonoBehaviour {
 	{
 		if ((popup != null)) 
 		{
-			popup.Choosen(id);
+			popup.Choose(id);
 		}
 	}
 }

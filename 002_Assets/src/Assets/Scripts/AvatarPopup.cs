@@ -23,14 +23,14 @@ public class AvatarPopup : MonoBehaviour {
 			avatarButtons[i].id = i;
 			avatarButtons[i].avatar.sprite = avatarSprites[i];
 			avatarButtons[i].popup = this;
-			SelectChoosen();
+			SelectChosen();
 		}
 	}
 
-	public void Choosen(int id)
+	public void Choose(int id)
 	{
 		Global.PlayerAvatarID = id;
-		SelectChoosen();
+		SelectChosen();
 	}
 
 	public void SaveChoosen()
@@ -38,7 +38,7 @@ public class AvatarPopup : MonoBehaviour {
 		gameObject.SetActive(false);
 	}
 
-	private void SelectChoosen()
+	private void SelectChosen()
 	{
 		for (int i = 0; i < avatarButtons.Length; ++i) 
 		{

@@ -6,15 +6,15 @@ public class GarageCar : MonoBehaviour {
 	public GameObject[] tears;
 	public bool special;
 
-	public void ChangeTear(int tearIndex){
+	public void ChangeTear(int tireIndex){
 		Transform t=tears [0].transform;
 		int layer = tears [0].layer;
 		Vector3 oldScale = tears [0].GetComponent<Renderer>().bounds.size;
 		Destroy (tears [0]);
-		string name = "Garage/Wheel_";
-		name += (tearIndex + 1).ToString ();
-		name += "_L";
-		tears[0] = Instantiate (Resources.Load<GameObject> (name));
+		string wheelPath = "Garage/Wheel_";
+		wheelPath += (tireIndex + 1).ToString ();
+		wheelPath += "_L";
+		tears[0] = Instantiate (Resources.Load<GameObject> (wheelPath));
 		tears [0].transform.parent = t.parent;
 		tears[0].transform.localPosition = t.localPosition;
 		tears[0].transform.localEulerAngles = t.localEulerAngles;
@@ -30,10 +30,10 @@ public class GarageCar : MonoBehaviour {
 		t = tears [1].transform;
 		oldScale = tears [1].GetComponent<Renderer>().bounds.size;
 		Destroy (tears [1]);
-		name = "Garage/Wheel_";
-		name += (tearIndex + 1).ToString ();
-		name += "_R";
-		tears[1] = Instantiate (Resources.Load<GameObject> (name));
+		wheelPath = "Garage/Wheel_";
+		wheelPath += (tireIndex + 1).ToString ();
+		wheelPath += "_R";
+		tears[1] = Instantiate (Resources.Load<GameObject> (wheelPath));
 		tears [1].transform.parent =t.parent;
 		tears[1].transform.localPosition = t.localPosition;
 		tears[1].transform.localEulerAngles = t.localEulerAngles;
@@ -48,10 +48,10 @@ public class GarageCar : MonoBehaviour {
 		t = tears [2].transform;
 		oldScale = tears [2].GetComponent<Renderer>().bounds.size;
 		Destroy (tears [2]);
-		name = "Garage/Wheel_";
-		name += (tearIndex + 1).ToString ();
-		name += "_BL";
-		tears[2] = Instantiate (Resources.Load<GameObject> (name));
+		wheelPath = "Garage/Wheel_";
+		wheelPath += (tireIndex + 1).ToString ();
+		wheelPath += "_BL";
+		tears[2] = Instantiate (Resources.Load<GameObject> (wheelPath));
 		tears [2].transform.parent =t.parent;
 		tears[2].transform.localPosition = t.localPosition;
 		tears[2].transform.localEulerAngles = t.localEulerAngles;
@@ -67,10 +67,10 @@ public class GarageCar : MonoBehaviour {
 		t = tears [3].transform;
 		oldScale = tears [3].GetComponent<Renderer>().bounds.size;
 		Destroy (tears [3]);
-		name = "Garage/Wheel_";
-		name += (tearIndex + 1).ToString ();
-		name += "_BR";
-		tears[3] = Instantiate (Resources.Load<GameObject> (name));
+		wheelPath = "Garage/Wheel_";
+		wheelPath += (tireIndex + 1).ToString ();
+		wheelPath += "_BR";
+		tears[3] = Instantiate (Resources.Load<GameObject> (wheelPath));
 		tears [3].transform.parent =t.parent;
 		tears[3].transform.localPosition = t.localPosition;
 		tears[3].transform.localEulerAngles = t.localEulerAngles;

@@ -13,7 +13,7 @@ public class LoaderScene : MonoBehaviour {
         Vector3 localEulerAngles = this.wheelObject.transform.localEulerAngles;
         localEulerAngles.z -= this.speed * Time.deltaTime;
         this.wheelObject.transform.localEulerAngles = localEulerAngles;
-        if (!this.onlyOnce && Global.loadingOperation != null && Global.loadingOperation.isDone && multiIsLoad()) {
+        if (!this.onlyOnce && Global.loadingOperation != null && Global.loadingOperation.isDone && IsMultiplayerLoaded()) {
             Resources.UnloadUnusedAssets();
             SceneManager.LoadSceneAsync(Global.sceneToLoad);
             this.onlyOnce = true;
@@ -28,7 +28,7 @@ public class LoaderScene : MonoBehaviour {
         else
             time += Time.deltaTime;
     }
-    private bool multiIsLoad()
+    private bool IsMultiplayerLoaded()
     {
         if (TutorialController.ShouldTutorialBeActive())
             return true;
