@@ -23,7 +23,7 @@ public class CarController : MonoBehaviour {
 		if(!isMoving)
 			return;
 
-		transform.rotation = Quaternion.Euler(0, turnValue * turnSpeed + (!backward ? 90 : 270), 0);
+		transform.rotation = Quaternion.Euler(0, turnValue * turnSpeed + (backward ? 270 : 90), 0);
 		transform.Translate(new Vector3(0, 0, Global.GetUnitySpeed(currentSpeed) * Time.deltaTime));
 
 		for(int i=0; i<wheelObjs.Length; i++){

@@ -60,7 +60,7 @@ public class DailyQuest : MonoBehaviour
     private void CheckDailyQuest()
     {
         this._Panel.SetActive(Global.RacesPlayed > 0);
-        base.GetComponent<BoxCollider>().enabled = true;
+        GetComponent<BoxCollider>().enabled = true;
         this._LockTimeText = PlayerPrefs.GetString("lockTime");
         if (string.IsNullOrEmpty(this._LockTimeText))
         {
@@ -69,7 +69,7 @@ public class DailyQuest : MonoBehaviour
         else
         {
             this._LockTime = System.DateTime.Parse(this._LockTimeText);
-            base.StartCoroutine(this.Countdown());
+            StartCoroutine(this.Countdown());
         }
     }
 
@@ -107,13 +107,13 @@ public class DailyQuest : MonoBehaviour
             this.countDownBig.SetActive(false);
             this.watchVideoButton.SetActive(false);
             this.play.SetActive(true);
-            base.GetComponent<BoxCollider>().enabled = true;
+            GetComponent<BoxCollider>().enabled = true;
         }
         else
         {
             this._LockTime = DailyQuestsManager.GetDateTimeToWait();
             this.play.SetActive(false);
-            base.StartCoroutine(this.Countdown());
+            StartCoroutine(this.Countdown());
             if (!DailyQuestsManager.WaitForDailyWithAd())
             {
                 this.progressBarController.gameObject.SetActive(false);

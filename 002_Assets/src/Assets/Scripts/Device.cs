@@ -53,7 +53,7 @@ public static class Device
 		screenAspectRaw = Screen.width <= Screen.height ? 
 			(float)Screen.height / (float)Screen.width : (float)Screen.width / (float)Screen.height;
 		
-		uiRange = (float)(Screen.width <= Screen.height ? (1.0f / screenAspectRaw) : screenAspectRaw);
+		uiRange = Screen.width <= Screen.height ? (1.0f / screenAspectRaw) : screenAspectRaw;
 
 		screenAspect = ScreenRatio.RatioUnset;
 

@@ -10,7 +10,7 @@ public class EkgSpike : MonoBehaviour
 
     private void Start()
     {
-        this.material = base.GetComponent<SpriteRenderer>().material;
+        this.material = GetComponent<SpriteRenderer>().material;
     }
 
     private void Update()

@@ -39,7 +39,7 @@ public class FieldUI : MonoBehaviour
     public void Select(bool enabled)
     {
         this.selection.SetActive(enabled);
-        base.GetComponent<BoxCollider>().enabled = enabled;
+        GetComponent<BoxCollider>().enabled = enabled;
         this.name_txt.color = (enabled ? Color.white : new Color(0.88f, 0.51f, 0.07f));
     }
 
@@ -48,7 +48,7 @@ public class FieldUI : MonoBehaviour
         if (image != null)
         {
             this.avatar_img.enabled = true;
-            this.avatar_img.sprite = Sprite.Create(image, new Rect(0f, 0f, (float)image.width, (float)image.height), new Vector2(0.5f, 0.5f), 2f);
+            this.avatar_img.sprite = Sprite.Create(image, new Rect(0f, 0f, image.width, image.height), new Vector2(0.5f, 0.5f), 2f);
             AvatarsCache.Instance.AddAvatar(image);
         }
     }
@@ -69,11 +69,11 @@ public class FieldUI : MonoBehaviour
 
     private void Init()
     {
-        this.avatar_img = base.transform.FindChild("avatar_img").GetComponent<SpriteRenderer>();
-        this.leader_img = base.transform.FindChild("leader_img").GetComponent<SpriteRenderer>();
-        this.name_txt = base.transform.FindChild("name_txt").GetComponent<TextMesh>();
-        this.position_txt = base.transform.FindChild("position_txt").GetComponent<TextMesh>();
-        this.selection = base.transform.FindChild("selection").gameObject;
+        this.avatar_img = transform.FindChild("avatar_img").GetComponent<SpriteRenderer>();
+        this.leader_img = transform.FindChild("leader_img").GetComponent<SpriteRenderer>();
+        this.name_txt = transform.FindChild("name_txt").GetComponent<TextMesh>();
+        this.position_txt = transform.FindChild("position_txt").GetComponent<TextMesh>();
+        this.selection = transform.FindChild("selection").gameObject;
         this._Initialized = true;
     }
 

@@ -8,13 +8,13 @@ public class GameButton : Multitouchable
 
     private void Awake()
     {
-        this.originalScale = base.gameObject.transform.localScale;
+        this.originalScale = gameObject.transform.localScale;
     }
 
     public override void OnTouchDown(Vector3 touchPosition)
     {
         SoundManager.instance.PlayButtonSound();
-        iTween.ScaleTo(base.gameObject, iTween.Hash(new object[]
+        iTween.ScaleTo(gameObject, iTween.Hash(new object[]
         {
             "scale",
             this.originalScale * 0.9f,
@@ -27,7 +27,7 @@ public class GameButton : Multitouchable
 
     public override void OnTouchUp()
     {
-        iTween.ScaleTo(base.gameObject, iTween.Hash(new object[]
+        iTween.ScaleTo(gameObject, iTween.Hash(new object[]
         {
             "scale",
             this.originalScale,

@@ -13,7 +13,7 @@ public class GameObjectController : MonoBehaviour
         }
         for (int j = 0; j < this.GameObjectWithTime.Length; j++)
         {
-            base.Invoke("SwitchCamera", this.GameObjectWithTime[j].time);
+            Invoke("SwitchCamera", this.GameObjectWithTime[j].time);
         }
     }
 

@@ -19,7 +19,7 @@ public class GameObjectFadeController : MonoBehaviour
         }
         for (int j = 0; j < this.GameObjectWithTime.Length; j++)
         {
-            base.Invoke("SwitchCamera", this.GameObjectWithTime[j].time);
+            Invoke("SwitchCamera", this.GameObjectWithTime[j].time);
         }
     }
 

@@ -17,6 +17,6 @@ public class GameSliderButton : Multitouchable
     public override void OnTouchDrag(Vector3 touchPosition)
     {
         Vector3 worldPoint = MultiTouchManager.instance.interfaceCamera.ScreenToWorldPoint(touchPosition);
-        base.transform.position = new Vector3(worldPoint.x, base.transform.position.y, base.transform.position.z);
+        transform.position = new Vector3(worldPoint.x, transform.position.y, transform.position.z);
     }
 }

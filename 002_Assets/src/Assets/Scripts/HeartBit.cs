@@ -13,16 +13,16 @@ public class HeartBit : MonoBehaviour
 
     private void OnEnable()
     {
-        base.InvokeRepeating("Beat", this._Delay, this._Interval);
+        InvokeRepeating("Beat", this._Delay, this._Interval);
     }
 
     private void Beat()
     {
-        iTween.PunchScale(base.gameObject, this._ScaleMod, this._Time);
+        iTween.PunchScale(gameObject, this._ScaleMod, this._Time);
     }
 
     private void OnDisable()
     {
-        base.CancelInvoke("Beat");
+        CancelInvoke("Beat");
     }
 }

@@ -6,8 +6,8 @@ public class HorizontalUIScaler : MonoBehaviour
 
     private void Awake()
     {
-        Vector3 localScale = base.transform.localScale;
+        Vector3 localScale = transform.localScale;
         localScale.x *= Device.UIRange / this.designRatio;
-        base.transform.localScale = localScale;
+        transform.localScale = localScale;
     }
 }

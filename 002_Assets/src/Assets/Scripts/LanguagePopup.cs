@@ -196,7 +196,7 @@ public class LanguagePopup : MonoBehaviour {
             PlayerPrefs.SetString("lang", this.selectedLang);
             PlayerPrefs.Save();
             LocalizationManager.SwitchTo(LanguageController.LangVal(this.selectedLang));
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 }

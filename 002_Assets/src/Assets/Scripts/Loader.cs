@@ -16,7 +16,7 @@ public class Loader : MonoBehaviour
         Multiplayer.multiplayerAsynchronous = false;
         Screen.sleepTimeout = -1;
         FacebookCombo.init();
-        DontDestroyOnLoad(base.gameObject);
+        DontDestroyOnLoad(gameObject);
         switch (PlayerPrefs.GetInt("graphics", 0))
         {
             case 0:
@@ -99,13 +99,13 @@ public class Loader : MonoBehaviour
             {
                 AdManager.InterstitialClosedEvent -= this.EntryClosed;
                 AdManager.Instance.MarkLoaderFinished();
-                Destroy(base.gameObject);
+                Destroy(gameObject);
             }
         }
         else
         {
             AdManager.Instance.MarkLoaderFinished();
-            Destroy(base.gameObject);
+            Destroy(gameObject);
         }
         while (this.entryShowing)
         {
@@ -118,7 +118,7 @@ public class Loader : MonoBehaviour
         AdManager.InterstitialClosedEvent -= this.EntryClosed;
         this.entryShowing = false;
         AdManager.Instance.MarkLoaderFinished();
-        Destroy(base.gameObject);
+        Destroy(gameObject);
     }
     private void Update()
     {
