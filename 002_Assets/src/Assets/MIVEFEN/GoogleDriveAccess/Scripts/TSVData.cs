@@ -93,39 +93,39 @@ namespace MIVEFEN.GoogleDriveAccess
         /// </summary>
         public static TSVData GetDataFromTSVText(string text, int descriptorRowNumber = -1)
         {
-            int dRowNum = descriptorRowNumber != -1 ? descriptorRowNumber : DefaultDescriptorRowNumber;
+            int descriptorRow = descriptorRowNumber != -1 ? descriptorRowNumber : DefaultDescriptorRowNumber;
             TSVData tsvData = new TSVData();
             string[][] matrix = GetMatrixFromTSVText(text);
-            if (matrix.Length < dRowNum) // Cant be, not enough data rows for keys.
+            if (matrix.Length < descriptorRow) // Cant be, not enough data rows for keys.
             {
                 return tsvData;
             }
-            if (matrix.Length == dRowNum) // No actual data, only headers
+            if (matrix.Length == descriptorRow) // No actual data, only headers
             {
                 return tsvData;
             }
-            string[] vals = matrix[dRowNum - 1];
-            for (int i = 0; i < vals.Length; i++)
+            string[] headers = matrix[descriptorRow - 1];
+            for (int i = 0; i < headers.Length; i++)
             {
-                vals[i] = vals[i].Trim();
+                headers[i] = headers[i].Trim();
             }
-            int[] indexTransform = new int[vals.Length];
+            int[] indexTransform = new int[headers.Length];
             List<string> namedValsList = new List<string>();
 
-            for (int i = 0; i < vals.Length; i++)
+            for (int i = 0; i < headers.Length; i++)
             {
                 if (indexTransform[i] == -1)
                 {
                     continue;
                 }
-                if (string.IsNullOrEmpty(vals[i]))
+                if (string.IsNullOrEmpty(headers[i]))
                 {
                     indexTransform[i] = -1;
                     continue;
                 }
-                for (int j = i + 1; j < vals.Length; j++)
+                for (int j = i + 1; j < headers.Length; j++)
                 {
-                    if (vals[i] == vals[j])
+                    if (headers[i] == headers[j])
                     {
                         indexTransform[j] = -1;
                     }
@@ -134,33 +134,33 @@ namespace MIVEFEN.GoogleDriveAccess
                 if (indexTransform[i] != -1)
                 {
                     indexTransform[i] = i;
-                    namedValsList.Add(vals[i]);
+                    namedValsList.Add(headers[i]);
                 }
             }
             
             tsvData.keys = namedValsList.ToArray();
 
-            for (int i = dRowNum; i < matrix.Length; i++)
+            for (int i = descriptorRow; i < matrix.Length; i++)
             {
-                string[] arr = matrix[i];
-                if (arr[0] == "#IGNORE")
+                string[] cells = matrix[i];
+                if (cells[0] == "#IGNORE")
                 {
                     continue;
                 }
-                if (arr[0] == "#EOF")
+                if (cells[0] == "#EOF")
                 {
                     break;
                 }
                 string[] values = new string[namedValsList.Count];
-                int valueIdex = 0;
-                for (int j = 0; j < vals.Length; j++)
+                int valueIndex = 0;
+                for (int j = 0; j < headers.Length; j++)
                 {
                     if (indexTransform[j] == -1)
                     {
                         continue;
                     }
-                    values[valueIdex] = arr[indexTransform[j]];
-                    valueIdex++;
+                    values[valueIndex] = cells[indexTransform[j]];
+                    valueIndex++;
                 }
                 Row row = new Row();
                 row.Init(tsvData.keys, values);
@@ -195,15 +195,15 @@ namespace MIVEFEN.GoogleDriveAccess
             string[][] matrix = new string[lines.Length][];
             if (lines.Length > 0)
             {
-                int matrixCount = lines[0].Split('\t').Length;
+                int columnCount = lines[0].Split('\t').Length;
                 for (int i = 0; i < matrix.Length; i++)
                 {
-                    matrix[i] = new string[matrixCount];
+                    matrix[i] = new string[columnCount];
                 }
                 for (int i = 0; i < matrix.Length; i++)
                 {
                     string[] lineVals = lines[i].Split('\t');
-                    for (int j = 0; j < matrixCount; j++)
+                    for (int j = 0; j < columnCount; j++)
                     {
                         matrix[i][j] = j < lineVals.Length ? lineVals[j] : string.Empty;
                     }
