@@ -26,21 +26,21 @@ namespace MIVEFEN.Multiplayer
         /// <param name="data"> Data to send to the server. </param>
         private IEnumerator AskServerForData(MultiplayerData data)
         {
-            int pingCount = 0;
+            int loginResult = 0;
 
             //  login
 
             Login((success) =>
             {
-                pingCount = !success ? -1 : 1;
+                loginResult = success ? 1 : -1;
             });
 
-            while (pingCount == 0)
+            while (loginResult == 0)
             {
                 yield return null;
             }
 
-            if (pingCount < 1)
+            if (loginResult < 1)
             {
                 ChangeState(Shared.EManagerState.finishedWithError);
                 yield break;
@@ -52,9 +52,9 @@ namespace MIVEFEN.Multiplayer
             yield break;
         }
 
-        internal void Login(System.Action<bool> onEndCallack)
+        internal void Login(System.Action<bool> onEndCallback)
         {
-            Social.localUser.Authenticate(onEndCallack);
+            Social.localUser.Authenticate(onEndCallback);
         }
     }
 }
