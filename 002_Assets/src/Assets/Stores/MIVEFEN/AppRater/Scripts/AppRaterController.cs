@@ -180,8 +180,8 @@ namespace MIVEFEN.Rater.Controller
 			raterTrigger = vals["apprater_trigger"];
 			jsonUrl = vals["apprater_config_url"];
 
-			string ratedEnabledRaw = vals["apprater_enabled"];
-			raterEnabled = (ratedEnabledRaw == "true" || ratedEnabledRaw == "YES");
+			string raterEnabledRaw = vals["apprater_enabled"];
+			raterEnabled = (raterEnabledRaw == "true" || raterEnabledRaw == "YES");
 
 			if (!vals.ContainsKey("apprater_not_now_never_show") || !int.TryParse(vals["apprater_not_now_never_show"], out maxSkipsToDisable))
 			{

@@ -147,16 +147,12 @@ namespace MIVEFEN.Rater.Standard
 
 		private string GetReviewUrl()
 		{
-			string url = string.Empty;
-
-			url = ReviewUrl;
-
-			return url;
+			return ReviewUrl;
 		}
 
 		private void Save()
 		{
-			PlayerPrefs.SetInt(PrefsKey, (!rated) ? 0 : 1);
+			PlayerPrefs.SetInt(PrefsKey, rated ? 1 : 0);
 			PlayerPrefs.SetInt(SkippedTimesPrefsKey, skips);
 
 			PlayerPrefs.Save();
@@ -177,16 +173,16 @@ namespace MIVEFEN.Rater.Standard
 		}
 
 		public string GetDebugString() {
-			string nowToSkip;
+			string skipsText;
 
 			if (HasSkippedTooMuchTimes()) {
-				nowToSkip = "Disabled (" + MaxSkips + ")";
+				skipsText = "Disabled (" + MaxSkips + ")";
 			} else {
-				nowToSkip = MaxSkips <= 0 ? "Not used" : skips + "/" + MaxSkips;
+				skipsText = MaxSkips <= 0 ? "Not used" : skips + "/" + MaxSkips;
 			}
 
 			return AppRaterController.GetDebugString() + "\n" +
-				"Skips to disable: " + nowToSkip;
+				"Skips to disable: " + skipsText;
 		}
 
 		private static string GetTag()
