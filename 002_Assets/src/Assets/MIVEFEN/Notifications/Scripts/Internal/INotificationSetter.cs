@@ -9,7 +9,7 @@ namespace MIVEFEN.Notifications.Internal
         void InitChannels(List<NotificationChannel> channels);
         int GetCurrentStartNotifId();
         void SetNotification(Notification notification);
-        void Remove(int[] id);
+        void Remove(int[] ids);
         void RemoveAll(bool clearExisting = true);
         void SetTileNotificationWP8(string id, DateTime dateTime);
     }

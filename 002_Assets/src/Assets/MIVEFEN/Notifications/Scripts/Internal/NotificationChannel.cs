@@ -68,7 +68,7 @@ namespace MIVEFEN.Notifications.Internal
 
         public bool DoesImportanceAllowSounds()
         {
-            return (int)Importance >= (int)ChannelImportance.Default;
+            return Importance >= ChannelImportance.Default;
         }
     }
 }

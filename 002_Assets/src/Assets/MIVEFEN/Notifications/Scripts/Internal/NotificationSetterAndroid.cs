@@ -17,8 +17,7 @@ namespace MIVEFEN.Notifications.Internal
 
         public string GetCurrentStartNotifIdString()
         {
-            int currentStartNotifId = GetCurrentStartNotifId();
-            return currentStartNotifId.ToString();
+            return GetCurrentStartNotifId().ToString();
         }
 
         public void InitChannels(List<NotificationChannel> channels)
@@ -29,9 +28,9 @@ namespace MIVEFEN.Notifications.Internal
             }
         }
 
-        public void Remove(int[] id)
+        public void Remove(int[] ids)
         {
-            NotificationsAndroid.Remove(id);
+            NotificationsAndroid.Remove(ids);
         }
 
         public void RemoveAll(bool clearExisting=true)

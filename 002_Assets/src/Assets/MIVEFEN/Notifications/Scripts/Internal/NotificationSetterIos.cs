@@ -24,7 +24,7 @@ namespace MIVEFEN.Notifications.Internal
             return string.Empty;
         }
 
-        public void Remove(int[] id)
+        public void Remove(int[] ids)
         {
         }
 

@@ -27,7 +27,7 @@ namespace MIVEFEN.Notifications.Internal
         {
         }
 
-        public void Remove(int[] id)
+        public void Remove(int[] ids)
         {
         }
 

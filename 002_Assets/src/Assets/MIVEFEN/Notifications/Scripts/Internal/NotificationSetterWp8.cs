@@ -25,7 +25,7 @@ namespace MIVEFEN.Notifications.Internal
             throw new NotSupportedException();
         }
 
-        public void Remove(int[] id)
+        public void Remove(int[] ids)
         {
             throw new NotSupportedException();
         }

@@ -58,8 +58,8 @@ namespace MIVEFEN.Notifications.Internal
                 return;
             }
 
-            using (AndroidJavaObject notifClass = new AndroidJavaObject(NotifDataClassPath,notif.TimeToFire.ToString(), notif.MillisToRepeat, notif.Status)){
-                pluginClass.CallStatic("setNotification", notifClass);
+            using (AndroidJavaObject notifData = new AndroidJavaObject(NotifDataClassPath,notif.TimeToFire.ToString(), notif.MillisToRepeat, notif.Status)){
+                pluginClass.CallStatic("setNotification", notifData);
             }
 #endif
         }
@@ -73,9 +73,9 @@ namespace MIVEFEN.Notifications.Internal
                 return;
             }
 
-            using (AndroidJavaObject notifClass = new AndroidJavaObject(ChannelNotifDataClassPath, channel.Id,(int)channel.Importance,channel.DisplayName,channel.Description,channel.CustomSoundName,channel.VibrationEnabled))
+            using (AndroidJavaObject channelData = new AndroidJavaObject(ChannelNotifDataClassPath, channel.Id,(int)channel.Importance,channel.DisplayName,channel.Description,channel.CustomSoundName,channel.VibrationEnabled))
             {
-                pluginClass.CallStatic("createChannel", notifClass);
+                pluginClass.CallStatic("createChannel", channelData);
             }
 #endif
         }

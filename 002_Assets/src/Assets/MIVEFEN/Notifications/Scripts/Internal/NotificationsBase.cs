@@ -39,12 +39,12 @@ namespace MIVEFEN.Notifications.Internal
             return channels.Find(c=>c.Id == id);
         }
 
-        protected void Remove(int[] id)
+        protected void Remove(int[] ids)
         {
-            foreach (var i in id)
+            foreach (var i in ids)
             {
             }
-            notifSetter.Remove(id);
+            notifSetter.Remove(ids);
         }
 
         protected void RemoveAll(bool clearExisting = true)
