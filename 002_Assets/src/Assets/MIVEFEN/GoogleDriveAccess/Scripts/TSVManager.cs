@@ -146,8 +146,8 @@ namespace MIVEFEN.GoogleDriveAccess
         #region Config IO
         public void AddTSVDefinition(TSVFile file)
         {
-            TSVFile f = null;
-            if (!files.TryGetValue(file.internalName, out f))
+            TSVFile existing = null;
+            if (!files.TryGetValue(file.internalName, out existing))
             {
                 files.Add(file);
                 Save();
@@ -158,10 +158,10 @@ namespace MIVEFEN.GoogleDriveAccess
         public void RemoveTSVDefinition(string internalName)
         {
 
-            TSVFile f = null;
-            if (files.TryGetValue(internalName, out f))
+            TSVFile existing = null;
+            if (files.TryGetValue(internalName, out existing))
             {
-                files.Remove(f);
+                files.Remove(existing);
                 Save();
                 RefreshFilesByCategory();
             }
@@ -306,8 +306,7 @@ namespace MIVEFEN.GoogleDriveAccess
             }
 
             string tsvPath = !FileHelper.IsEditor() ? null : FindEditorTSVPath();
-            string result = (tsvPath ?? DefaultEditorTSVPath) + name + TSVFileExtension;
-            return result;
+            return (tsvPath ?? DefaultEditorTSVPath) + name + TSVFileExtension;
 
         }
         #endregion

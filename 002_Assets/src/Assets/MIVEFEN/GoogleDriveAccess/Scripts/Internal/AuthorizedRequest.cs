@@ -5,8 +5,8 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
 {
     public class AuthorizedRequest
     {
-        // Google Drive can't be reached here: a sheet's export is asked of this machine instead, at
-        // driveUrl + spreadsheet id + "/" + gid + ".tsv" (driveUrl: a file:// folder or an http://localhost server).
+        // A sheet's export is fetched from driveUrl + spreadsheet id + "/" + gid + ".tsv" instead of Google Drive
+        // (driveUrl: a file:// folder or an http://localhost server).
         public static string driveUrl = "http://localhost:8080/";
 
         public virtual WWW Send(string url)
