@@ -12,7 +12,7 @@ namespace MIVEFEN.Notifications.Internal
 
         private static AndroidJavaClass pluginClass;
 
-        private static DateTime startTime = new DateTime(1970,1,1,0,0,0,0);
+        private static DateTime unixEpoch = new DateTime(1970,1,1,0,0,0,0);
 
         public static void Init(bool logsEnabled)
         {
@@ -118,7 +118,7 @@ namespace MIVEFEN.Notifications.Internal
         private static long GetMillisFromDate(DateTime date)
         {
 #if !UNITY_EDITOR && UNITY_ANDROID
-            return (long)(date - startTime).TotalMilliseconds;
+            return (long)(date - unixEpoch).TotalMilliseconds;
 #else
             return 1L;
 #endif
