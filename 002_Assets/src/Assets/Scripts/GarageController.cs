@@ -330,9 +330,9 @@ public class GarageController : MonoBehaviour
 		}
 	}
 
-	public string ItemName(string sufix)
+	public string ItemName(string suffix)
 	{
-		return string.Format("{0}_{1}_{2}{3}", selectedCarIndex, CurrentCarInfo.name, selectedCarIndex+1, sufix);
+		return string.Format("{0}_{1}_{2}{3}", selectedCarIndex, CurrentCarInfo.name, selectedCarIndex+1, suffix);
 	}
 
 	void UpgradeSpeed()
@@ -345,7 +345,7 @@ public class GarageController : MonoBehaviour
 			CarsData.carsInfo[selectedCarIndex].speed++;
 			CarsData.carsInfo[selectedCarIndex].Save();
 			
-			UpdateUpgradeButotns();
+			UpdateUpgradeButtons();
 			UpdateStatistic();
 
 			PlayerLevelManager.Instance.AddExpForSpeedUpgrade(selectedCarIndex, CarsData.carsInfo[selectedCarIndex].speed);
@@ -386,7 +386,7 @@ public class GarageController : MonoBehaviour
 		CarsData.carsInfo[selectedCarIndex].extraTime++;
 		CarsData.carsInfo[selectedCarIndex].Save();
 		
-		UpdateUpgradeButotns();
+		UpdateUpgradeButtons();
 		UpdateStatistic();
 
 		PlayerLevelManager.Instance.AddExpForExtraTimeUpgrade(selectedCarIndex, CarsData.carsInfo[selectedCarIndex].extraTime);
@@ -429,7 +429,7 @@ public class GarageController : MonoBehaviour
 		CarsData.carsInfo[selectedCarIndex].totalLives++;
 		CarsData.carsInfo[selectedCarIndex].Save();
 		
-		UpdateUpgradeButotns();
+		UpdateUpgradeButtons();
 		UpdateStatistic();
 		_Extras.UpdateFields();
 
@@ -486,7 +486,7 @@ public class GarageController : MonoBehaviour
 		string resourcePath = "Garage/";
 		resourcePath += CarsData.instance.cars[index].name;
 
-		GameObject newCar = (GameObject)Instantiate(Resources.Load<GameObject>(resourcePath));
+		GameObject newCar = Instantiate(Resources.Load<GameObject>(resourcePath));
 		this.selectedCar = newCar.GetComponent<GarageCar>();
 		selectedCar.transform.parent = carsObject.transform;
 		selectedCar.transform.localEulerAngles = new Vector3(0,0,0);
@@ -523,7 +523,7 @@ public class GarageController : MonoBehaviour
 		carPricePremium.text = _carPricePremium.ToString();
 
 		UpdateColorButtons();
-		UpdateUpgradeButotns();
+		UpdateUpgradeButtons();
 		UpdateStatistic();
 		_Extras.UpdateFields();
 		ShowBuyPlayButton();
@@ -747,7 +747,7 @@ public class GarageController : MonoBehaviour
 		}
 	}
 
-	void UpdateUpgradeButotns()
+	void UpdateUpgradeButtons()
 	{
 		if(CarsData.carsInfo[selectedCarIndex].speed == InGameTSVManager.instance.GetSpeedUpgradesCount(selectedCarIndex))
 		{
@@ -953,7 +953,7 @@ public class GarageController : MonoBehaviour
 
 	public void UpdateUIAfterVideo()
 	{
-		UpdateUpgradeButotns();
+		UpdateUpgradeButtons();
 		UpdateStatistic();
 		_Extras.UpdateFields();
 	}
