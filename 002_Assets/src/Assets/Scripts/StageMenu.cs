@@ -168,7 +168,7 @@ public class StageMenu : MonoBehaviour
 
     public void SelectCashMode()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.online = null;
 
         if (!Multiplayer.isStoryMode && stageAvailable() && MultiplayerStage.SelectedTier == StageController.s_currentStageID + 1)
@@ -188,7 +188,7 @@ public class StageMenu : MonoBehaviour
 
     void SelectStoryMode()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
 
 
         if (MultiplayerStage.EnableMultiplayer

@@ -156,7 +156,7 @@ public class MenuController : MonoBehaviour
             OpenMainMenu();
         }
 
-        ChceckFreeBikePopup();
+        CheckFreeBikePopup();
 
         if (PlayerLevelManager.Instance.ShouldShowLevelUpWindow && !freeBikePopup.isShown)
         {
@@ -1054,7 +1054,7 @@ public class MenuController : MonoBehaviour
         }
     }
 
-    private void ChceckFreeBikePopup()
+    private void CheckFreeBikePopup()
     {
         if (KIllSwitch.freeBike)
         {

@@ -70,20 +70,20 @@ public class MultiplayerStage : MonoBehaviour
         RefreshUI();
     }
 
-    bool ClickLoginButton;
+    bool loginButtonClicked;
     public void SignedInEvent()
     {
-        if (!ClickLoginButton)
+        if (!loginButtonClicked)
         {
             return;
         }
         Multiplayer.RetrySearchPlayer();
-        ClickLoginButton = false;
+        loginButtonClicked = false;
     }
 
     public void LoginButton()
     {
-        ClickLoginButton = true;
+        loginButtonClicked = true;
         #region Real Android Login
         if (!Connectivity.IsInternetConnected())
         {
@@ -148,7 +148,7 @@ public class MultiplayerStage : MonoBehaviour
 
     static bool CheckConnectivity()
     {
-        return Connectivity.IsInternetConnected() ? true : false;
+        return Connectivity.IsInternetConnected();
     }
 
     public void NoAuthorization()
@@ -163,7 +163,7 @@ public class MultiplayerStage : MonoBehaviour
         NoLogin.SetActive(true);
         PositionLocalPlayer.text = "- " + LocalizationManager.GetText("position_mult_new");
         if (EnableObjectMultiplayer != null) EnableObjectMultiplayer();
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -180,7 +180,7 @@ public class MultiplayerStage : MonoBehaviour
         AvatarLocalPlayer.sprite = DefaultAvatar;
         PositionLocalPlayer.text = "- " + LocalizationManager.GetText("position_mult_new");
         if (EnableObjectMultiplayer != null) EnableObjectMultiplayer();
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -196,7 +196,7 @@ public class MultiplayerStage : MonoBehaviour
         Lock.SetActive(false);
         NoLogin.SetActive(false);
         if (DisableObjectMultiplayer != null) DisableObjectMultiplayer();
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
@@ -214,13 +214,13 @@ public class MultiplayerStage : MonoBehaviour
         Offline.SetActive(false);
         Lock.SetActive(true);
         NoLogin.SetActive(false);
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = false;
     }
 
     public void Hide()
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         PositionLocalPlayer.text = "- " + LocalizationManager.GetText("position_mult_new");
         if (Vs != null)
         {
@@ -233,7 +233,7 @@ public class MultiplayerStage : MonoBehaviour
         Lock.SetActive(false);
         NoLogin.SetActive(false);
         if (EnableObjectMultiplayer != null) EnableObjectMultiplayer();
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Multiplayer.endSearch = true;
     }
 
@@ -261,7 +261,7 @@ public class MultiplayerStage : MonoBehaviour
 
     public void ShowPlayer(MultiplayerUser local, MultiplayerUser online)
     {
-        MultiplayerStoreModeUI.RefresUIAction();
+        MultiplayerStoreModeUI.RefreshUIAction();
         Refresh.SetActive(false);
         Vs.SetActive(true);
         Offline.SetActive(false);
@@ -278,11 +278,11 @@ public class MultiplayerStage : MonoBehaviour
         PositionOnlinePlayer.text = online.position + " " + LocalizationManager.GetText("position_mult_new");
         PowerOnlinePlayer.text = LocalizationManager.GetText("power_new2") + " " + online.power;
         RefreshOnlineAvatar();
-        int? num = (local.position - online.position);
-        if (num != null)
+        int? positionGap = (local.position - online.position);
+        if (positionGap != null)
         {
-            ComparisonText.text = Mathf.Abs((int)num).ToString();
-            if ((num != null) && ((int)num > 0))
+            ComparisonText.text = Mathf.Abs((int)positionGap).ToString();
+            if ((positionGap != null) && ((int)positionGap > 0))
             {
                 ComparisonUp.SetActive(true);
                 ComparisonDown.SetActive(false);

@@ -11,17 +11,17 @@ public class MultiplayerStoreModeUI : Touchable
     private GameObject[] HideObjectMultiplayer;
     public Color red;
     public Color green;
-    public static event Action RefrashUI;
+    public static event Action RefreshUI;
 
     private void OnEnable()
     {
         Refresh();
-        RefrashUI += Refresh;
+        RefreshUI += Refresh;
     }
 
     private void OnDisable()
     {
-        RefrashUI -= Refresh;
+        RefreshUI -= Refresh;
     }
 
     public override void OnTouchUp()
@@ -52,11 +52,11 @@ public class MultiplayerStoreModeUI : Touchable
             text.color = green;
         }
     }
-    public static void RefresUIAction()
+    public static void RefreshUIAction()
     {
-        if (RefrashUI != null)
+        if (RefreshUI != null)
         {
-            RefrashUI();
+            RefreshUI();
         }
     }
 }

@@ -48,7 +48,7 @@ using UnityEngine.SocialPlatforms;
 			Social.localUser.Authenticate( success => {
 				if( success ) {
 					ResetCache();
-					MultiplayerStoreModeUI.RefresUIAction();
+					MultiplayerStoreModeUI.RefreshUIAction();
 				} else if( !silent && LeaderboardUI.instance != null ) {
 					LeaderboardUI.instance.ShowReconnect();
 				}

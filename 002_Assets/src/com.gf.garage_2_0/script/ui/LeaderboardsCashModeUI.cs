@@ -16,12 +16,12 @@ using UnityEngine;
 		private void OnEnable()
 		{
 			Refresh();
-			MultiplayerStoreModeUI.RefrashUI +=Refresh;
+			MultiplayerStoreModeUI.RefreshUI +=Refresh;
 		}
 		
 		private void OnDisable()
 		{
-			MultiplayerStoreModeUI.RefrashUI -=Refresh;
+			MultiplayerStoreModeUI.RefreshUI -=Refresh;
 		}
 		
 		public override void OnTouchUp ()
