@@ -65,7 +65,7 @@ public class StageMissions : MonoBehaviour
         if (mission != null && mission.IsAvailable)
         {
             mission.Progress = progress;
-            mission.UI.SetProgess(mission.Progress, mission.Condition);
+            mission.UI.SetProgress(mission.Progress, mission.Condition);
         }
     }
 

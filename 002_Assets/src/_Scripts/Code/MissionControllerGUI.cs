@@ -55,11 +55,11 @@ public class MissionControllerGUI : MonoBehaviour
 				//	updates ui
 				if (missionBase.progress > missionBase.conditional)
 				{
-					activeMissions[index].SetProgess(missionBase.conditional, missionBase.conditional);
+					activeMissions[index].SetProgress(missionBase.conditional, missionBase.conditional);
 
 				} else {
 
-					activeMissions[index].SetProgess(missionBase.progress, missionBase.conditional);
+					activeMissions[index].SetProgress(missionBase.progress, missionBase.conditional);
 				}
 			}
 		}

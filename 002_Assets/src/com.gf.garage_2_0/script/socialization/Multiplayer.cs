@@ -9,7 +9,7 @@ using System;
 		public static bool isStoryMode=true;
 		static MultiplayerStage UI;
 		public static float Distance;
-		public static float DistanceProcent;
+		public static float DistancePercent;
 		public static MultiplayerPin PinSettings;
 		public static MultiplayerUser local;
 		public static MultiplayerUser online;	
@@ -63,7 +63,7 @@ using System;
 			StopSearchPlayer();
 
 			Distance = 0;
-			DistanceProcent = 0;
+			DistancePercent = 0;
 			leaderboardMultiplayer = null;
 
 			if( !isStoryMode ) {
@@ -73,9 +73,9 @@ using System;
 				return;
 			} else {
 				endSearch=false;
-				if( MultiplayerStage.SelectedTier == StageController.s_currentStageID + 1 && MultiplayerStage.EnableMultiplayer && stageAvailable() == true && online!=null) {
+				if( MultiplayerStage.SelectedTier == StageController.s_currentStageID + 1 && MultiplayerStage.EnableMultiplayer && stageAvailable() && online!=null) {
 					ButtonMultiplayer.Instance.OnTouchUp();
-				} else if( stageAvailable() == true ) {
+				} else if( stageAvailable() ) {
 					MultiplayerStage.RefreshUI();
 					online	=	null;
 					SearchPlayer( StageController.s_currentStageID + 1 );
@@ -229,8 +229,8 @@ using System;
 		}
 
 		public int[] crashTimeConvert( string crash ) {
-			string[] ss = crash.Split( new string[] { ";" }, System.StringSplitOptions.None );
-			return Array.ConvertAll( ss, s => int.Parse( s ) );
+			string[] parts = crash.Split( new string[] { ";" }, System.StringSplitOptions.None );
+			return Array.ConvertAll( parts, s => int.Parse( s ) );
 		}
 		
 		
@@ -239,14 +239,14 @@ using System;
 			if( range == null ) {
 				return null;
 			}
-			string[] ss = range.Split( new string[] { ";" }, System.StringSplitOptions.None );
-			if( 2 == ss.Length ) {
+			string[] parts = range.Split( new string[] { ";" }, System.StringSplitOptions.None );
+			if( 2 == parts.Length ) {
 				
 				int min;
-				int.TryParse( ss[ 0 ], out min );
+				int.TryParse( parts[ 0 ], out min );
 				
 				int max;
-				int.TryParse( ss[ 1 ], out max );
+				int.TryParse( parts[ 1 ], out max );
 				
 				return UnityEngine.Random.Range( min, max );
 			} else {

@@ -27,7 +27,6 @@ using System;
 		}
 		
 		public float getNewZ() {
-			float xMath = UnityEngine.Random.Range( leftEdge, rightEdge );
-			return xMath;
+			return UnityEngine.Random.Range( leftEdge, rightEdge );
 		}
 	}

@@ -25,7 +25,7 @@ using UnityEngine.SocialPlatforms;
 			if( avatar != null ) {
 				this.avatar		=	avatar;
 			}
-			this.raceTime	=	( raceTime == null ) ? ( (float?)null ) : ( ( float ) ( raceTime ) );
+			this.raceTime	=	raceTime;
 			this.endRace	=	endRace;
 			this.carID		=	carID;
 			if( crash != null ) {

@@ -17,22 +17,22 @@ using UnityEngine;
 		public MissionType missionType;
 
 		
-		public void Set( string name, int condition, int value, Sprite sp )
+		public void Set( string name, int condition, int value, Sprite sprite )
 		{
-			if( sp != null ) {
-				_Sprite.sprite =  sp;
+			if( sprite != null ) {
+				_Sprite.sprite =  sprite;
 			}
 
 			_Name.text = name;
-			SetProgess(value,condition);
+			SetProgress(value,condition);
 		}
 
-		public void Set( string name, float condition, float value, Sprite sp )
+		public void Set( string name, float condition, float value, Sprite sprite )
 		{
-			Set( name, Mathf.RoundToInt( condition ), Mathf.RoundToInt( value ), sp );
+			Set( name, Mathf.RoundToInt( condition ), Mathf.RoundToInt( value ), sprite );
 		}
 
-		public void Set(float condition, float value, Sprite sp,MissionType _missionType)
+		public void Set(float condition, float value, Sprite sprite,MissionType _missionType)
 		{
 			switch(_missionType)
 			{
@@ -51,13 +51,13 @@ using UnityEngine;
 			}
 
 			missionType=_missionType;
-			_Sprite.sprite=sp;
+			_Sprite.sprite=sprite;
 			
 			_Progress.text = string.Format("{0}/{1}", value,   condition);
 			_Tick.SetActive( value >= condition );
 		}
 		
-		public void SetProgess( int value, int condition )
+		public void SetProgress( int value, int condition )
 		{	
 			_Progress.text = string.Format("{0}/{1}", value,   condition);
 			_Tick.SetActive( value >= condition );

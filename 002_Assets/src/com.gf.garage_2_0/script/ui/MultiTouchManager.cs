@@ -78,14 +78,14 @@ using System;
 			
 			for (int i = 0; i < pressedObjectList.Count ; i++) // for every object check if touch still exist
 			{
-				string value = ((MultiTouch)pressedObjectList[i]).touchObject.name;
+				string touchedName = ((MultiTouch)pressedObjectList[i]).touchObject.name;
 				bool exist = false;
 				for (int j = 0; j < Input.touches.Length; j++)
 				{
 					ray = interfaceCamera.ScreenPointToRay( Input.touches[j].position ); 
 					if (Physics.Raycast (ray, out hit, 300, 1 << gameObject.layer ))
 					{
-						if (value == hit.transform.gameObject.name )
+						if (touchedName == hit.transform.gameObject.name )
 						{ 
 							exist = true;
 							break;
