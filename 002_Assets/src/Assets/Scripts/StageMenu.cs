@@ -45,7 +45,7 @@ public class StageMenu : MonoBehaviour
 
     void Awake()
     {
-        StageController.RegisterMStageMenuController(this);
+        StageController.RegisterStageMenuController(this);
         _InitPos = transform.localPosition.x;
         HideImmediate();
         SlideCamera();

@@ -10,8 +10,8 @@ public class StageMenuBottom : MonoBehaviour {
 	
 	
 	public void UpdateReward() {
-		multiplayer.SetActive(!StageController._CurentStageController.freeBike.activeSelf);
-		freeBikeInfo.SetActive(StageController._CurentStageController.freeBike.activeSelf);
+		multiplayer.SetActive(!StageController._CurrentStageController.freeBike.activeSelf);
+		freeBikeInfo.SetActive(StageController._CurrentStageController.freeBike.activeSelf);
 		_3StarsReward.text = InGameTSVManager.instance.GetReward(StageController.s_currentStageID, 3).ToString();
 	}
 	

@@ -1096,7 +1096,7 @@ public class MenuController : MonoBehaviour
         while (PlayerPrefs.GetInt("stage" + highestStage, -1) > 0)
             highestStage++;
         StageController.s_currentStageID = highestStage;
-        StageController._CurentStageController = panStageCamera.mapStageControllers[highestStage];
+        StageController._CurrentStageController = panStageCamera.mapStageControllers[highestStage];
     }
     public bool isCoolDownPopupShowing = false;
     public float lastLevelUpVideoTime = .0f;

@@ -101,11 +101,11 @@ public class StageDistance : MonoBehaviour
         float length = _Right.position.x - _Left.position.x;
         for (int i = 0; i < gatesDistances.Length; i++)
         {
-            GameObject instance = Instantiate(_MidPoint);
-            instance.transform.SetParent(transform);
-            instance.transform.localPosition = new Vector3(length * gatesDistances[i] / (stageDistance), 0f, -3f) + new Vector3(0, 16.2f, 0);
-            instance.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
-            instance.SetActive(true);
+            GameObject midPoint = Instantiate(_MidPoint);
+            midPoint.transform.SetParent(transform);
+            midPoint.transform.localPosition = new Vector3(length * gatesDistances[i] / (stageDistance), 0f, -3f) + new Vector3(0, 16.2f, 0);
+            midPoint.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+            midPoint.SetActive(true);
         }
     }
 

@@ -161,7 +161,7 @@ public class  StageDistanceMultiplayer : StageDistance
                 break;
             }
             
-            if (CrashTime((int) (timer += Time.fixedDeltaTime)) == true)
+            if (CrashTime((int) (timer += Time.fixedDeltaTime)))
             {
                 Crash();
                 StageDistanceMultiplayerLine.Instance.Crash();

@@ -30,7 +30,7 @@ public class StageController : MonoBehaviour
     public static StageDistanceMultiplayer s_DistanceMultiplayerController;
     public static StageMenu s_StageMenu;
 
-    public static StageController _CurentStageController;
+    public static StageController _CurrentStageController;
 
     StageMission _OvertakeMission;
     StageMission _OneWheelMission;
@@ -146,7 +146,7 @@ public class StageController : MonoBehaviour
     {
         s_MissionsController = controller;
     }
-    public static void RegisterMStageMenuController(StageMenu controller)
+    public static void RegisterStageMenuController(StageMenu controller)
     {
         s_StageMenu = controller;
     }
@@ -219,19 +219,19 @@ public class StageController : MonoBehaviour
     {
         SelectStage(true);
     }
-    public void SelectStage(bool PlayerClick = true)
+    public void SelectStage(bool playerClick = true)
     {
         s_StageMenu.playButton.SetActive(Stars >= 0);
 
-        if (_CurentStageController)
+        if (_CurrentStageController)
         {
-            _CurentStageController.PinSelected(false);
+            _CurrentStageController.PinSelected(false);
         }
-        _CurentStageController = this;
+        _CurrentStageController = this;
         OpenStage();
         
         MultiplayerStoreModeUI.RefreshUIAction();
-        if (PlayerClick && Stars >= 0 && PlayerPrefs.GetInt("MenuTutorialProgress", 2) == 2 && openStageLastClickTime < 0.5f)
+        if (playerClick && Stars >= 0 && PlayerPrefs.GetInt("MenuTutorialProgress", 2) == 2 && openStageLastClickTime < 0.5f)
         {
             s_StageMenu.PlayStage();
         }
@@ -240,11 +240,11 @@ public class StageController : MonoBehaviour
 
     public static StageController CreateNextStageFromCurrent()
     {
-        GameObject obj = new GameObject("tempStageController");
-        StageController stageController = obj.AddComponent<StageController>();
-        stageController._StageID = _CurentStageController.StageID + 1;
+        GameObject stageObject = new GameObject("tempStageController");
+        StageController stageController = stageObject.AddComponent<StageController>();
+        stageController._StageID = _CurrentStageController.StageID + 1;
         
-        _CurentStageController = stageController;
+        _CurrentStageController = stageController;
 
         stageController.UpdateStageFromTSV();
         return stageController;
@@ -254,7 +254,7 @@ public class StageController : MonoBehaviour
         _StageID = id;
     }
 
-    public static StageController Current => _CurentStageController;
+    public static StageController Current => _CurrentStageController;
 
     public StageMissions Missions
     {
@@ -295,7 +295,7 @@ public class StageController : MonoBehaviour
         GameObject timeGates = null;
         if (GameController.instance.timeGatesPool.Count == 0)
         {
-            timeGates = Instantiate(gatePrefab, pos, Quaternion.identity) as GameObject;
+            timeGates = Instantiate(gatePrefab, pos, Quaternion.identity);
             GameController.instance.timeGatesPoolInUse.Enqueue(timeGates);
         }
         else
