@@ -47,6 +47,6 @@ public class LoaderScene : MonoBehaviour {
     private void WatchedVideo()
     {
         AdManager.InterstitialClosedEvent -= WatchedVideo;
-        ShowResultsOrVideo.s_ShowAdGamplayCount = ShowResultsOrVideo.s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
+        ShowResultsOrVideo.s_ShowAdGameplayCount = ShowResultsOrVideo.s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
     }
 }

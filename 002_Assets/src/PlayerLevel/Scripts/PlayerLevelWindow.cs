@@ -22,7 +22,7 @@ public class PlayerLevelWindow : MonoBehaviour
     public Animation bonusButtonShakeAnim;
 
     private Vector3 spinBoxesGoInitPos;
-    private int playerLevelTmp;
+    private int newLevel;
     private Action backAction;
 
     void Init()
@@ -96,14 +96,14 @@ public class PlayerLevelWindow : MonoBehaviour
 
     void SetLevelLabelAnimated( int level ) {
         Vector3 scaleFrom = playerLevelLabel.transform.localScale * 1.5f;
-        SetLevelLabel(playerLevelTmp);
+        SetLevelLabel(newLevel);
         iTween.ScaleFrom(playerLevelLabel.gameObject, iTween.Hash("scale", scaleFrom, "time", 2f));
     }
 
     public void PrepareAndShowLevelUp(int level)
     {
         Init();
-        playerLevelTmp = level;
+        newLevel = level;
         SetLevelLabel(level - 1);
         levelUpProgressBar.barAnimationFinished += BarAnimationFinished;
         InitNormalRewards();
@@ -113,7 +113,7 @@ public class PlayerLevelWindow : MonoBehaviour
 
     void BarAnimationFinished()
     {
-        SetLevelLabel(playerLevelTmp);
+        SetLevelLabel(newLevel);
         StartCoroutine("StartNormalRewardSpin");
     }
 
@@ -245,9 +245,9 @@ public class PlayerLevelWindow : MonoBehaviour
             x++;
         }
 
-        Vector3 swithPos = spinBoxes[0].transform.localPosition;
+        Vector3 firstBoxPos = spinBoxes[0].transform.localPosition;
         spinBoxes[0].transform.localPosition = spinBoxes[1].transform.localPosition;
-        spinBoxes[1].transform.localPosition = swithPos;
+        spinBoxes[1].transform.localPosition = firstBoxPos;
 
         spinBoxesGo.transform.localPosition = Vector3.zero;
         spinBoxAnim.Play();
@@ -307,10 +307,10 @@ public class PlayerLevelWindow : MonoBehaviour
 
     void CleanSpinBoxesGameObject()
     {
-        Transform[] t = spinBoxesGo.GetComponentsInChildren<Transform>();
-        foreach ( Transform tItem in t ) {
-            if (tItem != spinBoxesGo.transform) {
-                Destroy( tItem.gameObject );
+        Transform[] children = spinBoxesGo.GetComponentsInChildren<Transform>();
+        foreach ( Transform child in children ) {
+            if (child != spinBoxesGo.transform) {
+                Destroy( child.gameObject );
             }
         }
     }

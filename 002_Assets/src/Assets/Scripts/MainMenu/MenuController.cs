@@ -133,7 +133,7 @@ public class MenuController : MonoBehaviour
             if (PlayerPrefs.GetString("lang", string.Empty) != string.Empty)
                 ShowDaily();
 
-            ShowResultsOrVideo.s_ShowAdGamplayCount = InGameTSVManager.instance.IngameRotationStart;
+            ShowResultsOrVideo.s_ShowAdGameplayCount = InGameTSVManager.instance.IngameRotationStart;
         }
 
         SoundManager.instance.PlayMenuMusic();
@@ -183,7 +183,7 @@ public class MenuController : MonoBehaviour
     void WatchedVideo()
     {
         AdManager.RewardedVideoLoadedEvent -= WatchedVideo;
-        ShowResultsOrVideo.s_ShowAdGamplayCount = ShowResultsOrVideo.s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
+        ShowResultsOrVideo.s_ShowAdGameplayCount = ShowResultsOrVideo.s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
     }
 
     public void ShowDaily()

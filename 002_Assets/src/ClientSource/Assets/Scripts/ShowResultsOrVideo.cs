@@ -22,7 +22,7 @@ public class ShowResultsOrVideo : MonoBehaviour
         }
     }
 
-    public static int s_ShowAdGamplayCount
+    public static int s_ShowAdGameplayCount
     {
         get
         {
@@ -48,7 +48,7 @@ public class ShowResultsOrVideo : MonoBehaviour
 
     private void WatchedVideo()
     {
-        s_ShowAdGamplayCount = s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
+        s_ShowAdGameplayCount = s_GameplayCounter + InGameTSVManager.instance.IngameRotationCounter;
         ShowResults();
     }
 

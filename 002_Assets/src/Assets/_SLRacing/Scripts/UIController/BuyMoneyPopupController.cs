@@ -31,23 +31,23 @@ public class BuyMoneyPopupController : MoneyPopup {
 	
 	public void SetMoney(int moneyCount, ShopManager.CurrencyType currency)
 	{
-		MeshRenderer mr = money.GetComponent<MeshRenderer>();
-		Material[] mats = mr.materials;
+		MeshRenderer meshRenderer = money.GetComponent<MeshRenderer>();
+		Material[] materials = meshRenderer.materials;
 	
 		if (currency == ShopManager.CurrencyType.soft)
 		{
             Adunion4Unity.Instance.LogPlusPlusPlus("BuyMoneyPopupController.SetMoney.Soft");
             Adunion4Unity.Instance.showLackBuckIcon();
-            mats[1] = coin;
+            materials[1] = coin;
 		}
 		else if(currency == ShopManager.CurrencyType.hard)
 		{
             Adunion4Unity.Instance.LogPlusPlusPlus("BuyMoneyPopupController.SetMoney.Hard");
             Adunion4Unity.Instance.showLackDiamondIcon();
-            mats[1] = premium;
+            materials[1] = premium;
 		}
 		
-		mr.materials = mats;
+		meshRenderer.materials = materials;
 		
 		money.text = string.Format(Translations.Get("popupTitle_noCashUpgradeLeft"), moneyCount) +
 						"<quad material=1 size=55/>" + Translations.Get("popupTitle_noCashUpgradeRight");

@@ -98,11 +98,11 @@ public class DailyBonusController : MonoBehaviour
 	
 	int GetReward(int dayIndex)
 	{
-		int reward = (int)Mathf.RoundToInt(multiplier * InGameTSVManager.instance.DailyRewardSoft(dayIndex+1));
+		int reward = Mathf.RoundToInt(multiplier * InGameTSVManager.instance.DailyRewardSoft(dayIndex+1));
 		bonusType = RewardType.Soft;
 		if(reward <= 0)
 		{
-			reward = (int)Mathf.RoundToInt(multiplier * InGameTSVManager.instance.DailyRewardHard(dayIndex+1));
+			reward = Mathf.RoundToInt(multiplier * InGameTSVManager.instance.DailyRewardHard(dayIndex+1));
 			bonusType = RewardType.Hard;
 		}
 		if(reward <= 0)
@@ -153,7 +153,7 @@ public class DailyBonusController : MonoBehaviour
 
 	void UpdateButtons()
 	{
-		int anotherCarID = 0;
+		int carId = 0;
 		for(int i = 0; i < buttons.Length; i++)
 		{
 			buttons[i].rewardText.text = GetReward(i).ToString();
@@ -162,10 +162,10 @@ public class DailyBonusController : MonoBehaviour
 				buttons[i].rewardSprite.sprite = rewardSprites[(int) bonusType];
 			else
 			{
-				anotherCarID = GetReward(i);
+				carId = GetReward(i);
 				buttons[i].rewardSprite.gameObject.transform.localScale = new Vector3(42,42,1);
-				buttons[i].rewardText.text = CarsData.instance.cars[anotherCarID].displayName;
-				buttons[i].rewardSprite.sprite = CarsData.instance.cars[anotherCarID].carSprite;
+				buttons[i].rewardText.text = CarsData.instance.cars[carId].displayName;
+				buttons[i].rewardSprite.sprite = CarsData.instance.cars[carId].carSprite;
 			}
 			
 			
