@@ -277,13 +277,13 @@ public class PlayerCarControl : CarController
 			Global.dailyReward = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID);
 		}
 		else {
-			NearMissY = InGameTSVManager.instance.NearMissY;
-			NearMissU = InGameTSVManager.instance.NearMissU;
-			NearMissJ = InGameTSVManager.instance.NearMissJ;
-			OverTakeO = InGameTSVManager.instance.OverTakeO;
-			OverTakeP = InGameTSVManager.instance.OverTakeP;
-			OverTakeA = InGameTSVManager.instance.OverTakeA;
-			ResetT = InGameTSVManager.instance.ResetT;
+			NearMissY = InGameTSVManager.instance.NearMissBase;
+			NearMissU = InGameTSVManager.instance.NearMissComboStep;
+			NearMissJ = InGameTSVManager.instance.NearMissComboOffset;
+			OverTakeO = InGameTSVManager.instance.OverTakeBase;
+			OverTakeP = InGameTSVManager.instance.OverTakeComboStep;
+			OverTakeA = InGameTSVManager.instance.OverTakeComboOffset;
+			ResetT = InGameTSVManager.instance.ComboResetSeconds;
 
 			if (!Global.isStoryMode && (Global.playModeType == Global.PlayModeType.one_line || Global.playModeType == Global.PlayModeType.two_line)) {
 				LifeAmount = GarageController.CurrentCarInfo.totalLives;

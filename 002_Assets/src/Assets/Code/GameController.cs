@@ -405,13 +405,13 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        SpeedScoreX = InGameTSVManager.instance.SpeedScoreX;
-        SpeedScoreY = InGameTSVManager.instance.SpeedScoreY;
-        SpeedScoreZ = InGameTSVManager.instance.SpeedScoreZ;
-        SpeedingX = InGameTSVManager.instance.SpeedingX;
-        SpeedingE = InGameTSVManager.instance.SpeedingE;
-        WrongWayR = InGameTSVManager.instance.WrongWayR;
-        WrongWayT = InGameTSVManager.instance.WrongWayT;
+        SpeedScoreX = InGameTSVManager.instance.SpeedScoreFactor;
+        SpeedScoreY = InGameTSVManager.instance.SpeedScoreDivisor;
+        SpeedScoreZ = InGameTSVManager.instance.SpeedScorePower;
+        SpeedingX = InGameTSVManager.instance.SpeedingDivisor;
+        SpeedingE = InGameTSVManager.instance.SpeedingPower;
+        WrongWayR = InGameTSVManager.instance.WrongWayPower;
+        WrongWayT = InGameTSVManager.instance.WrongWayDivisor;
     }
 
     public void UpdateTurnSpeed()

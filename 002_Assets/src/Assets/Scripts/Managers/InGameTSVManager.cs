@@ -2050,7 +2050,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int SpeedScoreX
+	public int SpeedScoreFactor
 	{
 		get
 		{
@@ -2058,7 +2058,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int SpeedScoreY
+	public int SpeedScoreDivisor
 	{
 		get
 		{
@@ -2066,7 +2066,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int SpeedScoreZ
+	public int SpeedScorePower
 	{
 		get
 		{
@@ -2074,7 +2074,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int SpeedingX
+	public int SpeedingDivisor
 	{
 		get
 		{
@@ -2082,7 +2082,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int SpeedingE
+	public int SpeedingPower
 	{
 		get
 		{
@@ -2090,7 +2090,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int WrongWayR
+	public int WrongWayPower
 	{
 		get
 		{
@@ -2098,7 +2098,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int WrongWayT
+	public int WrongWayDivisor
 	{
 		get
 		{
@@ -2106,7 +2106,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int NearMissY
+	public int NearMissBase
 	{
 		get
 		{
@@ -2114,7 +2114,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int NearMissU
+	public int NearMissComboStep
 	{
 		get
 		{
@@ -2122,7 +2122,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int NearMissJ
+	public int NearMissComboOffset
 	{
 		get
 		{
@@ -2130,7 +2130,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int OverTakeO
+	public int OverTakeBase
 	{
 		get
 		{
@@ -2138,7 +2138,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int OverTakeP
+	public int OverTakeComboStep
 	{
 		get
 		{
@@ -2146,7 +2146,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public int OverTakeA
+	public int OverTakeComboOffset
 	{
 		get
 		{
@@ -2154,7 +2154,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	public float ResetT
+	public float ComboResetSeconds
 	{
 		get
 		{
