@@ -1937,18 +1937,18 @@ public class InGameTSVManager : MonoBehaviour
 	{
 		int result = 0;
 		int[] carsChangingFinishOffest = GetCarsChangingFinishOffest(stageID);
-		int num = -1;
+		int carIndex = -1;
 		for (int i = 0; i < carsChangingFinishOffest.Length; i++)
 		{
 			if (carsChangingFinishOffest[i] == carID)
 			{
-				num = i;
+				carIndex = i;
 				break;
 			}
 		}
-		if (num != -1)
+		if (carIndex != -1)
 		{
-			result = RubberBandingEntry(stageID).GetIntFromSplit("finish_move", num);
+			result = RubberBandingEntry(stageID).GetIntFromSplit("finish_move", carIndex);
 		}
 		return result;
 	}
@@ -2483,7 +2483,7 @@ public class InGameTSVManager : MonoBehaviour
 		{
 			return null;
 		}
-		int num = PlayerPrefs.GetInt("shownPackId") - 1;
+		int shownPackIndex = PlayerPrefs.GetInt("shownPackId") - 1;
 		StarterPack result = null;
 		int storyProgress = PlayerPrefs.GetInt("storyProgress") - 1;
 		int lastpackId = PlayerPrefs.GetInt("lastPackId");
@@ -2491,22 +2491,22 @@ public class InGameTSVManager : MonoBehaviour
 			orderby spl.ID descending
 			select spl);
 		StarterPack starterPack = list.FirstOrDefault();
-		if (num < _StarterPacksList.Count)
+		if (shownPackIndex < _StarterPacksList.Count)
 		{
-			result = ((num != -1) ? _StarterPacksList[num] : starterPack);
+			result = ((shownPackIndex != -1) ? _StarterPacksList[shownPackIndex] : starterPack);
 			if (result != null && CarInfo.IsAvailable(CarsData.instance.cars[result.CarOrder]))
 			{
-				bool flag = false;
-				for (int i = num; i < _StarterPacksList.Count; i++)
+				bool foundUnowned = false;
+				for (int i = shownPackIndex; i < _StarterPacksList.Count; i++)
 				{
 					result = _StarterPacksList[i];
 					if (!CarInfo.IsAvailable(CarsData.instance.cars[result.CarOrder]))
 					{
-						flag = true;
+						foundUnowned = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!foundUnowned)
 				{
 					result = null;
 				}
@@ -2746,8 +2746,8 @@ public class InGameTSVManager : MonoBehaviour
 	public void CreateSpawnCarsTable()
 	{
 		SpawnCarsList.Clear();
-		float num = (Global.playModeType != Global.PlayModeType.free_mode) ? 1f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
-		float num2 = (Global.playModeType != Global.PlayModeType.free_mode) ? 1f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
+		float spawnPeriodScale = (Global.playModeType != Global.PlayModeType.free_mode) ? 1f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
+		float spawnDistanceScale = (Global.playModeType != Global.PlayModeType.free_mode) ? 1f : (1.5f - PlayerPrefs.GetFloat("traffic", 0.5f));
 		foreach (TSVData trafficDatum in _TrafficData)
 		{
 			if (trafficDatum.GetInt("race_mode") == (int)Global.playModeType)
@@ -2758,13 +2758,13 @@ public class InGameTSVManager : MonoBehaviour
 				spawningCar.spawnChanceMod = trafficDatum.GetFloat("car_spawn_chance_mod");
 				spawningCar.counter = 0;
 				spawningCar.distanceDiffSpeed = trafficDatum.GetInt("car_spawn_mod_speed");
-				spawningCar.spawnDistanceMod1 = num2 * trafficDatum.GetFloat("car_spawn_distance");
-				spawningCar.spawnDistanceMod2 = num2 * trafficDatum.GetFloat("car_spawn_distance2");
+				spawningCar.spawnDistanceMod1 = spawnDistanceScale * trafficDatum.GetFloat("car_spawn_distance");
+				spawningCar.spawnDistanceMod2 = spawnDistanceScale * trafficDatum.GetFloat("car_spawn_distance2");
 				spawningCar.periodDiffSpeed = trafficDatum.GetInt("spawn_period_mod_speed");
 				spawningCar.periodDiffSpeed2 = trafficDatum.GetInt("spawn_period_mod_speed2");
-				spawningCar.spawnTime1 = num * trafficDatum.GetFloat("spawn_period");
-				spawningCar.spawnTime2 = num * trafficDatum.GetFloat("spawn_period2");
-				spawningCar.spawnTime3 = num * trafficDatum.GetFloat("spawn_period3");
+				spawningCar.spawnTime1 = spawnPeriodScale * trafficDatum.GetFloat("spawn_period");
+				spawningCar.spawnTime2 = spawnPeriodScale * trafficDatum.GetFloat("spawn_period2");
+				spawningCar.spawnTime3 = spawnPeriodScale * trafficDatum.GetFloat("spawn_period3");
 				spawningCar.isTruck = trafficDatum.GetInt("truck") == 1;
 				spawningCar.truckSpawnBlock = trafficDatum.GetInt("truck_not_spawn");
 				SpawnCarsList.Add(spawningCar);
@@ -2778,39 +2778,39 @@ public class InGameTSVManager : MonoBehaviour
 		{
 			return 0;
 		}
-		float num = 0f;
-		int num2 = 0;
-		int num3 = -1;
-		foreach (SpawningCar spawnCarsList in SpawnCarsList)
+		float chanceSum = 0f;
+		int index = 0;
+		int chosenIndex = -1;
+		foreach (SpawningCar spawningCar in SpawnCarsList)
 		{
-			spawnCarsList.counter = Mathf.Max(0, spawnCarsList.counter - 1);
-			float num4 = (spawnCarsList.counter != 0) ? spawnCarsList.spawnChanceMod : spawnCarsList.defaultSpawnChance;
-			num += num4;
-			if (num4 > 0f && num >= randomNumber && num3 == -1)
+			spawningCar.counter = Mathf.Max(0, spawningCar.counter - 1);
+			float chance = (spawningCar.counter != 0) ? spawningCar.spawnChanceMod : spawningCar.defaultSpawnChance;
+			chanceSum += chance;
+			if (chance > 0f && chanceSum >= randomNumber && chosenIndex == -1)
 			{
-				spawnCarsList.counter = spawnCarsList.spawnModNum;
-				num3 = num2;
+				spawningCar.counter = spawningCar.spawnModNum;
+				chosenIndex = index;
 			}
 			else
 			{
-				num2++;
+				index++;
 			}
 		}
-		if (num3 == -1)
+		if (chosenIndex == -1)
 		{
 			return 0;
 		}
-		if (SpawnCarsList[num3].isTruck)
+		if (SpawnCarsList[chosenIndex].isTruck)
 		{
-			foreach (SpawningCar spawnCarsList2 in SpawnCarsList)
+			foreach (SpawningCar truck in SpawnCarsList)
 			{
-				if (spawnCarsList2.isTruck)
+				if (truck.isTruck)
 				{
-					spawnCarsList2.counter = SpawnCarsList[num3].truckSpawnBlock;
+					truck.counter = SpawnCarsList[chosenIndex].truckSpawnBlock;
 				}
 			}
 		}
-		return num3;
+		return chosenIndex;
 	}
 
 	private IEnumerator LoadTrafficData(string url)
@@ -2999,13 +2999,13 @@ public class InGameTSVManager : MonoBehaviour
 	private void LoadFile(out List<TSVData> data, Action OnFinished = null, int limit = 0)
 	{
 		data = new List<TSVData>();
-		string[] array = Lines[2].Split("\t".ToCharArray());
-		_ValuesCount = ((limit != 0) ? limit : array.Length);
+		string[] columnNames = Lines[2].Split("\t".ToCharArray());
+		_ValuesCount = ((limit != 0) ? limit : columnNames.Length);
 		for (int i = 3; i < Lines.Length; i++)
 		{
-			string[] array2 = Lines[i].Split("\t".ToCharArray());
+			string[] cells = Lines[i].Split("\t".ToCharArray());
 			TSVData tSVData = new TSVData();
-			if (!int.TryParse(array2[0], out tSVData.ID))
+			if (!int.TryParse(cells[0], out tSVData.ID))
 			{
 				continue;
 			}
@@ -3013,8 +3013,8 @@ public class InGameTSVManager : MonoBehaviour
 			for (int j = 1; j < _ValuesCount; j++)
 			{
 				Entry entry = new Entry();
-				entry.name = ((!string.IsNullOrEmpty(array[j])) ? array[j] : string.Format("Name {0}", j));
-				entry.value = ((j < array2.Length && !string.IsNullOrEmpty(array2[j])) ? array2[j] : "0");
+				entry.name = ((!string.IsNullOrEmpty(columnNames[j])) ? columnNames[j] : string.Format("Name {0}", j));
+				entry.value = ((j < cells.Length && !string.IsNullOrEmpty(cells[j])) ? cells[j] : "0");
 				tSVData.entries.Add(entry);
 			}
 			data.Add(tSVData);
@@ -3079,20 +3079,20 @@ public class InGameTSVManager : MonoBehaviour
 
 		private float DiffMod(int stepDistance)
 		{
-			float num = 0f;
+			float mod = 0f;
 			if (stepDistance < InitDistance + RandomDistance)
 			{
-				num = 0f;
+				mod = 0f;
 			}
 			else if (stepDistance < InitDistance + RandomDistance + PeakDistance)
 			{
-				num = Mathf.Lerp(0f, Amplitude, (float)(stepDistance - InitDistance - RandomDistance) / (float)PeakDistance);
+				mod = Mathf.Lerp(0f, Amplitude, (float)(stepDistance - InitDistance - RandomDistance) / (float)PeakDistance);
 			}
 			else
 			{
-				num = Mathf.Lerp(RelapseStep, Amplitude, (float)(TotalDistance - stepDistance) / (float)RelapseDistance);
+				mod = Mathf.Lerp(RelapseStep, Amplitude, (float)(TotalDistance - stepDistance) / (float)RelapseDistance);
 			}
-			return num;
+			return mod;
 		}
 	}
 
@@ -3237,9 +3237,9 @@ public class InGameTSVManager : MonoBehaviour
 		{
 			Entry val = entries.FirstOrDefault(delegate(Entry e)
 			{
-				string text = e.name.ToLower();
-				string text2 = entryName.ToLower();
-				return text.Equals(text2);
+				string lowerName = e.name.ToLower();
+				string lowerEntryName = entryName.ToLower();
+				return lowerName.Equals(lowerEntryName);
 			});
 			if (val == null)
 			{
