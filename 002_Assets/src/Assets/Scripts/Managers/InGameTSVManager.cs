@@ -1140,37 +1140,37 @@ public class InGameTSVManager : MonoBehaviour
 	public int[] ExpForSpeedUpgrade(int id)
 	{
 		string text = LevelUpEventsMotoDataEntry(id).GetString("exp_up_speed");
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public int[] ExpForExtraTimeUpgrade(int id)
 	{
 		string text = LevelUpEventsMotoDataEntry(id).GetString("exp_up_time");
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public int[] ExpForExtraLifeUpgrade(int id)
 	{
 		string text = LevelUpEventsMotoDataEntry(id).GetString("exp_up_life");
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public int ExpForColorEventsMoto(int id)
@@ -1216,13 +1216,13 @@ public class InGameTSVManager : MonoBehaviour
 	public int[] ExpForStoryStars(int id)
 	{
 		string text = LevelUpEventsStoryDataEntry(id).GetString("exp_story_stars");
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public int ExpForStoryMission(int id)
@@ -1267,34 +1267,28 @@ public class InGameTSVManager : MonoBehaviour
 
 	public int LevelUpExpNeeded(int levelId)
 	{
-		int id = levelId;
 		int result;
 		try
 		{
-			int num = levelId - 1;
-			result = LevelUpLvlsDataEntry(num).GetInt("exp_needed");
+			result = LevelUpLvlsDataEntry(levelId - 1).GetInt("exp_needed");
 		}
 		catch
 		{
-			id = _LevelUpLvlsData[_LevelUpLvlsData.Count - 1].GetInt("exp_needed");
-			result = id;
+			result = _LevelUpLvlsData[_LevelUpLvlsData.Count - 1].GetInt("exp_needed");
 		}
 		return result;
 	}
 
 	public int LevelUpNormalRewardId(int levelId)
 	{
-		int id = levelId;
 		int result;
 		try
 		{
-			int num = levelId - 1;
-			result = LevelUpLvlsDataEntry(num).GetInt("id_reward");
+			result = LevelUpLvlsDataEntry(levelId - 1).GetInt("id_reward");
 		}
 		catch
 		{
-			id = _LevelUpLvlsData[_LevelUpLvlsData.Count - 1].GetInt("id_reward");
-			result = id;
+			result = _LevelUpLvlsData[_LevelUpLvlsData.Count - 1].GetInt("id_reward");
 		}
 		return result;
 	}
@@ -1304,20 +1298,19 @@ public class InGameTSVManager : MonoBehaviour
 		string text = string.Empty;
 		try
 		{
-			int num = levelId - 1;
-			text = LevelUpLvlsDataEntry(num).GetString("id_reward_premium");
+			text = LevelUpLvlsDataEntry(levelId - 1).GetString("id_reward_premium");
 		}
 		catch
 		{
 			text = _LevelUpLvlsData[_LevelUpLvlsData.Count - 1].GetString("id_reward_premium");
 		}
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public void GenerateLevelUpRewardNormalData(string url)
@@ -1468,13 +1461,13 @@ public class InGameTSVManager : MonoBehaviour
 	public int[] LevelUpStagesStageRanges(int id)
 	{
 		string text = LevelUpStagesDataEntry(id).GetString("stage_range");
-		string[] array = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-		int[] array2 = new int[array.Length];
-		for (int i = 0; i < array.Length; i++)
+		string[] parts = text.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+		int[] values = new int[parts.Length];
+		for (int i = 0; i < parts.Length; i++)
 		{
-			array2[i] = int.Parse(array[i]);
+			values[i] = int.Parse(parts[i]);
 		}
-		return array2;
+		return values;
 	}
 
 	public int LevelUpStagesNewLevel(int id)
@@ -1568,8 +1561,7 @@ public class InGameTSVManager : MonoBehaviour
 		{
 			LeaderboardObject = LoadMultiplayerDataLeaderboard();
 		}
-		MultiplayerDataLeaderboard multiplayerDataLeaderboard = LeaderboardObject.Where((MultiplayerDataLeaderboard x) => x.id_stage_min <= id & x.id_stage_max >= id).SingleOrDefault();
-		return multiplayerDataLeaderboard.id_leaderboard;
+		return LeaderboardObject.Where((MultiplayerDataLeaderboard x) => x.id_stage_min <= id & x.id_stage_max >= id).SingleOrDefault().id_leaderboard;
 	}
 
 	public void GenerateMultiplayerAvatarData(string url)
@@ -2828,8 +2820,7 @@ public class InGameTSVManager : MonoBehaviour
 
 	private TSVData GetTrafficEntry(int ID = 0)
 	{
-		TSVData tSVData = _TrafficData.FirstOrDefault((TSVData e) => e.ID == ID && e.GetInt("race_mode") == (int)Global.playModeType);
-		return tSVData;
+		return _TrafficData.FirstOrDefault((TSVData e) => e.ID == ID && e.GetInt("race_mode") == (int)Global.playModeType);
 	}
 
 	public float SpawnDistanceMod
@@ -2877,11 +2868,11 @@ public class InGameTSVManager : MonoBehaviour
 		if (instance == null)
 		{
 			instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+			UnityEngine.Object.DontDestroyOnLoad(gameObject);
 		}
 		else
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			UnityEngine.Object.Destroy(gameObject);
 		}
 	}
 
