@@ -196,7 +196,7 @@ public class ProgressTests : GameTest
         long soft = Soft;
         Touch(UI.dailyQuestSummaryController.transform.Find("BackToMenu"));
         StepUntil(() => MenuController.instance != null && MenuController.instance.playerLevelWindow.isShown, 600);
-        Assert.Equal(soft + InGameTSVManager.instance.SoftAmmountNormal(InGameTSVManager.instance.LevelUpNormalRewardId(1)), Soft);
+        Assert.Equal(soft + InGameTSVManager.instance.SoftAmountNormal(InGameTSVManager.instance.LevelUpNormalRewardId(1)), Soft);
         Assert.Equal("LV. 2", MenuController.instance.playerLevelUpBarItem.lvlLabel.text);
         Assert.Empty(Exceptions);
     }

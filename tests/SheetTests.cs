@@ -36,7 +36,7 @@ public class SheetTests : GameTest
         Assert.Equal(1250, tsv.GetReward(1, 3));
         Assert.Equal(750, tsv.DailyRewardSoft(2));
         Assert.Equal(200, tsv.LevelUpExpNeeded(2));
-        Assert.Equal(1000, tsv.SoftAmmountNormal(1));
+        Assert.Equal(1000, tsv.SoftAmountNormal(1));
         Assert.Equal(1600, DailyQuestRaceData.GetFinishDistance(1));
         Assert.Equal(3000, DailyMaxRewardData.GetMaxSoftReward(1));
         Assert.Empty(Exceptions);

@@ -1000,7 +1000,7 @@ public class InGameTSVManager : MonoBehaviour
 		return list[UnityEngine.Random.Range(0, list.Count)];
 	}
 
-	public void GetFirstMultiplayer(int stageID, out int? carID, out int? motoPower, out float? raceTime, out int? endTime, out string crasTime, out string botId, out string pos)
+	public void GetFirstMultiplayer(int stageID, out int? carID, out int? motoPower, out float? raceTime, out int? endTime, out string crashTime, out string botId, out string pos)
 	{
 		try
 		{
@@ -1009,7 +1009,7 @@ public class InGameTSVManager : MonoBehaviour
 			motoPower = tSVData.GetInt("moto_power");
 			raceTime = tSVData.GetFloat("stage_race_time");
 			endTime = tSVData.GetInt("death_time");
-			crasTime = tSVData.GetString("crash_time");
+			crashTime = tSVData.GetString("crash_time");
 			botId = tSVData.GetString("bot_id");
 			pos = tSVData.GetString("leaderboar_pos");
 		}
@@ -1018,7 +1018,7 @@ public class InGameTSVManager : MonoBehaviour
 			carID = null;
 			motoPower = (endTime = null);
 			raceTime = null;
-			pos = (botId = (crasTime = null));
+			pos = (botId = (crashTime = null));
 		}
 	}
 
@@ -1343,12 +1343,12 @@ public class InGameTSVManager : MonoBehaviour
 		return _LevelUpRewardNormalData.FirstOrDefault((TSVData ld) => ld.ID == id);
 	}
 
-	public int SoftAmmountNormal(int rewardId)
+	public int SoftAmountNormal(int rewardId)
 	{
 		return LevelUpRewardNormalDataEntry(rewardId).GetInt("soft_amount");
 	}
 
-	public int HardAmmountNormal(int rewardId)
+	public int HardAmountNormal(int rewardId)
 	{
 		return LevelUpRewardNormalDataEntry(rewardId).GetInt("hard_amount");
 	}
@@ -1403,12 +1403,12 @@ public class InGameTSVManager : MonoBehaviour
 		return LevelUpRewardPremiumDataEntry(rewardId).GetFloat("chance_reward");
 	}
 
-	public int SoftAmmountPremium(int rewardId)
+	public int SoftAmountPremium(int rewardId)
 	{
 		return LevelUpRewardPremiumDataEntry(rewardId).GetInt("soft_amount");
 	}
 
-	public int HardAmmountPremium(int rewardId)
+	public int HardAmountPremium(int rewardId)
 	{
 		return LevelUpRewardPremiumDataEntry(rewardId).GetInt("hard_amount");
 	}
@@ -1638,7 +1638,7 @@ public class InGameTSVManager : MonoBehaviour
 		}
 	}
 
-	private TSVData MultiplayerBotDat(int id)
+	private TSVData MultiplayerBotData(int id)
 	{
 		return _MultiplayerBotData.First((TSVData md) => md.ID == id);
 	}
@@ -1647,7 +1647,7 @@ public class InGameTSVManager : MonoBehaviour
 	{
 		try
 		{
-			TSVData tSVData = MultiplayerBotDat(botId.Value);
+			TSVData tSVData = MultiplayerBotData(botId.Value);
 			botNameID = tSVData.GetString("bot_name");
 			botAvatarID = tSVData.GetString("id_bot_avatar");
 		}
@@ -1928,11 +1928,11 @@ public class InGameTSVManager : MonoBehaviour
 	public int GetFinishOffset(int carID, int stageID)
 	{
 		int result = 0;
-		int[] carsChangingFinishOffest = GetCarsChangingFinishOffest(stageID);
+		int[] carsChangingFinishOffset = GetCarsChangingFinishOffset(stageID);
 		int carIndex = -1;
-		for (int i = 0; i < carsChangingFinishOffest.Length; i++)
+		for (int i = 0; i < carsChangingFinishOffset.Length; i++)
 		{
-			if (carsChangingFinishOffest[i] == carID)
+			if (carsChangingFinishOffset[i] == carID)
 			{
 				carIndex = i;
 				break;
@@ -1945,7 +1945,7 @@ public class InGameTSVManager : MonoBehaviour
 		return result;
 	}
 
-	public int[] GetCarsChangingFinishOffest(int stageID)
+	public int[] GetCarsChangingFinishOffset(int stageID)
 	{
 		return RubberBandingEntry(stageID).GetInts("bike_id");
 	}

@@ -339,8 +339,8 @@ public class PlayerLevelManager : MonoBehaviour
 	{		
 		return new PlayerLevelUpRewardNormal {
 			rewardId = rewardIdNormal,
-			softAmmount = tsvManager.SoftAmmountNormal (rewardIdNormal),
-			hardAmmount = tsvManager.HardAmmountNormal (rewardIdNormal),
+			softAmmount = tsvManager.SoftAmountNormal (rewardIdNormal),
+			hardAmmount = tsvManager.HardAmountNormal (rewardIdNormal),
 			carId = tsvManager.CarIdNormal (rewardIdNormal),
 			grafId = tsvManager.GrafIdNormal (rewardIdNormal),
 			forPlayerLevel = playerLevel
@@ -351,8 +351,8 @@ public class PlayerLevelManager : MonoBehaviour
 	{
 		return new PlayerLevelUpRewardPremium {
 			rewardId = rewardIdPremium,
-			softAmmount = tsvManager.SoftAmmountPremium (rewardIdPremium),
-			hardAmmount = tsvManager.HardAmmountPremium (rewardIdPremium),
+			softAmmount = tsvManager.SoftAmountPremium (rewardIdPremium),
+			hardAmmount = tsvManager.HardAmountPremium (rewardIdPremium),
 			carId = tsvManager.CarIdPremium (rewardIdPremium),
 			grafId = tsvManager.GrafIdPremium (rewardIdPremium),
 			rewardChance = tsvManager.ChanceReward (rewardIdPremium),
