@@ -88,21 +88,21 @@ public class PlayerLevelManager : MonoBehaviour
 
 	static int GetHighestStage()
 	{
-		int higestStage = 0;
+		int highestStage = 0;
 		bool stageFound = true;
 		while(stageFound == true)
 		{
-			int hardStageID = PlayerPrefs.GetInt ("stage" + higestStage, -1);
+			int hardStageID = PlayerPrefs.GetInt ("stage" + highestStage, -1);
 			if(hardStageID > 0)
 			{
-				higestStage ++;
+				highestStage ++;
 			}
 			else
 			{
 				stageFound = false;
 			}
 		}
-		return higestStage;
+		return highestStage;
 	}
 	
 	int GetNextPlayerLevel ()
@@ -167,8 +167,8 @@ public class PlayerLevelManager : MonoBehaviour
 	
 	public void AddExpForSpeedUpgrade (int carIndex, int upgradeLevel)
 	{	
-		int[] speedUpgardeExpArr = tsvManager.ExpForSpeedUpgrade (carIndex);
-		AddExp (speedUpgardeExpArr [upgradeLevel - 1]);	
+		int[] speedUpgradeExpArr = tsvManager.ExpForSpeedUpgrade (carIndex);
+		AddExp (speedUpgradeExpArr [upgradeLevel - 1]);	
 	}
 	
 	public void AddExpForExtraTimeUpgrade (int carIndex, int upgradeLevel)
@@ -207,8 +207,8 @@ public class PlayerLevelManager : MonoBehaviour
 		AddExp (exp);
 		
 		if (missionAvailableAndWon & stageWon) {
-			int missionBonuxExp = tsvManager.ExpForStoryMission (stageId);
-			AddExp (missionBonuxExp);
+			int missionBonusExp = tsvManager.ExpForStoryMission (stageId);
+			AddExp (missionBonusExp);
 		}
 	}
 	
