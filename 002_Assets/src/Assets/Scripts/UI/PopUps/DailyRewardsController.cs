@@ -51,7 +51,7 @@ public class DailyRewardsController : MonoBehaviour
         }
 
         progressText.text = completedRaces.ToString() + "/" + totalRacers.ToString();
-        progressBar.SetProgress(((float)completedRaces * 1.0f) / ((float)totalRacers));
+        progressBar.SetProgress((float)completedRaces / totalRacers);
     }
 
     public void Show(bool win)
@@ -135,19 +135,19 @@ public class DailyRewardsController : MonoBehaviour
     {
         for (int i = 0; i < dailyRewardGameObjects.Length; i++)
         {
-            Vector3 go = dailyRewardGameObjects[i].transform.position;
+            Vector3 position = dailyRewardGameObjects[i].transform.position;
 
             Vector3 target = hidePosition.transform.position;
-            go.x = target.x;
-            iTween.MoveTo(dailyRewardGameObjects[i], go, hideAnimTime);
+            position.x = target.x;
+            iTween.MoveTo(dailyRewardGameObjects[i], position, hideAnimTime);
         }
 
         for (int i = 0; i < objectsToHide.Length; i++)
         {
-            Vector3 go = objectsToHide[i].transform.position;
+            Vector3 position = objectsToHide[i].transform.position;
 
-            go.x = hidePosition.transform.position.x;
-            iTween.MoveTo(objectsToHide[i], go, hideAnimTime);
+            position.x = hidePosition.transform.position.x;
+            iTween.MoveTo(objectsToHide[i], position, hideAnimTime);
         }
     }
 
@@ -211,7 +211,7 @@ public class DailyRewardsController : MonoBehaviour
 
     public void OnMouseDrag()
     {
-        currentIndex += (oldMouseposition.x - Input.mousePosition.x) / (float)distanceBetweenGO;
+        currentIndex += (oldMouseposition.x - Input.mousePosition.x) / distanceBetweenGO;
         currentIndex = Mathf.Clamp(currentIndex, 1, dailyRewardGameObjects.Length - 2);
         oldMouseposition = Input.mousePosition;
         UpdatePosition();
