@@ -59,16 +59,16 @@ public class DailyQuestsData
         {
             DailyQuestsData.Initialize();
         }
-        string[] array = DailyQuestsData.data[idDaily]["race_id"].Split(new char[]
+        string[] parts = DailyQuestsData.data[idDaily]["race_id"].Split(new char[]
         {
             ';'
         }, System.StringSplitOptions.RemoveEmptyEntries);
-        int[] array2 = new int[array.Length];
-        for (int i = 0; i < array.Length; i++)
+        int[] values = new int[parts.Length];
+        for (int i = 0; i < parts.Length; i++)
         {
-            array2[i] = int.Parse(array[i]);
+            values[i] = int.Parse(parts[i]);
         }
-        return array2;
+        return values;
     }
 
     public static int[] GetRewardDailyId(int idDaily)
@@ -77,16 +77,16 @@ public class DailyQuestsData
         {
             DailyQuestsData.Initialize();
         }
-        string[] array = DailyQuestsData.data[idDaily]["reward_daily_id"].Split(new char[]
+        string[] parts = DailyQuestsData.data[idDaily]["reward_daily_id"].Split(new char[]
         {
             ';'
         }, System.StringSplitOptions.RemoveEmptyEntries);
-        int[] array2 = new int[array.Length];
-        for (int i = 0; i < array.Length; i++)
+        int[] values = new int[parts.Length];
+        for (int i = 0; i < parts.Length; i++)
         {
-            array2[i] = int.Parse(array[i]);
+            values[i] = int.Parse(parts[i]);
         }
-        return array2;
+        return values;
     }
 
     public static int GetDailyCooldown(int idDaily)
