@@ -52,8 +52,7 @@ public class DailyQuestsManager : MonoBehaviour {
     }
 
     public new static string ToString() {
-        var c = " winDayInRow=" + winDayInRow;
-        return c;
+        return " winDayInRow=" + winDayInRow;
     }
 
     public static int GetDayInRow() {
