@@ -1004,14 +1004,14 @@ public class InGameTSVManager : MonoBehaviour
 	{
 		try
 		{
-			TSVData tSVData = FirstMultiplayerData(stageID);
-			carID = tSVData.GetInt("car_id");
-			motoPower = tSVData.GetInt("moto_power");
-			raceTime = tSVData.GetFloat("stage_race_time");
-			endTime = tSVData.GetInt("death_time");
-			crashTime = tSVData.GetString("crash_time");
-			botId = tSVData.GetString("bot_id");
-			pos = tSVData.GetString("leaderboar_pos");
+			TSVData row = FirstMultiplayerData(stageID);
+			carID = row.GetInt("car_id");
+			motoPower = row.GetInt("moto_power");
+			raceTime = row.GetFloat("stage_race_time");
+			endTime = row.GetInt("death_time");
+			crashTime = row.GetString("crash_time");
+			botId = row.GetString("bot_id");
+			pos = row.GetString("leaderboar_pos");
 		}
 		catch
 		{
@@ -1647,9 +1647,9 @@ public class InGameTSVManager : MonoBehaviour
 	{
 		try
 		{
-			TSVData tSVData = MultiplayerBotData(botId.Value);
-			botNameID = tSVData.GetString("bot_name");
-			botAvatarID = tSVData.GetString("id_bot_avatar");
+			TSVData row = MultiplayerBotData(botId.Value);
+			botNameID = row.GetString("bot_name");
+			botAvatarID = row.GetString("id_bot_avatar");
 		}
 		catch
 		{
@@ -1733,10 +1733,10 @@ public class InGameTSVManager : MonoBehaviour
 
 	public void GetPinMovement(int id, out string timeToMove, out string turnSpeed)
 	{
-		TSVData tSVData = MultiplayerPinMovementData(id);
-		timeToMove = tSVData.GetString("time_to_move");
-		turnSpeed = tSVData.GetString("turn_speed");
-		tSVData = null;
+		TSVData row = MultiplayerPinMovementData(id);
+		timeToMove = row.GetString("time_to_move");
+		turnSpeed = row.GetString("turn_speed");
+		row = null;
 	}
 
 	public void GenerateOneWheelData(string url)
@@ -2995,20 +2995,20 @@ public class InGameTSVManager : MonoBehaviour
 		for (int i = 3; i < Lines.Length; i++)
 		{
 			string[] cells = Lines[i].Split("\t".ToCharArray());
-			TSVData tSVData = new TSVData();
-			if (!int.TryParse(cells[0], out tSVData.ID))
+			TSVData row = new TSVData();
+			if (!int.TryParse(cells[0], out row.ID))
 			{
 				continue;
 			}
-			tSVData.entries = new List<Entry>();
+			row.entries = new List<Entry>();
 			for (int j = 1; j < _ValuesCount; j++)
 			{
 				Entry entry = new Entry();
 				entry.name = ((!string.IsNullOrEmpty(columnNames[j])) ? columnNames[j] : string.Format("Name {0}", j));
 				entry.value = ((j < cells.Length && !string.IsNullOrEmpty(cells[j])) ? cells[j] : "0");
-				tSVData.entries.Add(entry);
+				row.entries.Add(entry);
 			}
-			data.Add(tSVData);
+			data.Add(row);
 		}
 		if (OnFinished != null)
 		{
@@ -3255,16 +3255,16 @@ public class InGameTSVManager : MonoBehaviour
 
 		public float[] GetFloats(string entryName, char splitChar = ';')
 		{
-			List<float> list = new List<float>();
-			string[] array = GetString(entryName).Split(new char[1]
+			List<float> values = new List<float>();
+			string[] parts = GetString(entryName).Split(new char[1]
 			{
 				splitChar
 			});
-			foreach (string value in array)
+			foreach (string value in parts)
 			{
-				list.Add(Convert.ToSingle(value, CultureInfo.InvariantCulture));
+				values.Add(Convert.ToSingle(value, CultureInfo.InvariantCulture));
 			}
-			return list.ToArray();
+			return values.ToArray();
 		}
 
 		public int GetInt(string entryName)
@@ -3283,16 +3283,16 @@ public class InGameTSVManager : MonoBehaviour
 
 		public int[] GetInts(string entryName, char splitChar = ';')
 		{
-			List<int> list = new List<int>();
-			string[] array = GetString(entryName).Split(new char[1]
+			List<int> values = new List<int>();
+			string[] parts = GetString(entryName).Split(new char[1]
 			{
 				splitChar
 			});
-			foreach (string value in array)
+			foreach (string value in parts)
 			{
-				list.Add(Convert.ToInt32(value));
+				values.Add(Convert.ToInt32(value));
 			}
-			return list.ToArray();
+			return values.ToArray();
 		}
 
 		public int GetValuesCount(string entryName, char splitChar = ';')
