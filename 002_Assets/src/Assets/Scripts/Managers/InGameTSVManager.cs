@@ -3312,7 +3312,7 @@ public class InGameTSVManager : MonoBehaviour
 			})[index];
 		}
 
-		public int GetContenetVersion(int ID = 0)
+		public int GetContentVersion(int ID = 0)
 		{
 			return GetInt("content_ver");
 		}
