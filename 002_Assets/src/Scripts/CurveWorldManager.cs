@@ -29,21 +29,21 @@ public class CurveWorldManager : MonoBehaviour
 
     private float init_time_max;
 
-    private float min_m_k;
+    private float min_up_bend;
 
-    private float max_m_k;
+    private float max_up_bend;
 
-    private float min_z_n;
+    private float min_down_bend;
 
-    private float max_z_n;
+    private float max_down_bend;
 
-    private float min_p_j;
+    private float min_right_bend;
 
-    private float max_p_j;
+    private float max_right_bend;
 
-    private float min_l_t;
+    private float min_left_bend;
 
-    private float max_l_t;
+    private float max_left_bend;
 
     private float min_time_next;
 
@@ -75,11 +75,11 @@ public class CurveWorldManager : MonoBehaviour
         {
             _Instance = this;
             _CurvedWorldController = GetComponent<CurvedWorld_Controller>();
-            UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(gameObject);
         }
         else
         {
-            UnityEngine.Object.Destroy(base.gameObject);
+            UnityEngine.Object.Destroy(gameObject);
         }
     }
 
@@ -98,14 +98,14 @@ public class CurveWorldManager : MonoBehaviour
         flat_chance = InGameTSVManager.instance.WorldFlatChance(ID);
         init_time_min = InGameTSVManager.instance.WorldInitTimeRange(ID, 0);
         init_time_max = InGameTSVManager.instance.WorldInitTimeRange(ID, 1);
-        min_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
-        max_m_k = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
-        min_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
-        max_z_n = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
-        min_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
-        max_p_j = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
-        min_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
-        max_l_t = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
+        min_up_bend = InGameTSVManager.instance.WorldUpAngleRange(ID, 0);
+        max_up_bend = InGameTSVManager.instance.WorldUpAngleRange(ID, 1);
+        min_down_bend = InGameTSVManager.instance.WorldDownAngleRange(ID, 0);
+        max_down_bend = InGameTSVManager.instance.WorldDownAngleRange(ID, 1);
+        min_right_bend = InGameTSVManager.instance.WorldRightAngleRange(ID, 0);
+        max_right_bend = InGameTSVManager.instance.WorldRightAngleRange(ID, 1);
+        min_left_bend = InGameTSVManager.instance.WorldLeftAngleRange(ID, 0);
+        max_left_bend = InGameTSVManager.instance.WorldLeftAngleRange(ID, 1);
         min_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 0);
         max_time_next = InGameTSVManager.instance.WorldNextTimeRange(ID, 1);
         _CurveSpeedFactor = InGameTSVManager.instance.BendMod(ID);
@@ -157,19 +157,19 @@ public class CurveWorldManager : MonoBehaviour
 
     private void RandomBendDirection(BendType type, params float[] values)
     {
-        float num = UnityEngine.Random.value;
-        float num2 = 0f;
-        float num3 = 0f;
-        foreach (float num4 in values)
+        float pick = UnityEngine.Random.value;
+        float total = 0f;
+        float cumulative = 0f;
+        foreach (float chance in values)
         {
-            num2 += num4;
+            total += chance;
         }
 
-        num *= num2;
+        pick *= total;
         for (int i = 0; i < values.Length; i++ )
         {
-            num3 += values[i];
-            if (num < num3)
+            cumulative += values[i];
+            if (pick < cumulative)
             {
                 SetBend(type, i);
                 break;
@@ -179,38 +179,38 @@ public class CurveWorldManager : MonoBehaviour
 
     private void SetBend(BendType type, int bendDirection)
     {
-        float num = 0f;
+        float angle = 0f;
         if (type == BendType.RightLeft)
         {
             if (bendDirection == 0)
             {
-                num = UnityEngine.Random.Range(min_p_j, max_p_j);
+                angle = UnityEngine.Random.Range(min_right_bend, max_right_bend);
             }
             else if (bendDirection == 1)
             {
-                num = 0f;
+                angle = 0f;
             }
             else if (bendDirection == 2)
             {
-                num = UnityEngine.Random.Range(min_l_t, max_l_t);
+                angle = UnityEngine.Random.Range(min_left_bend, max_left_bend);
             }
-            _BendingVector.x = num;
+            _BendingVector.x = angle;
         }
         else if (type == BendType.UpDown)
         {
             if (bendDirection == 0)
             {
-                num = UnityEngine.Random.Range(min_m_k, max_m_k);
+                angle = UnityEngine.Random.Range(min_up_bend, max_up_bend);
             }
             else if (bendDirection == 1)
             {
-                num = 0f;
+                angle = 0f;
             }
             else if (bendDirection == 2)
             {
-                num = UnityEngine.Random.Range(min_z_n, max_z_n);
+                angle = UnityEngine.Random.Range(min_down_bend, max_down_bend);
             }
-            _BendingVector.y = num;
+            _BendingVector.y = angle;
         }
     }
 
