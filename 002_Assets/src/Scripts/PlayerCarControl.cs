@@ -72,17 +72,17 @@ public class PlayerCarControl : CarController
 
 	private const float minAcceleration = 0.05f;
 
-	private static int NearMissY = 150;
+	private static int NearMissBase = 150;
 
-	private static int NearMissU = 150;
+	private static int NearMissComboStep = 150;
 
-	private static int NearMissJ = 1;
+	private static int NearMissComboOffset = 1;
 
-	private static int OverTakeO = 400;
+	private static int OverTakeBase = 400;
 
-	private static int OverTakeP = 400;
+	private static int OverTakeComboStep = 400;
 
-	private static int OverTakeA = 1;
+	private static int OverTakeComboOffset = 1;
 
 	public float rotTimeLR = 0.15f;
 
@@ -117,9 +117,9 @@ public class PlayerCarControl : CarController
 
 	private float overTakingDistance = 1f;
 
-	private float currRMP = 1000f;
+	private float currRPM = 1000f;
 
-	private static float ResetT = 5f;
+	private static float ComboResetTime = 5f;
 	
 	public static float NearMissCash = 1f;
 
@@ -277,13 +277,13 @@ public class PlayerCarControl : CarController
 			Global.dailyReward = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID);
 		}
 		else {
-			NearMissY = InGameTSVManager.instance.NearMissBase;
-			NearMissU = InGameTSVManager.instance.NearMissComboStep;
-			NearMissJ = InGameTSVManager.instance.NearMissComboOffset;
-			OverTakeO = InGameTSVManager.instance.OverTakeBase;
-			OverTakeP = InGameTSVManager.instance.OverTakeComboStep;
-			OverTakeA = InGameTSVManager.instance.OverTakeComboOffset;
-			ResetT = InGameTSVManager.instance.ComboResetSeconds;
+			NearMissBase = InGameTSVManager.instance.NearMissBase;
+			NearMissComboStep = InGameTSVManager.instance.NearMissComboStep;
+			NearMissComboOffset = InGameTSVManager.instance.NearMissComboOffset;
+			OverTakeBase = InGameTSVManager.instance.OverTakeBase;
+			OverTakeComboStep = InGameTSVManager.instance.OverTakeComboStep;
+			OverTakeComboOffset = InGameTSVManager.instance.OverTakeComboOffset;
+			ComboResetTime = InGameTSVManager.instance.ComboResetSeconds;
 
 			if (!Global.isStoryMode && (Global.playModeType == Global.PlayModeType.one_line || Global.playModeType == Global.PlayModeType.two_line)) {
 				LifeAmount = GarageController.CurrentCarInfo.totalLives;
@@ -312,11 +312,11 @@ public class PlayerCarControl : CarController
 
 	private void UpdateGear()
 	{
-		for (int num = gearIndex; num >= 0; num--)
+		for (int index = gearIndex; index >= 0; index--)
 		{
-			if (currentSpeed >= gears[num].minVel && currentSpeed <= gears[num].maxVel)
+			if (currentSpeed >= gears[index].minVel && currentSpeed <= gears[index].maxVel)
 			{
-				GearIndex = num;
+				GearIndex = index;
 				currentAccelerationTime = GetCurrentValue();
 				break;
 			}
@@ -327,17 +327,17 @@ public class PlayerCarControl : CarController
 	{
 		if (gearTime <= 0f)
 		{
-			float num = (currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel);
-			if (num > 1f)
+			float gearProgress = (currentSpeed - gears[gearIndex].minVel) / (gears[gearIndex].maxVel - gears[gearIndex].minVel);
+			if (gearProgress > 1f)
 			{
-				num = 1f;
+				gearProgress = 1f;
 			}
-			currRMP = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * num + gears[gearIndex].minRPM;
-			EngineSoundController.instance.SetRPM(currRMP);
+			currRPM = (gears[gearIndex].maxRPM - gears[gearIndex].minRPM) * gearProgress + gears[gearIndex].minRPM;
+			EngineSoundController.instance.SetRPM(currRPM);
 			return;
 		}
-		currRMP = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
-		EngineSoundController.instance.SetRPM(currRMP);
+		currRPM = gears[gearIndex + 1].minRPM + (gears[gearIndex].maxRPM - gears[gearIndex + 1].minRPM) * (gearTime / changeGearTime);
+		EngineSoundController.instance.SetRPM(currRPM);
 	}
 
 	private void StopAcceleration()
@@ -362,11 +362,11 @@ public class PlayerCarControl : CarController
 
 	private float GetCurrentValue()
 	{
-		for (float num = 0f; num <= 1f; num += 0.001f)
+		for (float time = 0f; time <= 1f; time += 0.001f)
 		{
-			if (gears[gearIndex].curve.Evaluate(num) * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel >= currentSpeed)
+			if (gears[gearIndex].curve.Evaluate(time) * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel >= currentSpeed)
 			{
-				return num;
+				return time;
 			}
 		}
 		return 0f;
@@ -376,16 +376,15 @@ public class PlayerCarControl : CarController
 	{
 		if (braking)
 		{
-			float time = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax) * (!OneWheelDrivingButton.IsOnOneWheel ? 1f : OneWheelDrivingButton.s_BrakeMod);
-			float num = time * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
-			return currentSpeed - num * Time.deltaTime;
+			float brakeFactor = brakeController.curve.Evaluate(breakTime / brakeController.timeToMax) * (!OneWheelDrivingButton.IsOnOneWheel ? 1f : OneWheelDrivingButton.s_BrakeMod);
+			float deceleration = brakeFactor * (brakeController.maxVel - brakeController.minVel) + brakeController.minVel;
+			return currentSpeed - deceleration * Time.deltaTime;
 		}
 		if (accelerating)
 		{
 			currentAccelerationTime += Time.deltaTime / gears[gearIndex].timeToMax;
-			float time2 = gears[gearIndex].curve.Evaluate(currentAccelerationTime);
-			float num2 = time2 * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
-			return num2;
+			float speedFactor = gears[gearIndex].curve.Evaluate(currentAccelerationTime);
+			return speedFactor * (gears[gearIndex].maxVel - gears[gearIndex].minVel) + gears[gearIndex].minVel;
 		}
 		return currentSpeed - Time.deltaTime;
 	}
@@ -404,7 +403,7 @@ public class PlayerCarControl : CarController
 			overTakingTime -= Time.deltaTime;
 			if (overTakingTime < 0f)
 			{
-				if ((float)overTakedCurrent > maxCombo)
+				if (overTakedCurrent > maxCombo)
 				{
 					maxCombo = overTakedCurrent;
 				}
@@ -414,17 +413,17 @@ public class PlayerCarControl : CarController
 		}
 		if (!overTaking)
 		{			
-			foreach (GameObject gameObject in GameObject.FindGameObjectsWithTag("TrafficCar"))
+			foreach (GameObject carObject in GameObject.FindGameObjectsWithTag("TrafficCar"))
 			{
-				TrafficCar component = gameObject.GetComponent<TrafficCar>();
-				if (component != null && carCollider.bounds.max.x > component.carCollider.bounds.min.x && carCollider.bounds.max.x < component.carCollider.bounds.max.x)
+				TrafficCar trafficCar = carObject.GetComponent<TrafficCar>();
+				if (trafficCar != null && carCollider.bounds.max.x > trafficCar.carCollider.bounds.min.x && carCollider.bounds.max.x < trafficCar.carCollider.bounds.max.x)
 				{
-					float num = Mathf.Abs(carCollider.bounds.min.z - component.carCollider.bounds.max.z);
-					float num2 = Mathf.Abs(carCollider.bounds.max.z - component.carCollider.bounds.min.z);
-					float num3 = (num >= num2) ? num2 : num;
-					if (num3 < 1.33f * overTakingDistance)
+					float gapBehind = Mathf.Abs(carCollider.bounds.min.z - trafficCar.carCollider.bounds.max.z);
+					float gapAhead = Mathf.Abs(carCollider.bounds.max.z - trafficCar.carCollider.bounds.min.z);
+					float gap = (gapBehind >= gapAhead) ? gapAhead : gapBehind;
+					if (gap < 1.33f * overTakingDistance)
 					{
-						overTakingCar = component;
+						overTakingCar = trafficCar;
 						overTaking = true;
 					}
 				}
@@ -463,20 +462,20 @@ public class PlayerCarControl : CarController
 			}
 			SoundManager.instance.PlayOvertakeSound();
 			if (Global.playModeType != Global.PlayModeType.daily_race) {
-				int num = 0;
+				int points = 0;
 				if (overTakingCar.backward) {
-					num = OverTakeO + OverTakeP * (overTakedCurrent - OverTakeA);
+					points = OverTakeBase + OverTakeComboStep * (overTakedCurrent - OverTakeComboOffset);
 				}
 				else {
-					num = NearMissY + NearMissU * (overTakedCurrent - NearMissJ);
+					points = NearMissBase + NearMissComboStep * (overTakedCurrent - NearMissComboOffset);
 				}
-				num = Mathf.RoundToInt((float)num * (!OneWheelDrivingButton.IsOnOneWheel ? NearMissScore : OneWheelDrivingButton.s_OneWheelNearMissScoreMod));
+				points = Mathf.RoundToInt(points * (!OneWheelDrivingButton.IsOnOneWheel ? NearMissScore : OneWheelDrivingButton.s_OneWheelNearMissScoreMod));
 				if (OneWheelDrivingButton.IsOnOneWheel) {
-					OneWheelDrivingButton.s_NearMissScore += num;
+					OneWheelDrivingButton.s_NearMissScore += points;
 				}
 				else
-					GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), num, true);
-				GameController.instance.AddScore(num);
+					GameInterface.instance.ShowFloatingText(GameController.instance.carCamera.GetComponent<Camera>().WorldToViewportPoint(transform.position), points, true);
+				GameController.instance.AddScore(points);
 			}
 			else {
 				int num = Global.dailyReward;
@@ -486,7 +485,7 @@ public class PlayerCarControl : CarController
 				
 			}
 			overTaking = false;
-			overTakingTime = ResetT;
+			overTakingTime = ComboResetTime;
 		}
 		else if (overTakingCar == null)
 		{
@@ -759,7 +758,7 @@ public class PlayerCarControl : CarController
 		}
 		if (overTakingTime < 0f)
 		{
-			if ((float)overTakedCurrent > maxCombo)
+			if (overTakedCurrent > maxCombo)
 			{
 				maxCombo = overTakedCurrent;
 			}
@@ -1166,7 +1165,7 @@ public class PlayerCarControl : CarController
 	{
 		get
 		{
-			return currRMP;
+			return currRPM;
 		}
 	}
 
