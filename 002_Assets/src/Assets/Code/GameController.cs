@@ -93,13 +93,13 @@ public class GameController : MonoBehaviour
     [System.NonSerialized]
     public bool starting = true;
 
-    int SpeedScoreX = 30;
-    int SpeedScoreY = 100;
-    int SpeedScoreZ = 3;
-    int SpeedingX = 10;
-    int SpeedingE = 2;
-    int WrongWayR = 2;
-    int WrongWayT = 30;
+    int SpeedScoreFactor = 30;
+    int SpeedScoreDivisor = 100;
+    int SpeedScorePower = 3;
+    int SpeedingDivisor = 10;
+    int SpeedingPower = 2;
+    int WrongWayPower = 2;
+    int WrongWayDivisor = 30;
 
     #region Pool Variables
     public Queue<GameObject> timeGatesPool = new Queue<GameObject>();
@@ -366,8 +366,8 @@ public class GameController : MonoBehaviour
             }
         }
 
-        var playerObj = Instantiate(Resources.Load<GameObject>(pathToResources));
-        this.playerObj = playerObj.GetComponent<PlayerCarControl>();
+        var bike = Instantiate(Resources.Load<GameObject>(pathToResources));
+        this.playerObj = bike.GetComponent<PlayerCarControl>();
     }
 
     private void LoadCarIndex()
@@ -405,13 +405,13 @@ public class GameController : MonoBehaviour
             return;
         }
 
-        SpeedScoreX = InGameTSVManager.instance.SpeedScoreFactor;
-        SpeedScoreY = InGameTSVManager.instance.SpeedScoreDivisor;
-        SpeedScoreZ = InGameTSVManager.instance.SpeedScorePower;
-        SpeedingX = InGameTSVManager.instance.SpeedingDivisor;
-        SpeedingE = InGameTSVManager.instance.SpeedingPower;
-        WrongWayR = InGameTSVManager.instance.WrongWayPower;
-        WrongWayT = InGameTSVManager.instance.WrongWayDivisor;
+        SpeedScoreFactor = InGameTSVManager.instance.SpeedScoreFactor;
+        SpeedScoreDivisor = InGameTSVManager.instance.SpeedScoreDivisor;
+        SpeedScorePower = InGameTSVManager.instance.SpeedScorePower;
+        SpeedingDivisor = InGameTSVManager.instance.SpeedingDivisor;
+        SpeedingPower = InGameTSVManager.instance.SpeedingPower;
+        WrongWayPower = InGameTSVManager.instance.WrongWayPower;
+        WrongWayDivisor = InGameTSVManager.instance.WrongWayDivisor;
     }
 
     public void UpdateTurnSpeed()
@@ -526,7 +526,7 @@ public class GameController : MonoBehaviour
             //скорость больше 60
             if (playerObj.currentSpeed > 60 && gameReady)
             {
-                var score = Mathf.Pow(playerObj.currentSpeed / SpeedScoreY, SpeedScoreZ) * SpeedScoreX * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+                var score = Mathf.Pow(playerObj.currentSpeed / SpeedScoreDivisor, SpeedScorePower) * SpeedScoreFactor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
                 score *= Time.deltaTime;
                 this.score += score;
             }
@@ -547,7 +547,7 @@ public class GameController : MonoBehaviour
                             over100Time += Time.deltaTime;
                         }
 
-                        var speedScore = Mathf.Pow(playerObj.currentSpeed / SpeedingX, SpeedingE) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
+                        var speedScore = Mathf.Pow(playerObj.currentSpeed / SpeedingDivisor, SpeedingPower) * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelSpeedingScoreMod : PlayerCarControl.SpeedingScore);
                         speedScore *= Time.deltaTime;
 
                         score += speedScore;
@@ -582,7 +582,7 @@ public class GameController : MonoBehaviour
                             wrongWayDistance += Time.deltaTime * playerObj.currentSpeed * 1.33f;
                         }
 
-                        var score = Mathf.Pow(playerObj.currentSpeed, WrongWayR) / WrongWayT * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
+                        var score = Mathf.Pow(playerObj.currentSpeed, WrongWayPower) / WrongWayDivisor * (OneWheelDrivingButton.IsOnOneWheel ? OneWheelDrivingButton.s_OneWheelWrongWayScoreMod : PlayerCarControl.WrongWayScore);
                         score *= Time.deltaTime;
 
                         this.score += score;
