@@ -255,14 +255,14 @@ public class PlayerCarControl : CarController
 	private void Start()
 	{
 		EngineSoundController.instance.StartEngine(1000f);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("flareNew"));
-		Vector3 localPosition = gameObject.transform.localPosition;
-		Quaternion localRotation = gameObject.transform.localRotation;
-		gameObject.transform.SetParent(carBody.transform);
-		gameObject.GetComponent<XPosChanger>().xTarget = carCollider.transform.parent;
-		gameObject.transform.localPosition = localPosition;
-		gameObject.transform.localRotation = localRotation;
-		lightsFront = gameObject;
+		GameObject flare = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("flareNew"));
+		Vector3 localPosition = flare.transform.localPosition;
+		Quaternion localRotation = flare.transform.localRotation;
+		flare.transform.SetParent(carBody.transform);
+		flare.GetComponent<XPosChanger>().xTarget = carCollider.transform.parent;
+		flare.transform.localPosition = localPosition;
+		flare.transform.localRotation = localRotation;
+		lightsFront = flare;
 		lightsFront.SetActive(false);
 		if (Global.sceneType == Global.SceneType.night_city || InGameTSVManager.instance.GetTimeOfDay(StageController.s_currentStageID) == 2)
 		{
@@ -562,17 +562,17 @@ public class PlayerCarControl : CarController
 		SoundManager.instance.StopHornSound();
 		PlayerPrefs.SetInt("deadCount", PlayerPrefs.GetInt("deadCount", 0) + 1);
 
-		GameObject gameObject = UnityEngine.Object.Instantiate(explosive);
-		Vector3 position = base.gameObject.transform.position;
+		GameObject explosion = UnityEngine.Object.Instantiate(explosive);
+		Vector3 position = gameObject.transform.position;
 		position.y = carCollider.bounds.max.y * 0.75f;
 		position.x -= carCollider.bounds.size.x * 0.4f;
-		gameObject.transform.position = position;
-		gameObject = UnityEngine.Object.Instantiate(explosive);
+		explosion.transform.position = position;
+		explosion = UnityEngine.Object.Instantiate(explosive);
 		position = trafficCar.gameObject.transform.position;
 		position.y = trafficCar.carCollider.bounds.max.y * 0.75f;
 		position.x -= trafficCar.carCollider.bounds.size.x * 0.4f;
-		gameObject.transform.position = position;
-		gameObject.transform.parent = trafficCar.transform;
+		explosion.transform.position = position;
+		explosion.transform.parent = trafficCar.transform;
 		trafficCar.BlackOut();
 		trafficCar.Jump(3f);
 		GameController.instance.carCamera.Crash((turnValue > 0f) ?
@@ -641,44 +641,43 @@ public class PlayerCarControl : CarController
 
 	private void OnCollisionEnter(Collision incomingCollision)
 	{
-		string text = incomingCollision.collider.tag;
-		if (text.Contains("TrafficCar"))
+		if (incomingCollision.collider.tag.Contains("TrafficCar"))
 		{
 			GameInterface.instance.whiteScreen.Show();
-			TrafficCar component = incomingCollision.gameObject.GetComponent<TrafficCar>();
-			if (component == null) {
+			TrafficCar trafficCar = incomingCollision.gameObject.GetComponent<TrafficCar>();
+			if (trafficCar == null) {
 				return;
 			}
-			if (component != removedCar) {
+			if (trafficCar != removedCar) {
 				removingTrafficCarAfterCrash = false;
 			}
-			if (component.backward || OneWheelDrivingButton.IsOnOneWheel) {
-				CarCrash(component);
+			if (trafficCar.backward || OneWheelDrivingButton.IsOnOneWheel) {
+				CarCrash(trafficCar);
 			}
 			else if (currentSpeed < 60f) {
-				CarCollision(component);
+				CarCollision(trafficCar);
 				if (Global.isStoryMode) {
 					StageController.Current.OnCrash(true);
 				}
 			}
 			else if (currentSpeed < 80f) {
 				if (!isThrottleOn || (autoAcceleration && isBrakesOn)) {
-					CarCollision(component);
+					CarCollision(trafficCar);
 					if (Global.isStoryMode) {
 						StageController.Current.OnCrash(true);
 					}
 				} else if (turnValue < -0.25f || turnValue > 0.25f) {
-					CarCrash(component);
+					CarCrash(trafficCar);
 				}
 				else {
-					CarCollision(component);
+					CarCollision(trafficCar);
 					if (Global.isStoryMode) {
 						StageController.Current.OnCrash(true);
 					}
 				}
 			}
 			else {
-				CarCrash(component);
+				CarCrash(trafficCar);
 			}
 		}
 	}
@@ -698,8 +697,7 @@ public class PlayerCarControl : CarController
 			turnValue = gyro.currentInput;
 		} else {
 			if (turnToZero) {
-				bool flag = turnValue > 0f;
-				if (flag) {
+				if (turnValue > 0f) {
 					turnValue -= Time.deltaTime * 3f;
 					if (turnValue <= 0f) {
 						turnValue = 0f;
@@ -855,8 +853,7 @@ public class PlayerCarControl : CarController
 	{
 		if (_Animator != null)
 		{
-			bool flag = Mathf.Abs(_AccelerationValue) > minAcceleration;
-			_Animator.SetFloat("Accelerate", (!flag) ? 0f : _AccelerationValue);
+			_Animator.SetFloat("Accelerate", (Mathf.Abs(_AccelerationValue) > minAcceleration) ? _AccelerationValue : 0f);
 			if (_AccelerationValue < -0.05f)
 			{
 				(GameInterface.instance.hornButton as OneWheelDrivingButton).Deactivate();
@@ -871,7 +868,7 @@ public class PlayerCarControl : CarController
 			if (removedCar != null)
 			{
 				currentSpeed = removedCar.currentSpeed;
-				base.transform.position = new Vector3(removedCar.transform.position.x - dist, base.transform.position.y, base.transform.position.z);
+				transform.position = new Vector3(removedCar.transform.position.x - dist, transform.position.y, transform.position.z);
 			}
 			else
 			{
@@ -905,15 +902,15 @@ public class PlayerCarControl : CarController
 	private static float _CurbSize;
 	private void CheckBarrierCrashAndAnim()
 	{
-		float num = 0.1f;
-		if (base.transform.position.z + carCollider.bounds.size.x * num >= GameController.instance.tracks[0].leftLine.transform.position.z + _CurbSize)
+		float margin = 0.1f;
+		if (transform.position.z + carCollider.bounds.size.x * margin >= GameController.instance.tracks[0].leftLine.transform.position.z + _CurbSize)
 		{
 			if (!BayController.s_InBay)
 			{
 				BarrierCrash(CarCamera.CrashDirection.Crash_Left);
 			}
 		}
-		else if (base.transform.position.z - carCollider.bounds.size.x * num <= GameController.instance.tracks[GameController.instance.tracks.Length - 1].rightLine.transform.position.z - _CurbSize && !BayController.s_InBay)
+		else if (transform.position.z - carCollider.bounds.size.x * margin <= GameController.instance.tracks[GameController.instance.tracks.Length - 1].rightLine.transform.position.z - _CurbSize && !BayController.s_InBay)
 		{
 			BarrierCrash(CarCamera.CrashDirection.Crash_Right);
 		}
@@ -921,18 +918,17 @@ public class PlayerCarControl : CarController
 
 	private void RotateWheels()
 	{
-		Transform[] array = wheelObjs;
-		foreach (Transform transform in array)
+		foreach (Transform wheel in wheelObjs)
 		{
-			if (!(transform == null))
+			if (wheel != null)
 			{
 				if (!wheelRotate)
 				{
-					transform.Rotate(wheelSpeed * Time.deltaTime, 0f, 0f);
+					wheel.Rotate(wheelSpeed * Time.deltaTime, 0f, 0f);
 				}
 				else
 				{
-					transform.Rotate(0f, 0f, wheelSpeed * Time.deltaTime);
+					wheel.Rotate(0f, 0f, wheelSpeed * Time.deltaTime);
 				}
 			}
 		}
@@ -960,13 +956,13 @@ public class PlayerCarControl : CarController
 
 	private void RotateCar()
 	{
-		bool flag = Mathf.Abs(turnValue) > _MinTurn;
-		GameController.instance.carCamera.Turn((!flag) ? 0f : turnValue);
+		bool turning = Mathf.Abs(turnValue) > _MinTurn;
+		GameController.instance.carCamera.Turn(turning ? turnValue : 0f);
 
 		if (_Animator != null)
 		{
-			_Animator.SetLayerWeight(1, (!flag) ? 0f : 1f);
-			if (flag)
+			_Animator.SetLayerWeight(1, turning ? 1f : 0f);
+			if (turning)
 			{
 				_Animator.SetFloat("Turn", turnValue * (!OneWheelDrivingButton.IsOnOneWheel ? _RotationMod : OneWheelDrivingButton.s_TurnMod));
 			}
@@ -988,114 +984,114 @@ public class PlayerCarControl : CarController
 		}
 		else if ((isThrottleOn || autoAcceleration) && gearTime <= 0f)
 		{
-			Vector3 localEulerAngles2 = carBody.transform.localEulerAngles;
-			if (localEulerAngles2.x > 180f)
+			Vector3 localEulerAngles = carBody.transform.localEulerAngles;
+			if (localEulerAngles.x > 180f)
 			{
-				localEulerAngles2.x -= 360f;
+				localEulerAngles.x -= 360f;
 			}
-			localEulerAngles2.x -= Time.deltaTime * maxRotFB * rotTimeF;
-			if (localEulerAngles2.x < 0f - maxRotFB)
+			localEulerAngles.x -= Time.deltaTime * maxRotFB * rotTimeF;
+			if (localEulerAngles.x < -maxRotFB)
 			{
-				localEulerAngles2.x = 0f - maxRotFB;
+				localEulerAngles.x = -maxRotFB;
 			}
-			carBody.transform.localEulerAngles = localEulerAngles2;
+			carBody.transform.localEulerAngles = localEulerAngles;
 		}
 		else
 		{
-			Vector3 localEulerAngles3 = carBody.transform.localEulerAngles;
-			if (localEulerAngles3.x > 180f)
+			Vector3 localEulerAngles = carBody.transform.localEulerAngles;
+			if (localEulerAngles.x > 180f)
 			{
-				localEulerAngles3.x -= 360f;
+				localEulerAngles.x -= 360f;
 			}
-			if (localEulerAngles3.x < 0f)
+			if (localEulerAngles.x < 0f)
 			{
-				localEulerAngles3.x += Time.deltaTime * maxRotFB * rotTimeF * 0.7f;
-				if (localEulerAngles3.x > 0f)
+				localEulerAngles.x += Time.deltaTime * maxRotFB * rotTimeF * 0.7f;
+				if (localEulerAngles.x > 0f)
 				{
-					localEulerAngles3.x = 0f;
+					localEulerAngles.x = 0f;
 				}
 			}
-			else if (localEulerAngles3.x > 0f)
+			else if (localEulerAngles.x > 0f)
 			{
-				localEulerAngles3.x -= Time.deltaTime * maxRotFB * rotTimeB * 0.7f;
-				if (localEulerAngles3.x < 0f)
+				localEulerAngles.x -= Time.deltaTime * maxRotFB * rotTimeB * 0.7f;
+				if (localEulerAngles.x < 0f)
 				{
-					localEulerAngles3.x = 0f;
+					localEulerAngles.x = 0f;
 				}
 			}
-			carBody.transform.localEulerAngles = localEulerAngles3;
+			carBody.transform.localEulerAngles = localEulerAngles;
 		}
 		if (Mathf.Abs(turnValue) > 0.1f)
 		{
-			float num2 = currentSpeed / 100f;
-			if (num2 > 1f)
+			float speedFactor = currentSpeed / 100f;
+			if (speedFactor > 1f)
 			{
-				num2 = 1f;
+				speedFactor = 1f;
 			}
-			Vector3 localEulerAngles4 = carBody.transform.localEulerAngles;
-			if (localEulerAngles4.z > 180f)
+			Vector3 localEulerAngles = carBody.transform.localEulerAngles;
+			if (localEulerAngles.z > 180f)
 			{
-				localEulerAngles4.z -= 360f;
+				localEulerAngles.z -= 360f;
 			}
 			if (turnValue > 0f)
 			{
-				localEulerAngles4.z -= Time.deltaTime * turnValue * maxRotLR * rotTimeLR;
-				if (localEulerAngles4.z < 0f - maxRotLR * num2)
+				localEulerAngles.z -= Time.deltaTime * turnValue * maxRotLR * rotTimeLR;
+				if (localEulerAngles.z < -maxRotLR * speedFactor)
 				{
-					localEulerAngles4.z = 0f - maxRotLR * num2;
+					localEulerAngles.z = -maxRotLR * speedFactor;
 				}
 			}
 			else if (turnValue < 0f)
 			{
-				localEulerAngles4.z -= Time.deltaTime * turnValue * maxRotLR * rotTimeLR;
-				if (localEulerAngles4.z > maxRotLR * num2)
+				localEulerAngles.z -= Time.deltaTime * turnValue * maxRotLR * rotTimeLR;
+				if (localEulerAngles.z > maxRotLR * speedFactor)
 				{
-					localEulerAngles4.z = maxRotLR * num2;
+					localEulerAngles.z = maxRotLR * speedFactor;
 				}
 			}
-			carBody.transform.localEulerAngles = localEulerAngles4;
+			carBody.transform.localEulerAngles = localEulerAngles;
 		}
 		else
 		{
-			Vector3 localEulerAngles5 = base.transform.localEulerAngles;
-			Vector3 localEulerAngles6 = carBody.transform.localEulerAngles;
-			if (localEulerAngles6.z > 180f)
+			Vector3 carAngles = transform.localEulerAngles;
+			Vector3 localEulerAngles = carBody.transform.localEulerAngles;
+			if (localEulerAngles.z > 180f)
 			{
-				localEulerAngles6.z -= 360f;
+				localEulerAngles.z -= 360f;
 			}
-			if (localEulerAngles6.z < 0f)
+			if (localEulerAngles.z < 0f)
 			{
-				localEulerAngles6.z += Time.deltaTime * maxRotLR * rotTimeLR * 0.7f;
-				if (localEulerAngles6.z > 0f)
+				localEulerAngles.z += Time.deltaTime * maxRotLR * rotTimeLR * 0.7f;
+				if (localEulerAngles.z > 0f)
 				{
-					localEulerAngles6.z = 0f;
+					localEulerAngles.z = 0f;
 				}
 			}
-			else if (localEulerAngles6.z > 0f)
+			else if (localEulerAngles.z > 0f)
 			{
-				localEulerAngles6.z -= Time.deltaTime * maxRotLR * rotTimeLR * 0.7f;
-				if (localEulerAngles6.z < 0f)
+				localEulerAngles.z -= Time.deltaTime * maxRotLR * rotTimeLR * 0.7f;
+				if (localEulerAngles.z < 0f)
 				{
-					localEulerAngles6.z = 0f;
+					localEulerAngles.z = 0f;
 				}
 			}
-			if (localEulerAngles5.y < 90f)
+			if (carAngles.y < 90f)
 			{
-				localEulerAngles5.y += Time.deltaTime * maxCarRot * rotTimeLR * 0.7f;
-				if (localEulerAngles5.y > 90f)
+				carAngles.y += Time.deltaTime * maxCarRot * rotTimeLR * 0.7f;
+				if (carAngles.y > 90f)
 				{
-					localEulerAngles5.y = 90f;
+					carAngles.y = 90f;
 				}
 			}
-			else if (localEulerAngles5.y > 90f)
+			else if (carAngles.y > 90f)
 			{
-				localEulerAngles5.y -= Time.deltaTime * maxCarRot * rotTimeLR * 0.7f;
-				if (localEulerAngles5.y < 90f)
+				carAngles.y -= Time.deltaTime * maxCarRot * rotTimeLR * 0.7f;
+				if (carAngles.y < 90f)
 				{
-					localEulerAngles5.y = 90f;
+					carAngles.y = 90f;
 				}
 			}
-			carBody.transform.localEulerAngles = localEulerAngles6;
+			carBody.transform.localEulerAngles = localEulerAngles;
 		}
 	}
 
@@ -1228,7 +1224,7 @@ public class PlayerCarControl : CarController
 
 	public void PlayAnimation(bool isPlaying)
 	{
-		_Animator.speed = ((!isPlaying) ? 0f : 1f);
+		_Animator.speed = (isPlaying ? 1f : 0f);
 	}
 
 	private void OnApplicationPause(bool paused)
