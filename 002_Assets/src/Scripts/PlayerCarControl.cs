@@ -307,7 +307,7 @@ public class PlayerCarControl : CarController
 	private void StartAcceleration()
 	{
 		accelerating = true;
-		currentAccelerationTime = GetCurrentValue();
+		currentAccelerationTime = GetAccelerationTimeForSpeed();
 	}
 
 	private void UpdateGear()
@@ -317,7 +317,7 @@ public class PlayerCarControl : CarController
 			if (currentSpeed >= gears[index].minVel && currentSpeed <= gears[index].maxVel)
 			{
 				GearIndex = index;
-				currentAccelerationTime = GetCurrentValue();
+				currentAccelerationTime = GetAccelerationTimeForSpeed();
 				break;
 			}
 		}
@@ -360,7 +360,7 @@ public class PlayerCarControl : CarController
 		lightsBack.SetActive(false);
 	}
 
-	private float GetCurrentValue()
+	private float GetAccelerationTimeForSpeed()
 	{
 		for (float time = 0f; time <= 1f; time += 0.001f)
 		{
