@@ -112,23 +112,23 @@ public class TrafficCar : CarController {
 		if(overCar != null || changeTrack){
 
 
-			TrafficCar overClar  = null;
+			TrafficCar overTrafficCar  = null;
 			if(overCar != null)
-				overClar = overCar.GetComponent<TrafficCar>();
+				overTrafficCar = overCar.GetComponent<TrafficCar>();
 			//оба условия необходимы для начала вьезда в левый трек = трек перед текущим
-			if(changeTrack || (overClar != null && overClar.carActionType != CarActionType.changeTrack && currentSpeed > overCar.currentSpeed)){
+			if(changeTrack || (overTrafficCar != null && overTrafficCar.carActionType != CarActionType.changeTrack && currentSpeed > overCar.currentSpeed)){
 
 				CarController nearCar;
 				nearCar = CheckTrack(currentPosition, !backward ? Vector3.left : Vector3.right, 15);
 
-				TrafficCar nearClar  = null;
+				TrafficCar nearTrafficCar  = null;
 				if(nearCar != null)
-					nearClar = nearCar.GetComponent<TrafficCar>();
+					nearTrafficCar = nearCar.GetComponent<TrafficCar>();
 				
 				if( trackIndex > 0 && GameController.instance.tracks[trackIndex-1].backward == backward){
 
 					//не идет перекрестная смена полосы 
-					if(nearClar == null || nearClar.carActionType != CarActionType.changeTrack || nearClar.changingTrack != ChangeTrackType.left){
+					if(nearTrafficCar == null || nearTrafficCar.carActionType != CarActionType.changeTrack || nearTrafficCar.changingTrack != ChangeTrackType.left){
 
 						//во вьезжающем в трек не поедет машина справа
 						nearCar = CheckTrack(currentPosition,Vector3.forward,10);
@@ -140,8 +140,8 @@ public class TrafficCar : CarController {
 								checkBack = false;
 							}
 							else{
-								TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-								if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.right){
+								TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+								if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.right){
 									checkBack = false;
 								}
 							}
@@ -201,16 +201,16 @@ public class TrafficCar : CarController {
 
 							nearCar = CheckTrack(checkPoint, !backward ? Vector3.right : Vector3.left, 15);
 							if(nearCar != null){
-								TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-								if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.right){
+								TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+								if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.right){
 									checkBack = false;
 								}
 							}
 
 							nearCar = CheckTrack(checkPoint, !backward ? Vector3.left : Vector3.right , 15);
 							if(nearCar != null){
-								TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-								if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.right){
+								TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+								if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.right){
 									checkBack = false;
 								}
 							}
@@ -227,7 +227,7 @@ public class TrafficCar : CarController {
 					
 					checkBack = true;
 					if(trackIndex < GameController.instance.tracks.Length-1 && GameController.instance.tracks[trackIndex+1].backward == backward){
-						if(nearClar == null || nearClar.carActionType != CarActionType.changeTrack || nearClar.changingTrack != ChangeTrackType.right){
+						if(nearTrafficCar == null || nearTrafficCar.carActionType != CarActionType.changeTrack || nearTrafficCar.changingTrack != ChangeTrackType.right){
 							
 							nearCar = CheckTrack(currentPosition,Vector3.back, 10);
 							
@@ -238,8 +238,8 @@ public class TrafficCar : CarController {
 									checkBack = false;
 								}
 								else{
-									TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-									if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.left){
+									TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+									if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.left){
 										checkBack = false;
 									}
 								}
@@ -299,16 +299,16 @@ public class TrafficCar : CarController {
 								
 								nearCar = CheckTrack(checkPoint, !backward ? Vector3.right : Vector3.left, 15);
 								if(nearCar != null){
-									TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-									if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.left){
+									TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+									if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.left){
 										checkBack = false;
 									}
 								}
 								
 								nearCar = CheckTrack(checkPoint, !backward ? Vector3.left : Vector3.right, 15 );
 								if(nearCar != null){
-									TrafficCar closeClar  = nearCar.GetComponent<TrafficCar>();
-									if(closeClar != null && closeClar.carActionType  == CarActionType.changeTrack && closeClar.changingTrack == ChangeTrackType.left){
+									TrafficCar closeTrafficCar  = nearCar.GetComponent<TrafficCar>();
+									if(closeTrafficCar != null && closeTrafficCar.carActionType  == CarActionType.changeTrack && closeTrafficCar.changingTrack == ChangeTrackType.left){
 										checkBack = false;
 									}
 								}
@@ -430,20 +430,20 @@ public class TrafficCar : CarController {
 		if(jumping){
 			currentJumpSpeed -= Time.deltaTime * 10;
 
-			float yDelta = transform.position.y + currentJumpSpeed  * Time.deltaTime * 1.33F;
-			if(yDelta <= 0)
+			float newY = transform.position.y + currentJumpSpeed  * Time.deltaTime * 1.33F;
+			if(newY <= 0)
 			{
 				jumping = false;
 				transform.position = new Vector3(transform.position.x,0,transform.position.z);
 			}
 			else{
-				transform.position = new Vector3(transform.position.x,yDelta,transform.position.z);
+				transform.position = new Vector3(transform.position.x,newY,transform.position.z);
 			}
 		}
 		//дальше чем на половину дистанции проверки впередиидущей машины исчезают базы
 		if(GameController.instance.playerObj != null){
-			float dif = GameController.instance.playerObj.carCollider.bounds.min.x - carCollider.bounds.max.x;
-			if(dif - 2.66F > 0){
+			float distanceBehind = GameController.instance.playerObj.carCollider.bounds.min.x - carCollider.bounds.max.x;
+			if(distanceBehind - 2.66F > 0){
 				Destroy(gameObject);
 			}
 		}
