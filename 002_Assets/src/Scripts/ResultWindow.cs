@@ -438,20 +438,20 @@ public class ResultWindow : MonoBehaviour
         sessionDistanceMoney = (int)((GameController.instance.distanceTravelled - OneWheelDrivingButton.s_DistanceTravelled) / InGameTSVManager.instance.CashDistance(StageController.s_currentStageID)) - overallDistanceMoneyCount;
         overallDistanceMoneyCount = (int)((GameController.instance.distanceTravelled - OneWheelDrivingButton.s_DistanceTravelled) / InGameTSVManager.instance.CashDistance(StageController.s_currentStageID));
 
-        float tmp = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID) + GarageController.CurrentCarInfo.nearMissBonus - 1f;
-        sessionOvertakesMoney = (int)(GameController.instance.playerObj.overTaked * tmp) - overtakesMoneyCount;
-        overtakesMoneyCount = (int)(GameController.instance.playerObj.overTaked * tmp);
+        float cashRate = InGameTSVManager.instance.CashNearMiss(StageController.s_currentStageID) + GarageController.CurrentCarInfo.nearMissBonus - 1f;
+        sessionOvertakesMoney = (int)(GameController.instance.playerObj.overTaked * cashRate) - overtakesMoneyCount;
+        overtakesMoneyCount = (int)(GameController.instance.playerObj.overTaked * cashRate);
 
-        tmp = InGameTSVManager.instance.CashFast(StageController.s_currentStageID) + GarageController.CurrentCarInfo.speedingBonus - 1f;
-        sessionOver100Money = (int)(GameController.instance.over100Time * tmp) - over100MoneyCount;
-        over100MoneyCount = (int)(GameController.instance.over100Time * tmp);
+        cashRate = InGameTSVManager.instance.CashFast(StageController.s_currentStageID) + GarageController.CurrentCarInfo.speedingBonus - 1f;
+        sessionOver100Money = (int)(GameController.instance.over100Time * cashRate) - over100MoneyCount;
+        over100MoneyCount = (int)(GameController.instance.over100Time * cashRate);
 
         sessionOneWheelMoney = OneWheelDrivingButton.TotalMoney - oneWheelMoneyCount;
         oneWheelMoneyCount = OneWheelDrivingButton.TotalMoney;
 
-        tmp = InGameTSVManager.instance.CashWrongWay(StageController.s_currentStageID) + GarageController.CurrentCarInfo.wrongWayBonus - 1f;
-        sessionWrongWayMoney = (int)(GameController.instance.oppositeDirectionTime * tmp) - wrongWayMoneyCount;
-        wrongWayMoneyCount = (int)(GameController.instance.oppositeDirectionTime * tmp);
+        cashRate = InGameTSVManager.instance.CashWrongWay(StageController.s_currentStageID) + GarageController.CurrentCarInfo.wrongWayBonus - 1f;
+        sessionWrongWayMoney = (int)(GameController.instance.oppositeDirectionTime * cashRate) - wrongWayMoneyCount;
+        wrongWayMoneyCount = (int)(GameController.instance.oppositeDirectionTime * cashRate);
 
         sessionTotalMoney = sessionDistanceMoney + sessionOvertakesMoney + sessionOver100Money + sessionOneWheelMoney + sessionWrongWayMoney;
         totalMoneyCount = overallDistanceMoneyCount + overtakesMoneyCount + over100MoneyCount + oneWheelMoneyCount + wrongWayMoneyCount;
@@ -508,11 +508,11 @@ public class ResultWindow : MonoBehaviour
     
     void LogToFile()
     {
-        string sVal = "Car ID = " + PlayerCarControl.carID + "\n" + "Distance = " + GameController.instance.distanceTravelled.ToString("F2") + "\n" +
+        string entry = "Car ID = " + PlayerCarControl.carID + "\n" + "Distance = " + GameController.instance.distanceTravelled.ToString("F2") + "\n" +
             "Difficulty = " + InGameTSVManager.Difficulty.CurrentDifficulty + "\n" +
             "Time = " + Logger.Instance.RaceDuration + "\n" + "Cash = " + sessionTotalMoney + "\n" + "Points = " + GameController.instance.score.ToString("N0") + "\n" +
             "Near Misses = " + GameController.instance.playerObj.overTaked.ToString("N0") + "\n----------------------\n";
-        Logger.Instance.Log(sVal);
+        Logger.Instance.Log(entry);
     }
 
     void UpdateDoubleMoney()
