@@ -48,7 +48,7 @@ public class GameOptionController : MonoBehaviour
             PlayerPrefs.SetInt("steering",currentSteering);
             PlayerPrefs.SetInt("acceleration",currentAcceleration);
 
-            GameController.instance.playerObj.autoAcceleration = (currentAcceleration == 0 ? true : false);
+            GameController.instance.playerObj.autoAcceleration = (currentAcceleration == 0);
 
             if (currentSteering == 0)
                	GameController.instance.playerObj.tiltSteering = true;
@@ -59,7 +59,7 @@ public class GameOptionController : MonoBehaviour
             if (TutorialController.ShowTutorial())
             {
 					GameController.instance.playerObj.currentSpeed = 21f;
-                ((MonoBehaviour)GameInterface.instance.tutorialController).gameObject.SetActive(true);
+                GameInterface.instance.tutorialController.gameObject.SetActive(true);
                 GameInterface.instance.tutorialController.StartTutorial();
             }
 		}

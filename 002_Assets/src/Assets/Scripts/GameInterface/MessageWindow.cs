@@ -95,7 +95,7 @@ public class StageSummary : MonoBehaviour {
 
 	
 	public void SetNewMoney(){
-		ShopManager.instance.CreditBalance((decimal)totalMoneyCount, ShopManager.CurrencyType.soft);
+		ShopManager.instance.CreditBalance(totalMoneyCount, ShopManager.CurrencyType.soft);
 		moneyText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString();
 
 		scorePhase = ScorePhase.afterCounting;
@@ -104,7 +104,7 @@ public class StageSummary : MonoBehaviour {
 	}
 
 	public void DoubleMoney(){
-		ShopManager.instance.CreditBalance((decimal)totalMoneyCount, ShopManager.CurrencyType.soft);
+		ShopManager.instance.CreditBalance(totalMoneyCount, ShopManager.CurrencyType.soft);
 		scorePhase = ScorePhase.afterCounting;
 		moneyText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString();
 		
@@ -145,7 +145,7 @@ public class StageSummary : MonoBehaviour {
 			totalMoneyCurr += Time.deltaTime * speed;
 			if (totalMoneyCurr >= totalMoneyCount ) {
 				totalMoneyCurr = totalMoneyCount;
-				ShopManager.instance.CreditBalance((decimal)totalMoneyCount, ShopManager.CurrencyType.soft);
+				ShopManager.instance.CreditBalance(totalMoneyCount, ShopManager.CurrencyType.soft);
 
 				moneyText.text = ShopManager.instance.GetMoney(ShopManager.CurrencyType.soft).ToString();
 				scorePhase = ScorePhase.afterCounting;
