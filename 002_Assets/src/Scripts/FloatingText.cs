@@ -18,9 +18,9 @@ public class FloatingText : MonoBehaviour
     {
         time = timeLife;
         renderers = GetComponentsInChildren<Renderer>();
-        foreach (Renderer obj in renderers)
+        foreach (Renderer textRenderer in renderers)
         {
-            obj.material.color = _Color;
+            textRenderer.material.color = _Color;
         }
     }
 
@@ -31,9 +31,9 @@ public class FloatingText : MonoBehaviour
 
     private void Update()
     {
-        foreach (Renderer obj in renderers)
+        foreach (Renderer textRenderer in renderers)
         {
-            obj.enabled = !GameController.instance.isPaused;
+            textRenderer.enabled = !GameController.instance.isPaused;
         }
         transform.position = new Vector3(transform.position.x, transform.position.y + speed * Time.deltaTime, transform.position.z);
         time -= Time.deltaTime;

@@ -4,9 +4,9 @@ public class PlayerMusic : MonoBehaviour
 {
     public static bool IsMusicActive()
     {
-        using (AndroidJavaClass helloPlugin = new AndroidJavaClass("com.mivefen.ismusicactive.UnityPlugin"))
+        using (AndroidJavaClass plugin = new AndroidJavaClass("com.mivefen.ismusicactive.UnityPlugin"))
         {
-            return helloPlugin.CallStatic<bool>("isMusicActive");
+            return plugin.CallStatic<bool>("isMusicActive");
         }
     }
 }

@@ -62,8 +62,8 @@ public class TimeGateController : MonoBehaviour
 
 	private void SpawnGate(float distance, GameObject gatePrefab, bool finish)
 	{
-		Vector3 dis = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
-		Vector3 destination = dis + Vector3.right*distance*1.33f;
+		Vector3 start = new Vector3(GameController.instance.StartPlayerCarPosition, 0, 0);
+		Vector3 destination = start + Vector3.right*distance*1.33f;
 
 		GameObject gate;
 		if (GameController.instance.timeGatesPool.Count == 0) 
