@@ -828,8 +828,8 @@ public class PlayerCarControl : CarController
 					currentSpeed = gears[gearIndex].minVel;
 				}
 			}
-			float d = (_AccelerationValue > 0f) ? -1f : 1f;
-			_AccelerationValue += d * Time.deltaTime * _AccelerationSpeed;
+			float direction = (_AccelerationValue > 0f) ? -1f : 1f;
+			_AccelerationValue += direction * Time.deltaTime * _AccelerationSpeed;
 		}
 		_AccelerationValue = Mathf.Clamp(_AccelerationValue, -1f, 1f);
 		GameController.instance.carCamera.Accelerate((Mathf.Abs(_AccelerationValue) >= minAcceleration) ? _AccelerationValue : 0f);

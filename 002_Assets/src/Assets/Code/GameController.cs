@@ -462,8 +462,7 @@ public class GameController : MonoBehaviour
             {
                 EngineSoundController.instance.SetRPM(6000 - (startTime - 1.5f) / 0.5f * 5000);
             }
-            float value = startCurve.Evaluate(startTime / 2);
-            startVelocity = value * 20;
+            startVelocity = startCurve.Evaluate(startTime / 2) * 20;
 
             startCar.transform.position = new Vector3(startCar.transform.position.x + Global.GetUnitySpeed(startVelocity) * Time.deltaTime, startCar.transform.position.y, startCar.transform.position.z);
 
