@@ -58,7 +58,7 @@ namespace MIVEFEN.GoogleDriveAccess.Internal
 
         public static void RefreshIfEditor(string path)
         {
-            // Resources here are read from disk on each load: there is no asset database to re-import into.
+            // Resources are read from disk on each load, so there is nothing to re-import.
         }
     }
 }
